@@ -1,0 +1,9 @@
+namespace nest.admin.pages.SEO_Mobile
+{
+    public partial class Upload_VerifyFile
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.HtmlControls.HtmlInputFile File1;
+        protected global::System.Web.UI.WebControls.Button inputSubmit;
+    }
+}

@@ -1,0 +1,7 @@
+namespace nest.admin.pages.seo
+{
+    public partial class WapSkin
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace nest.admin.pages.seo
+{
+    public partial class templatelist
+    {
+        protected global::System.Web.UI.WebControls.GridView GridView;
+    }
+}
