@@ -26,6 +26,7 @@ namespace nest.admin
             // subfolders; these member names are internal to System.Web, so the lookups depend on
             // its internal layout.
             PropertyInfo p = typeof(System.Web.HttpRuntime).GetProperty("FileChangesMonitor", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
+            if (p == null) return; // Mono 的 HttpRuntime 没有 FileChangesMonitor
             object o = p.GetValue(null, null);
             FieldInfo f = o.GetType().GetField("_dirMonSubdirs", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
             object monitor = f.GetValue(o);

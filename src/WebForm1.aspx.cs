@@ -19,7 +19,6 @@ using nest.admin.pages;
 using Nest.Archives.Entity;
 using BusinessRules;
 using BusinessEntitys;
-using nest.admin.pages.erp;
 
 namespace nest.admin
 {

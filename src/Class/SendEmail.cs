@@ -3,7 +3,6 @@ using System.Net.Mail;
 using BusinessRules;
 using System;
 using CommonLibrary;
-using NPinyin;
 using nest.admin.NestService;
 using System.Web.Security;
 using System.Web;

@@ -1,7 +1,3 @@
-/*
- * Declares a static logging helper whose body is empty, so any call to WriteLogs4Bug returns at
- * once without writing anything.
- */
 using System;					//Console
 using System.IO;				//File
 using System.Text;				//XXXEncoding
@@ -22,6 +18,7 @@ namespace nest.admin.Class
     {
         public static void WriteLogs4Bug(string logStr)
         {
+            new nest.admin.pages.BasePage().WriteLogs(logStr);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace nest.admin.Seach
                 {
                     using (System.IO.StringWriter outputWriter = new System.IO.StringWriter())
                     {
-                        HttpContext.Current.Server.Execute("/seach/doSearch.aspx?k=" + Request["k"] + "&date=" + DateTime.Now.ToString(), outputWriter);
+                        HttpContext.Current.Server.Execute("/seach/doSearch.aspx?k=" + Request["k"] + "&date=" + Uri.EscapeDataString(DateTime.Now.ToString()), outputWriter);
                         if (cacheable)
                         {
                             CGenerate.WriteToFile(outputWriter.ToString(), filepath);

@@ -2,8 +2,6 @@ using System;
 using System.Web;
 using System.Collections.Generic;
 using Com.Alipay;
-using Com.Alipay.Business;
-using DataOperation;
 
 namespace nest.admin.ashx
 {

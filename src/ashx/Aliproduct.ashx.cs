@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Data;
 
-using XmlData.DTD;
 using BusinessRules;
 using Nest.Archives.Entity;
 using Netsharp.Core;

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using EAD.UI.Core.Pager;
 using System.Data;
 using System.IO;
 using System.Security.Cryptography;
@@ -13,7 +12,6 @@ using BusinessRules;
 using BusinessEntitys;
 using AjaxPro;
 using EAD.Framework;
-using Nest.Admin.ART;
 
 namespace nest.admin.pages.Products
 {

@@ -7,7 +7,6 @@ using BusinessRules;
 using WebControl.UI;
 using System.Configuration;
 using CommonLibrary;
-using EAD.UI.Core.Pager;
 using System.Data;
 using EAD.Framework;
 using BusinessEntitys;

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.SessionState;
 using System.Web.UI.WebControls;
-using NestCms.Class;
 using BusinessRules;
 namespace nest.admin.pages.User
 {

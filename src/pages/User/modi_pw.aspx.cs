@@ -10,7 +10,6 @@ using BusinessEntitys;
 using BusinessRules;
 using nest.admin.Class;
 using System.Web.UI.WebControls;
-using NestCms.Class;
 
 namespace nest.admin.pages.User
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Xml;
 using BusinessRules;
 using CommonLibrary;
-using CommonLibrary.ExceptionHelper;
 using System.Web;
 using Newtonsoft.Json.Linq;
 

@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 using BusinessRules;
 using CommonLibrary;
-using CommonLibrary.ExceptionHelper;
 using nest.admin.Class;
 using System.Web;
 using System.Text.RegularExpressions;

@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using BusinessRules;
 using CommonLibrary;
-using CommonLibrary.ExceptionHelper;
 
 namespace nest.admin.pages.css.Tow_pages
 {

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using Xunit;
+
+namespace nest.admin.Tests
+{
+    /// <summary>Default.aspx (home) and the public search pages, as a visitor opens them.</summary>
+    [Collection("site files")]
+    public class HomeAndSearchTests
+    {
+        private static readonly string Src = Path.Combine(FindTop(), "src");
+
+        private static string FindTop()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "run.sh")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+
+        [Fact]
+        public void HomeServesTheGeneratedPageWithMobileMetaAndWritesDomainFiles()
+        {
+            string seoIndex = Path.Combine(Src, "pages", "seo", "index.html");
+            string rootIndex = Path.Combine(Src, "index.html");
+            File.Delete(seoIndex);
+            File.Delete(rootIndex);
+            File.Delete(Path.Combine(Src, "url.txt"));
+            File.Delete(Path.Combine(Src, "cid.txt"));
+
+            Assert.Contains("首页没有生成！", Site.Get("/Default.aspx"));
+            string cid = Convert.ToString(Site.Scalar("select cid from company order by id limit 1"));
+            Assert.Equal(cid, File.ReadAllText(Path.Combine(Src, "cid.txt")).Trim('\uFEFF'));
+
+            File.WriteAllText(rootIndex, "<html><head><title>首页</title></head><body>generated home</body></html>");
+            try
+            {
+                string html = Site.Get("/Default.aspx");
+                Assert.Contains("generated home", html);
+                Assert.Contains("<title>首页</title><meta http-equiv=\"mobile-agent\"", html);
+                Assert.False(File.Exists(rootIndex));
+                Assert.True(File.Exists(seoIndex));
+            }
+            finally
+            {
+                File.Delete(seoIndex);
+            }
+        }
+
+        [Fact]
+        public void HomeSendsAMobileVisitorToTheMobileSite()
+        {
+            using (HttpClient client = Site.Client("Mozilla/5.0 (Linux; Android 10) Mobile Safari"))
+            {
+                HttpResponseMessage resp = client.GetAsync("/Default.aspx").Result;
+                Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
+                Assert.EndsWith("/3g/", resp.Headers.Location.ToString());
+            }
+        }
+
+        [Fact]
+        public void SearchFindsProductsNewsAndAboutPagesAndCachesTheResult()
+        {
+            string word = "搜索词" + DateTime.Now.Ticks % 100000;
+            Site.Scalar("insert into products (productname, contents, path, isdel, typeid1, typeid2) values (@p0, 'sp1.html', 'a.jpg', 0, 0, 0)", "不锈钢" + word);
+            Site.Scalar("insert into products (productname, contents, path, isdel, typeid1, typeid2) values (@p0, 'sp2.html', 'b.jpg', 1, 0, 0)", "已删除" + word);
+            Site.Scalar("insert into news (title, isdel) values (@p0, 0)", "新闻" + word);
+            Site.Scalar("insert into gs_gkgg (title, isdel) values (@p0, 0)", "关于" + word);
+            int newsId = Convert.ToInt32(Site.Scalar("select max(id) from news"));
+
+            string html = Site.Get("/Seach/index.aspx?k=" + Uri.EscapeDataString(word));
+            Assert.Contains("href=\"/supply/sp1.html\"", html);
+            Assert.DoesNotContain("已删除" + word, html);
+            Assert.Contains("/news/" + newsId + ".html", html);
+            Assert.Contains("关于" + word, html);
+            Assert.True(File.Exists(Path.Combine(Src, "seach", "Cache", word + ".html")));
+
+            Assert.Contains("不锈钢" + word, Site.Get("/Seach/Seach.aspx?k=" + Uri.EscapeDataString(word)));
+            Assert.DoesNotContain("不锈钢" + word, Site.Get("/Seach/doSearch.aspx?k=" + Uri.EscapeDataString("没有这个词")));
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+
+namespace nest.admin.Tests
+{
+    /// <summary>
+    /// The started site (http://127.0.0.1:8080/) and its database.
+    /// </summary>
+    public static class Site
+    {
+        public const string Root = "http://127.0.0.1:8080";
+        public const string Conn = "Server=127.0.0.1;Database=nestcms;User Id=nest;Password=nest";
+
+        public static HttpClient Client(string userAgent = null, CookieContainer cookies = null)
+        {
+            HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = cookies ?? new CookieContainer() })
+            {
+                BaseAddress = new Uri(Root),
+                Timeout = TimeSpan.FromMinutes(5)
+            };
+            if (userAgent != null)
+            {
+                client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
+            }
+            return client;
+        }
+
+        public static string Get(string path)
+        {
+            using (HttpClient client = Client())
+            {
+                return client.GetStringAsync(path).Result;
+            }
+        }
+
+        /// <summary>POST an AjaxPro call and return the parsed answer ({"value":...} or {"error":...}).</summary>
+        public static JObject Ajax(string type, string method, object args, HttpClient client = null)
+        {
+            HttpClient c = client ?? Client();
+            try
+            {
+                HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, "/ajaxpro/" + type + ",nest.admin.ashx");
+                req.Headers.Add("X-AjaxPro-Method", method);
+                req.Content = new StringContent(JObject.FromObject(args).ToString(), Encoding.UTF8, "text/plain");
+                HttpResponseMessage resp = c.SendAsync(req).Result;
+                return JObject.Parse(resp.Content.ReadAsStringAsync().Result);
+            }
+            finally
+            {
+                if (client == null)
+                {
+                    c.Dispose();
+                }
+            }
+        }
+
+        public static object Scalar(string sql, params object[] values)
+        {
+            using (NpgsqlConnection conn = new NpgsqlConnection(Conn))
+            using (NpgsqlCommand cmd = new NpgsqlCommand(sql, conn))
+            {
+                conn.Open();
+                for (int i = 0; i < values.Length; i++)
+                {
+                    cmd.Parameters.AddWithValue("p" + i, values[i]);
+                }
+                return cmd.ExecuteScalar();
+            }
+        }
+    }
+}
