@@ -12,6 +12,7 @@ mkdir -p "$run"
 
 build() {
     dotnet build "$top/src/nest.admin.csproj" -nologo -v q
+    dotnet build "$top/stubs/vendor/vendor.csproj" -nologo -v q
 }
 
 database() {
@@ -28,6 +29,7 @@ database() {
     if ! su postgres -c "psql -qtAc \"select 1 from pg_database where datname='nestcms'\"" | grep -q 1; then
         su postgres -c "psql -qc 'create database nestcms owner nest'"
         PGPASSWORD=nest psql -q -h 127.0.0.1 -U nest -d nestcms -v ON_ERROR_STOP=1 -f "$top/db/schema.sql" >/dev/null
+        PGPASSWORD=nest psql -q -h 127.0.0.1 -U nest -d nestcms -v ON_ERROR_STOP=1 -f "$top/stubs/vendor/vendor.sql" >/dev/null
     fi
 }
 
@@ -55,10 +57,21 @@ http {
             fastcgi_param PATH_INFO "";
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
         }
+        location /vendor/ {
+            root $top/stubs;
+            fastcgi_pass 127.0.0.1:9000;
+            include /etc/nginx/fastcgi_params;
+            fastcgi_param PATH_INFO "";
+            fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+        }
+        location /vendor/updateservice/ {
+            root $top/stubs;
+            charset utf-8;
+        }
     }
 }
 CONF
-        nohup fastcgi-mono-server4 /applications=/:"$top/src" /socket=tcp:127.0.0.1:9000 \
+        nohup fastcgi-mono-server4 /applications=/:"$top/src",/vendor:"$top/stubs/vendor" /socket=tcp:127.0.0.1:9000 \
             > "$run/fastcgi.log" 2>&1 &
         echo $! > "$run/fastcgi.pid"
         nginx -c "$run/nginx.conf" -p "$run"

@@ -8,7 +8,7 @@ CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
 create table Company (
     ID serial primary key,
     CID integer not null default 0,          -- 平台公司ID, int.Parse / Convert.ToInt32; 0 = 尚未在平台登记
-    Xuleihao text default '',                -- 产品序列号
+    Xuleihao text default '',                -- 产品序列号 (DES 加密, 见 SecurityClass)
     CompanyName text default '',
     Url text default '',
     css text default '',                     -- 模板目录
@@ -242,7 +242,7 @@ create table NewsKey (
 );
 
 -- 初始数据 (空库, serial 从 1 开始)
-insert into Company (CID, Xuleihao, CompanyName, Url, css) values (0, '', '我的公司', '127.0.0.1:8080', 'default');
+insert into Company (CID, Xuleihao, CompanyName, Url, css) values (0, 'wTops5Z6+/odGQS6/kfFRg==', '我的公司', '127.0.0.1:8080', 'default');
 insert into Info (beianhao) values ('');
 insert into Users (UserName, Pwd) values ('admin', 'nestcms');   -- ID 1 = 超级管理员; 默认密码由 desktop 提示修改
 insert into KeyInfo (KeyName, f) values ('', ''), ('', ''), ('', '');   -- ID 1..3

@@ -16,7 +16,6 @@ using System.Data;
 using System.Collections;
 using System.Text;
 using nest.admin.pages;
-using Nest.Archives.Entity;
 using BusinessRules;
 using BusinessEntitys;
 

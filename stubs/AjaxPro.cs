@@ -201,7 +201,7 @@ namespace AjaxPro
                     throw new MissingMethodException(type.FullName, methodName);
                 }
                 string body;
-                using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+                using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8, true, 1024, true))
                 {
                     body = reader.ReadToEnd();
                 }

@@ -10,17 +10,7 @@ namespace nest.admin.Tests
     [Collection("site files")]
     public class HomeAndSearchTests
     {
-        private static readonly string Src = Path.Combine(FindTop(), "src");
-
-        private static string FindTop()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "run.sh")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return dir;
-        }
+        private static readonly string Src = Site.Src;
 
         [Fact]
         public void HomeServesTheGeneratedPageWithMobileMetaAndWritesDomainFiles()

@@ -13,6 +13,18 @@ namespace nest.admin.Tests
     public static class Site
     {
         public const string Root = "http://127.0.0.1:8080";
+        public static readonly string Src = FindSrc();
+
+        private static string FindSrc()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "run.sh")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            return System.IO.Path.Combine(dir, "src");
+        }
+
         public const string Conn = "Server=127.0.0.1;Database=nestcms;User Id=nest;Password=nest";
 
         public static HttpClient Client(string userAgent = null, CookieContainer cookies = null)
@@ -56,6 +68,18 @@ namespace nest.admin.Tests
                     c.Dispose();
                 }
             }
+        }
+
+        /// <summary>A client whose session has logged in through the login page's AjaxMethod (behind the licence check).</summary>
+        public static HttpClient LoggedIn(string user = "admin", string password = "nestcms")
+        {
+            HttpClient client = Client();
+            JObject answer = Ajax("nest.admin.pages.css.Tow_pages.LoginfrmCube", "CheckLoginData", new { UserID = user, Password = password }, client);
+            if ((int)answer["value"] != 1)
+            {
+                throw new InvalidOperationException("login failed: " + answer);
+            }
+            return client;
         }
 
         public static object Scalar(string sql, params object[] values)

@@ -42,5 +42,14 @@ namespace nest.admin.Properties {
                 return ((string)(this["nest_admin_FanyiService_Service1"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://203.0.113.10/updateservice/")]
+        public string UpdateServiceUrl {
+            get {
+                return ((string)(this["UpdateServiceUrl"]));
+            }
+        }
     }
 }

@@ -39,7 +39,7 @@ namespace nest.admin.pages
         /// <summary>
         /// 造星放外链接
         /// </summary>
-        [AjaxMethod]
+        [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string Searchzzfw()
         {
             DataSet ds = new DataSet();

@@ -96,13 +96,13 @@ namespace nest.admin.pages.User
                     }
                 }
                 retData.DataBind();
-                xlh = EnCrypDecrypto.Decrypto(ds_company.Tables[0].Rows[0][1].ToString());
+                xlh = SecurityClass.DecryptString(ds_company.Tables[0].Rows[0][1].ToString());
                 GetVersionInfo();
             }
 
             WebClient client = new WebClient();
-            UpdateMsg = client.DownloadString("http://203.0.113.10/updateservice/updateinfo.txt");
-            NewVersion = client.DownloadString("http://203.0.113.10/updateservice/version.txt");
+            UpdateMsg = client.DownloadString(Properties.Settings.Default.UpdateServiceUrl + "updateinfo.txt");
+            NewVersion = client.DownloadString(Properties.Settings.Default.UpdateServiceUrl + "version.txt");
             if (File.Exists(Server.MapPath("/pages/seo/version.txt")))
             {
                 using (StreamReader sr = new StreamReader(Server.MapPath("/pages/seo/version.txt"), Encoding.GetEncoding("GB2312")))

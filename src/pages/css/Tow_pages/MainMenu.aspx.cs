@@ -21,7 +21,7 @@ namespace nest.admin.pages.css.Tow_pages
             string strRule = @"<Company pagesize=""1"" needitem=""" + needItem + @""" orderby=""ID desc"" />";
             DataSet ds = (DataSet)CFactory.CGetData(strRule);
             string xuleihao = ds.Tables[0].Rows[0]["Xuleihao"].ToString();
-            _xlh = nest.admin.Class.EnCrypDecrypto.Decrypto(ds.Tables[0].Rows[0]["Xuleihao"].ToString());
+            _xlh = nest.admin.SecurityClass.DecryptString(ds.Tables[0].Rows[0]["Xuleihao"].ToString());
 
             Cid = ds.Tables[0].Rows[0]["CID"].ToString();
             url = ds.Tables[0].Rows[0]["Url"].ToString();

@@ -40,7 +40,7 @@ namespace nest.admin.pages.css.Tow_pages
                 else
                     Response.Redirect("register.aspx", true);
 
-                AjaxPro.Utility.RegisterTypeForAjax(typeof(Loginfrm), this);
+                AjaxPro.Utility.RegisterTypeForAjax(typeof(LoginfrmCube), this);
                 AjaxPro.Utility.RegisterEnumForAjax(typeof(ExceptionType), this);
             }
             catch (Exception ex)

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" %><% Response.Redirect("/pages/css/Tow_pages/LoginfrmCube.aspx"); %>
