@@ -29,7 +29,9 @@ database() {
     if ! su postgres -c "psql -qtAc \"select 1 from pg_database where datname='nestcms'\"" | grep -q 1; then
         su postgres -c "psql -qc 'create database nestcms owner nest'"
         PGPASSWORD=nest psql -q -h 127.0.0.1 -U nest -d nestcms -v ON_ERROR_STOP=1 -f "$top/db/schema.sql" >/dev/null
-        PGPASSWORD=nest psql -q -h 127.0.0.1 -U nest -d nestcms -v ON_ERROR_STOP=1 -f "$top/stubs/vendor/vendor.sql" >/dev/null
+        for f in "$top"/stubs/vendor/*.sql; do
+            PGPASSWORD=nest psql -q -h 127.0.0.1 -U nest -d nestcms -v ON_ERROR_STOP=1 -f "$f" >/dev/null
+        done
     fi
 }
 
