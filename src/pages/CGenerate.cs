@@ -13,6 +13,14 @@ namespace nest.admin.pages
             return File.ReadAllText(file, Encoding.UTF8);
         }
 
+        /// <summary>
+        /// 截取字符串的前 length 个字符
+        /// </summary>
+        public static string getStrLength(string str, int length)
+        {
+            return str.Length > length ? str.Substring(0, length) : str;
+        }
+
         public static void WriteToFile(string content, string file)
         {
             string dir = Path.GetDirectoryName(file);
