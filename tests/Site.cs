@@ -82,6 +82,23 @@ namespace nest.admin.Tests
             return client;
         }
 
+        /// <summary>Posts a WebForms page back: GET it, then POST its hidden state fields with the given fields.</summary>
+        public static string Postback(HttpClient client, string path, System.Collections.Generic.IDictionary<string, string> fields)
+        {
+            string page = client.GetStringAsync(path).Result;
+            System.Collections.Generic.Dictionary<string, string> form = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "<input type=\"hidden\" name=\"(__[A-Z]+)\" id=\"\\1\" value=\"([^\"]*)\""))
+            {
+                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+            }
+            foreach (var f in fields)
+            {
+                form[f.Key] = f.Value;
+            }
+            HttpResponseMessage resp = client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            return resp.StatusCode == HttpStatusCode.Found ? "Location: " + resp.Headers.Location : resp.Content.ReadAsStringAsync().Result;
+        }
+
         public static object Scalar(string sql, params object[] values)
         {
             using (NpgsqlConnection conn = new NpgsqlConnection(Conn))

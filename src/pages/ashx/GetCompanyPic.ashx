@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetCompanyPic.ashx.cs" Class="nest.admin.pages.ashx.GetCompanyPic" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetPicType.ashx.cs" Class="nest.admin.pages.ashx.GetPicType" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SaveAddress.ashx.cs" Class="nest.admin.pages.ashx.SaveAddress" %>

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace nest.admin.Tests
+{
+    /// <summary>The company pages under /pages/company and their handlers.</summary>
+    [Collection("site files")]
+    public class CompanyTests
+    {
+        private static string Cid()
+        {
+            return Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
+        }
+
+        [Fact]
+        public void KeyExtendCombinesPrefixesAndSuffixesAndSavesThem()
+        {
+            Site.Scalar("update company set keyname1 = '钢管', keyname2 = '阀门', keyname3 = ''");
+            var fields = new Dictionary<string, string> { { "btnGenerate", "生成" }, { "extrakey", "" } };
+            for (int i = 1; i <= 5; i++)
+            {
+                fields["front" + i] = i == 1 ? "优质" : "";
+                fields["behind" + i] = i == 2 ? "厂家" : "";
+            }
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string page = Site.Postback(admin, "/pages/company/KeyExtend.aspx", fields);
+                Assert.Contains("优质钢管\r\n优质阀门\r\n优质\r\n钢管厂家\r\n阀门厂家\r\n厂家", WebUtility.HtmlDecode(page));
+
+                Site.Postback(admin, "/pages/company/KeyExtend.aspx", new Dictionary<string, string> { { "btnSave", "保存" }, { "extrakey", "优质钢管\r\n钢管厂家" } });
+                string file = Path.Combine(Site.Src, "extrakeywords.txt");
+                Assert.Equal("优质钢管\r\n钢管厂家", File.ReadAllText(file, Encoding.GetEncoding("GB2312")));
+            }
+            using (HttpClient anonymous = Site.Client())
+            {
+                Assert.Equal(HttpStatusCode.Found, anonymous.GetAsync("/pages/company/KeyExtend.aspx").Result.StatusCode);
+            }
+        }
+
+        [Fact]
+        public void MapPointIsSavedAndShownWithDefaultWhenMissing()
+        {
+            string file = Path.Combine(Site.Src, "pages", "company", "CompanyMap.txt");
+            File.Delete(file);
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                Assert.Contains("addAddress(116.395645,39.929986);", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                Assert.Equal("数据保存成功！", admin.GetStringAsync("/pages/ashx/SaveAddress.ashx?lng=120.15&lat=30.28").Result);
+                Assert.Equal("120.15,30.28", File.ReadAllText(file).Trim());
+                Assert.Matches(@"addAddress\(120\.15,30\.28\s*\);", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+            }
+        }
+
+        [Fact]
+        public void ContactRegionIsSavedOnTheVendorAndReadBack()
+        {
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                HttpResponseMessage resp = admin.GetAsync("/pages/company/Link_We.aspx").Result;
+                Assert.EndsWith("Link_We.aspx?id=" + Site.Scalar("select id from company order by id desc limit 1"), resp.Headers.Location.ToString());
+                const string page = "nest.admin.pages.company.Link_We";
+                Assert.Null(Site.Ajax(page, "SaveAddress", new { province = "浙江", city = "杭州" }, admin)["error"]);
+                Assert.Null(Site.Ajax(page, "SaveAddress", new { province = "江苏", city = "苏州" }, admin)["error"]);
+                Assert.Equal(1L, (long)Site.Scalar("select count(*) from company_other where cid = @p0", Convert.ToInt32(Cid())));
+                JObject address = JObject.Parse((string)Site.Ajax(page, "GetAddress", new { }, admin)["value"]);
+                Assert.Equal("苏州", (string)address["Company_other"][0]["city"]);
+            }
+        }
+
+        [Fact]
+        public void CertificatePicturesAndTypesComeFromThePictureService()
+        {
+            Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck, checker, checkdate) values (@p0, 2, '证书甲', 'c/1.jpg', 1, '李四', '2026-03-04 05:06:07')", Cid());
+            Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck) values (@p0, 1, '执照乙', 'c/2.jpg', 0)", Cid());
+            Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck) values ('99999', 1, '别家的', 'c/3.jpg', 0)");
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                Assert.Contains("<option value=\"2\">资质证书</option>", admin.PostAsync("/pages/ashx/GetPicType.ashx", null).Result.Content.ReadAsStringAsync().Result);
+
+                string table = admin.PostAsync("/pages/ashx/GetCompanyPic.ashx", new FormUrlEncodedContent(new Dictionary<string, string> { { "type", "2" }, { "ischeck", "" } })).Result.Content.ReadAsStringAsync().Result;
+                Assert.Contains(">证书甲<", table);
+                Assert.Contains(">已审核<", table);
+                Assert.Contains(">2026-03-04 05:06:07<", table);
+                Assert.DoesNotContain("执照乙", table);
+
+                string page = Site.Postback(admin, "/pages/company/Company_Pic.aspx", new Dictionary<string, string> { { "ptype", "-1" }, { "pstate", "0" }, { "ButtonDataBind", "查询" } });
+                Assert.Contains("/c/2.jpg", page);
+                Assert.Contains("执照乙 营业执照 未审核", page);
+                Assert.DoesNotContain("证书甲", page);
+                Assert.DoesNotContain("别家的", page);
+            }
+        }
+
+        [Fact]
+        public void PictureListSeedsTypeThreeAndDeletesByType()
+        {
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                admin.GetStringAsync("/pages/company/pic_upload_list.aspx?typeid=3").Wait();
+                Assert.Equal(3L, (long)Site.Scalar("select count(*) from gg_list where typeid = 3"));
+                Site.Scalar("update gg_list set logopath = 'logo.png', sm = '标志' where typeid = 3");
+                Site.Scalar("insert into gg_list (typeid, logopath, sm) values (1, 'ad.png', '广告')");
+                int adId = Convert.ToInt32(Site.Scalar("select max(id) from gg_list where typeid = 1"));
+
+                string logos = admin.GetStringAsync("/pages/company/pic_upload_list.aspx?typeid=3").Result;
+                Assert.Contains("标志", logos);
+                Assert.DoesNotContain("广告", logos);
+                Assert.Equal(3L, (long)Site.Scalar("select count(*) from gg_list where typeid = 3"));
+
+                Delete(admin, "/pages/company/pic_upload_list.aspx?typeid=3", logos);
+                Assert.Equal(1L, (long)Site.Scalar("select count(*) from gg_list where typeid = 3 and logopath = ''"));
+                Assert.Equal(3L, (long)Site.Scalar("select count(*) from gg_list where typeid = 3"));
+
+                Delete(admin, "/pages/company/pic_upload_list.aspx?typeid=1", admin.GetStringAsync("/pages/company/pic_upload_list.aspx?typeid=1").Result);
+                Assert.Equal(0L, (long)Site.Scalar("select count(*) from gg_list where id = @p0", adId));
+            }
+        }
+
+        /// <summary>Presses the first row's delete link (a postback of the grid's LinkButton).</summary>
+        private static void Delete(HttpClient client, string path, string page)
+        {
+            Match m = Regex.Match(page, "__doPostBack\\((?:&#39;|')([^&']+)(?:&#39;|')");
+            Assert.True(m.Success);
+            string result = Site.Postback(client, path, new Dictionary<string, string> { { "__EVENTTARGET", m.Groups[1].Value }, { "__EVENTARGUMENT", "" } });
+            Assert.StartsWith("Location: ", result);
+        }
+
+        [Fact]
+        public void EditorPagesWithEmptyCodeOpen()
+        {
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                foreach (string p in new[] { "Company_gkedit", "Company_ggedit", "Company_shangmEdit", "pic_upload", "ExpressInfo" })
+                {
+                    Assert.Contains("<form", admin.GetStringAsync("/pages/company/" + p + ".aspx").Result);
+                }
+                Assert.Contains("id=\"txtkuaidi\"", admin.GetStringAsync("/pages/company/ExpressInfo.aspx").Result);
+            }
+        }
+    }
+}
