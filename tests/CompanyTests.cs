@@ -19,6 +19,102 @@ namespace nest.admin.Tests
             return Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
         }
 
+        private static Dictionary<string, string> SiteForm(string name)
+        {
+            return new Dictionary<string, string>
+            {
+                { "txtCompanyName", name }, { "txtUrl", "www.gangguan.example" }, { "txtTitle", "钢管网" }, { "txtInfo", "专业生产" },
+                { "txtKeyName1", "钢管" }, { "txtKeyName2", "阀门" }, { "txtKeyName3", "法兰" }, { "txthangye", "0" }
+            };
+        }
+
+        [Fact]
+        public void SiteInfoRegistersTheSiteAndKeywordsWithTheVendor()
+        {
+            Site.Scalar("update company set cid = 0");
+            Site.Scalar("update keyinfo set f = '', keyname = ''");
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string id = Convert.ToString(Site.Scalar("select id from company order by id desc limit 1"));
+                Assert.EndsWith("Company_Info.aspx?id=" + id, admin.GetAsync("/pages/company/Company_Info.aspx").Result.Headers.Location.ToString());
+                string page = Site.Postback(admin, "/pages/company/Company_Info.aspx?id=" + id, SiteForm("钢管公司"));
+                Assert.Contains("showdiv('审核中，请十分钟后重新登陆！',0)", page);
+
+                int cid = Convert.ToInt32(Cid());
+                Assert.NotEqual(0, cid);
+                Assert.Equal("钢管公司", (string)Site.Scalar("select companyname from companyitem where id = @p0", cid));
+                Assert.Equal(0, Convert.ToInt32(Site.Scalar("select state from companyitem where id = @p0", cid)));
+                Assert.Equal(3L, (long)Site.Scalar("select count(*) from guest where cid = @p0", cid));
+                Assert.Equal("阀门", (string)Site.Scalar("select lxr from guest where cid = @p0 and pm = 2", cid));
+                Assert.Equal("2,2,2", (string)Site.Scalar("select string_agg(f, ',' order by id) from keyinfo"));
+                Assert.Equal("钢管", (string)Site.Scalar("select keyname from keyinfo where id = 1"));
+
+                // f = "2": the keyword is updated again on the vendor; the site stays registered
+                Dictionary<string, string> again = SiteForm("钢管公司");
+                again["txtKeyName2"] = "闸阀";
+                Assert.Contains("showdiv('审核中，请十分钟后重新登陆！',0)", Site.Postback(admin, "/pages/company/Company_Info.aspx?id=" + id, again));
+                Assert.Equal("闸阀", (string)Site.Scalar("select lxr from guest where cid = @p0 and pm = 2", cid));
+                Assert.Equal("闸阀", (string)Site.Scalar("select keyname2 from companyitem where id = @p0", cid));
+                Assert.Equal(3L, (long)Site.Scalar("select count(*) from guest where cid = @p0", cid));
+            }
+        }
+
+        [Fact]
+        public void ApprovalLocksNameUrlAndApprovedKeywords()
+        {
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string id = Convert.ToString(Site.Scalar("select id from company order by id desc limit 1"));
+                Site.Scalar("update company set cid = 0");
+                Site.Postback(admin, "/pages/company/Company_Info.aspx?id=" + id, SiteForm("阀门公司"));
+                int cid = Convert.ToInt32(Cid());
+                Site.Scalar("update companyitem set state = 1 where id = @p0", cid);
+                Site.Scalar("update keyinfo set f = case id when 1 then '1' when 2 then '0' else '2' end");
+
+                string page = admin.GetStringAsync("/pages/company/Company_Info.aspx?id=" + id).Result;
+                Assert.Matches("id=\"txtCompanyName\"[^>]*readonly", page);
+                Assert.Matches("id=\"txtUrl\"[^>]*readonly", page);
+                Assert.Matches("id=\"txtKeyName1\"[^>]*readonly", page);
+                Assert.Matches("id=\"txtKeyName2\"[^>]*readonly", page);
+                Assert.DoesNotMatch("id=\"txtKeyName3\"[^>]*readonly", page);
+
+                Dictionary<string, string> form = SiteForm("改名公司");
+                form["txtKeyName1"] = "改词";
+                form["txtKeyName3"] = "新词";
+                Assert.Contains("showdiv('保存成功！',1)", Site.Postback(admin, "/pages/company/Company_Info.aspx?id=" + id, form));
+                Assert.Equal("阀门公司", (string)Site.Scalar("select companyname from companyitem where id = @p0", cid));
+                Assert.Equal("钢管", (string)Site.Scalar("select keyname1 from companyitem where id = @p0", cid));
+                Assert.Equal("新词", (string)Site.Scalar("select keyname3 from companyitem where id = @p0", cid));
+            }
+        }
+
+        [Fact]
+        public void SeoTitleAndMapCardComeFromTheSiteData()
+        {
+            string seo = Path.Combine(Site.Src, "pages", "seo", "SeoInfo.xml");
+            string map = Path.Combine(Site.Src, "pages", "company", "CompanyMap.txt");
+            File.Delete(seo);
+            File.Delete(map);
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                Assert.Contains("企业地理位置未设置！", admin.GetStringAsync("/pages/company/CompanyMapInfo.aspx").Result);
+                File.WriteAllText(map, "120.15,30.28");
+                Assert.Contains("addAddress('120.15','30.28',", admin.GetStringAsync("/pages/company/CompanyMapInfo.aspx").Result);
+
+                const string page = "nest.admin.pages.company.Company_Info";
+                Assert.Equal("", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
+                File.WriteAllText(seo, "<SeoInfo><TitleRules><IndexRule>首页标题规则</IndexRule></TitleRules></SeoInfo>");
+                try
+                {
+                    Assert.Equal("首页标题规则", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
+                }
+                finally
+                {
+                    File.Delete(seo);
+                }
+            }
+        }
+
         [Fact]
         public void KeyExtendCombinesPrefixesAndSuffixesAndSavesThem()
         {
