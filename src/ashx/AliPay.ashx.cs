@@ -22,7 +22,6 @@ namespace nest.admin.ashx
             string subject = "在线支付";                                    //订单名称，显示在支付宝收银台里的“商品名称”里，显示在交易详情里的“商品名称”
             string body = "在线支付商品";                                    //订单描述、订单详细、订单备注，显示在支付宝收银台里的“商品描述”里
             string total_fee = context.Request["totalje"];                             //订单总金额，显示在支付宝收银台里的“应付总额”里
-            total_fee = "0.01";
 
             string paymethod = "";                                          //默认支付方式，四个值可选：bankPay(网银); cartoon(卡通); directPay(余额); CASH(网点支付)
             string defaultbank = "";                                        //默认网银代号，代号列表见http://club.alipay.com/read.php?tid=8681379

@@ -3,11 +3,6 @@ using System.Web;
 using System.Data;
 
 using BusinessRules;
-using Nest.Archives.Entity;
-using Netsharp.Core;
-using Netsharp.Core.Meta;
-using Netsharp.Core.Query;
-using Netsharp.Core.Utility;
 
 namespace nest.admin.ashx
 {

@@ -147,7 +147,7 @@ namespace nest.admin.ashx
                 foreach (string vals in CookiesVals.Split(','))
                 {
                     string[] val = vals.Split('|');
-                    if (val.Length > 2)
+                    if (val.Length > 6)
                     {
                         AddDatatable(Convert.ToInt32(val[0]), Convert.ToInt32(val[1]), HttpUtility.UrlDecode(val[2]), HttpUtility.UrlDecode(val[3]), HttpUtility.UrlDecode(val[4]), HttpUtility.UrlDecode(val[5]), HttpUtility.UrlDecode(val[6]));
                     }

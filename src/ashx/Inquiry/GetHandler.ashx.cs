@@ -90,7 +90,7 @@ namespace nest.admin.ashx.Inquiry
                     string[] str1 = str.Split(',');
                     string xxName = str1[6];
                     string[] str10 = xxName.Split('|');
-                    string sxName = str1[7];
+                    string sxName = str1[7].Replace("}", "");
                     string[] str20 = sxName.Split('|');
                     str1[0] = str1[0].Replace("{", "");
                     str1[7] = str1[7].Replace("}", "");

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Web;
-using Nest.Archives.CommonControllers;
 
 namespace nest.admin.pages.ashx
 {

@@ -3,9 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
-using Netsharp.Persistence;
 using nest.admin.pages.wap4g.Class;
-using Nest.Archives.Entity;
 
 
 namespace nest.admin.pages.wap4g

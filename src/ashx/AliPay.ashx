@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="AliPay.ashx.cs" Class="nest.admin.ashx.AliPay" %>

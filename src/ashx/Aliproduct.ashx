@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="Aliproduct.ashx.cs" Class="nest.admin.ashx.Aliproduct" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="ChinaPay.ashx.cs" Class="nest.admin.ashx.ChinaPay" %>

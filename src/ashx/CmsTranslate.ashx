@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="CmsTranslate.ashx.cs" Class="nest.admin.ashx.CmsTranslate" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="PurchaseOrder.ashx.cs" Class="nest.admin.ashx.PurchaseOrder" %>

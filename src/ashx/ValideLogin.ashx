@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="ValideLogin.ashx.cs" Class="nest.admin.ashx.ValideLogin" %>

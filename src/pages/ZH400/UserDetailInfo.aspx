@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="UserDetailInfo.aspx.cs" Inherits="nest.admin.pages.ZH400.UserDetailInfo" %>
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8" /><title>400 用户详情</title></head>
+<body>
+    <form id="form1" runat="server">
+        <p>企业编号: <span id="cid"><%= cid %></span></p>
+    </form>
+</body>
+</html>

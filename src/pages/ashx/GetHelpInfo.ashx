@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetHelpInfo.ashx.cs" Class="nest.admin.pages.ashx.HelpHandler" %>

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace nest.admin.Tests
+{
+    /// <summary>App messages, help texts, the desktop tip, the call-centre and 4G pages, and the tool page WebForm1.</summary>
+    [Collection("site files")]
+    public class MessagesHelpAndToolPagesTests
+    {
+        private static string Post(HttpClient client, string path, Dictionary<string, string> form)
+        {
+            return client.PostAsync(path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        private static string Location(HttpClient client, string path)
+        {
+            HttpResponseMessage resp = client.GetAsync(path).Result;
+            Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
+            return resp.Headers.Location.OriginalString;
+        }
+
+        [Fact]
+        public void MessageIsPushedToTheAppRecordedAndDeleted()
+        {
+            string text = "新品上市" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (HttpClient client = Site.Client())
+            {
+                Assert.Equal("True", Post(client, "/pages/ashx/MsgSend.ashx", new Dictionary<string, string> { { "sendInfo", text } }));
+                Assert.Equal("MobileRubik", Site.Scalar("select appname from pushlog where message = @p0", text));
+                int id = Convert.ToInt32(Site.Scalar("select id from message where content = @p0 and sendtype = 1", text));
+                Assert.Equal(Site.Scalar("select companyname from company order by id desc limit 1"), Site.Scalar("select companyname from message where id = @p0", id));
+                Assert.Equal("true", Post(client, "/pages/ashx/MsgDel.ashx", new Dictionary<string, string> { { "id", id.ToString() } }));
+                Assert.Null(Site.Scalar("select id from message where id = @p0", id));
+
+                string a = Convert.ToString(Site.Scalar("insert into message (companyid, content, sendtype) values (-1, 'a', 1) returning id"));
+                string b = Convert.ToString(Site.Scalar("insert into message (companyid, content, sendtype) values (-1, 'b', 1) returning id"));
+                Assert.Equal("true", Post(client, "/pages/ashx/MsgDel.ashx", new Dictionary<string, string> { { "idlist", a + "," + b } }));
+                Assert.Equal(0L, Site.Scalar("select count(*) from message where companyid = -1"));
+
+                Assert.Equal("False", Post(client, "/pages/ashx/MsgSend.ashx", new Dictionary<string, string>()));
+                Assert.Equal("false", Post(client, "/pages/ashx/MsgDel.ashx", new Dictionary<string, string>()));
+            }
+        }
+
+        [Fact]
+        public void HelpTextComesFromTheVendorAndIsKeptInHelpXml()
+        {
+            Assert.Equal("先建产品分类, 再在分类下添加产品; 推荐的产品显示在首页。", Site.Get("/pages/ashx/GetHelpInfo.ashx?keycode=products"));
+            Assert.Equal("", Site.Get("/pages/ashx/GetHelpInfo.ashx?keycode=nokey"));
+            Assert.Contains("<keycode>companyinfo</keycode>", File.ReadAllText(Path.Combine(Site.Src, "help.xml")));
+        }
+
+        [Fact]
+        public void TipCookieHidesTheDesktopPrompt()
+        {
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                Assert.Contains("\ncalshow()", admin.GetStringAsync("/pages/User/desktop.aspx").Result);
+                HttpResponseMessage resp = admin.GetAsync("/pages/ashx/TipHandler.ashx").Result;
+                Assert.Equal("true", resp.Content.ReadAsStringAsync().Result);
+                Assert.StartsWith("nest=nest;", string.Join(",", resp.Headers.GetValues("Set-Cookie")));
+                Assert.DoesNotContain("\ncalshow()", admin.GetStringAsync("/pages/User/desktop.aspx").Result);
+            }
+        }
+
+        [Fact]
+        public void CallCentrePagesShowTheCompanyToALoggedInUser()
+        {
+            string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
+            Assert.Contains("<span id=\"cid\"></span>", Site.Get("/pages/ZH400/UserDetailInfo.aspx?id=3"));
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                foreach (string page in new[] { "ChargeInfo", "ChargeInfoList", "UserDetailInfo" })
+                {
+                    Assert.Contains("<span id=\"cid\">" + cid + "</span>", admin.GetStringAsync("/pages/ZH400/" + page + ".aspx").Result);
+                }
+                Assert.Contains("<title>400 开通指南</title>", admin.GetStringAsync("/pages/ZH400/Guide.aspx").Result);
+                Assert.Contains("<title>400 选号</title>", admin.GetStringAsync("/pages/ZH400/SelectNum.aspx").Result);
+            }
+        }
+
+        [Fact]
+        public void FourGAndInfoPagesRedirectAndTheErrorPageShows()
+        {
+            using (HttpClient client = Site.Client())
+            {
+                Assert.Equal("http://demo.cms.example/4g/admin/index.aspx", Location(client, "/pages/wap4g/index.aspx"));
+                Assert.Equal("http://demo.cms.example/4g/admin/uploadfile.aspx", Location(client, "/pages/wap4g/uploadfile.aspx"));
+                string info = Convert.ToString(Site.Scalar("select max(id) from info"));
+                Assert.EndsWith("/pages/Info.aspx?id=" + info, Location(client, "/pages/Info.aspx"));
+                Assert.Equal(HttpStatusCode.OK, client.GetAsync("/pages/Info.aspx?id=" + info).Result.StatusCode);
+                Assert.Contains("操作没有完成", client.GetStringAsync("/pages/AliData/ErrorPage.aspx").Result);
+            }
+        }
+
+        [Fact]
+        public void ToolPageEncryptsDecryptsAndWritesTestTxt()
+        {
+            string plain = "序列号 nest-2027";
+            string cipher;
+            using (DES des = DES.Create())
+            using (ICryptoTransform t = des.CreateEncryptor(Encoding.ASCII.GetBytes("PLACEHOL"), Convert.FromBase64String("Pl7Zftn1dvQ=")))
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(plain);
+                cipher = Convert.ToBase64String(t.TransformFinalBlock(bytes, 0, bytes.Length));
+            }
+            string file = Path.Combine(Site.Src, "test.txt");
+            File.Delete(file);
+            using (HttpClient client = Site.Client())
+            {
+                Assert.Contains("value=\"" + cipher + "\"", PostBack(client, "btn2", "加密", plain, ""));
+                Assert.Contains("name=\"txt1\" id=\"txt1\" type=\"text\" value=\"" + plain + "\"", PostBack(client, "btn1", "解密", "", cipher.Replace("+", " ")));
+                PostBack(client, "btnTest", "写 test.txt", "", "");
+                Assert.Equal("test", File.ReadAllText(file));
+                File.Delete(file);
+            }
+        }
+
+        private static string PostBack(HttpClient client, string button, string text, string txt1, string txt2)
+        {
+            string page = client.GetStringAsync("/WebForm1.aspx").Result;
+            Func<string, string> hidden = name => WebUtility.HtmlDecode(Regex.Match(page, "id=\"" + name + "\" value=\"([^\"]*)\"").Groups[1].Value);
+            return Post(client, "/WebForm1.aspx", new Dictionary<string, string>
+            {
+                { "__VIEWSTATE", hidden("__VIEWSTATE") },
+                { "__EVENTVALIDATION", hidden("__EVENTVALIDATION") },
+                { "txt1", txt1 },
+                { "txt2", txt2 },
+                { button, text }
+            });
+        }
+    }
+}
