@@ -2,7 +2,9 @@
  * Handles application-level events: at startup, change monitoring of subdirectories is switched
  * off through reflection. Every unhandled error is written to the Windows Application event log,
  * and a 404 then serves the site's index page. checkTimer_Elapsed has the inventory service
- * refresh the access tokens of all sales channels, and the other lifecycle handlers are empty.
+ * refresh the access tokens of all sales channels. Once the session is there, Session["userName"] is
+ * given the user name of the logged-in Session["UserData"] (the logins write only UserData), and the
+ * other lifecycle handlers are empty.
  */
 using System;
 using System.Data;
@@ -47,6 +49,13 @@ namespace nest.admin
         protected void Application_AuthenticateRequest(object sender, EventArgs e)
         {
 
+        }
+
+        protected void Application_PostAcquireRequestState(object sender, EventArgs e)
+        {
+            // 登录只写 Session["UserData"]; NestUp、ValideLogin、PurchaseOrder 读 Session["userName"]
+            if (Context.Session != null && Session["UserData"] != null)
+                Session["userName"] = ((DataRow)Session["UserData"])["UserName"].ToString();
         }
 
         protected void Application_Error(object sender, EventArgs e)

@@ -47,7 +47,7 @@ namespace nest.admin.pages.ashx
             string content = context.Request["content"];
             content = HttpUtility.UrlDecode(content);
             string outWorld = "";
-            bool blerror = t_helper.ExistMGKeyWord(content, out outWorld);
+            bool blerror = t_helper.ExistMGKeyWord(content, ref outWorld);
             if (blerror)
             {
                 return string.Format(format, new string[] { "error", outWorld });
