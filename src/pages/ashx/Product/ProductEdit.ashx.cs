@@ -41,7 +41,7 @@ namespace nest.admin.pages.ashx.Product
                     context.Response.Write(this.UpdateProLtWords(context));//更新产品的长尾词
                     break;
                 case "GetNInventory": //获取是否填充自建阿里信息
-                    context.Response.Write(GetNInventory(context));
+                    context.Response.Write(Newtonsoft.Json.JsonConvert.SerializeObject(GetNInventory(context)));
                     break;
                 case "GetContents":
                     context.Response.Write(this.GetContents(context)); //获取相关别名
@@ -82,7 +82,7 @@ namespace nest.admin.pages.ashx.Product
                         string str = ds.Tables[0].Rows[0]["productname"].ToString() + ":" + CGenerate.getStrLength(ds.Tables[0].Rows[0]["remark"].ToString(), 80) + "...";
 
                         //产品链接
-                        if (BusinessEntitys.CEntityBase.DbClientType == CommonLibrary.DbClientType.SqlServer)
+                        if (BusinessEntitys.CEntityBase.DbClientType == CommonLibrary.DbClientType.Access)
                         {
                             str += "(" + compurl + "/supply/" + ds.Tables[0].Rows[0]["id"].ToString() + ".html)";
                         }
