@@ -63,7 +63,7 @@ namespace nest.admin.Comm
               
                 //处理流量，将文件转换成字节流数组
                 string imgURL = string.Empty;
-                 string UploadMethod = "http://pic.example/WebService1.asmx";//图片存储WebService地址      
+                 string UploadMethod = System.Configuration.ConfigurationManager.AppSettings["NestUpService"] ?? "http://pic.example/WebService1.asmx";//图片存储WebService地址      
                 string Name_class = "WebService1";//webservice名称
                 imgURL =(string) WebServiceHelper.InvokeWebService(UploadMethod, Name_class, "UploadFiles",new object[]{Buffer,  name,"CmsAttch", Session["userName"].ToString()});
                 imgURL = imgURL.Replace("\\","/");

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Net;
+using Xunit;
+
+namespace nest.admin.Tests
+{
+    /// <summary>The upload pages under /Comm, the keyword tags under /pages/TKey and the sensitive-word handlers.</summary>
+    [Collection("site files")]
+    public class UploadsAndTagsTests
+    {
+        /// <summary>Posts a WebForms page back: its hidden fields, the given fields and an optional file (an empty file part when none).</summary>
+        private static string PostBack(HttpClient client, string url, string page, IDictionary<string, string> fields, string fileField, string fileName = "", byte[] data = null)
+        {
+            MultipartFormDataContent form = new MultipartFormDataContent();
+            foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
+            {
+                string name = Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value;
+                if (name != "" && !fields.ContainsKey(name))
+                {
+                    form.Add(new StringContent(WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value)), name);
+                }
+            }
+            foreach (KeyValuePair<string, string> f in fields)
+            {
+                form.Add(new StringContent(f.Value), f.Key);
+            }
+            if (fileField != null)
+            {
+                ByteArrayContent file = new ByteArrayContent(data ?? new byte[0]);
+                file.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + fileField + "\"", FileName = "\"" + fileName + "\"" };
+                form.Add(file);
+            }
+            return client.PostAsync(url, form).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        [Fact]
+        public void PictureSlotIsRecordedAndDeleted()
+        {
+            int pid = Convert.ToInt32(Site.Scalar("insert into products (productname) values ('图片产品') returning id"));
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string url = "/Comm/UploadPic.aspx?proID=" + pid + "&picNum=2&picName=img2";
+                string page = admin.GetStringAsync(url).Result;
+                Assert.Contains("id=\"hdProID\" type=\"hidden\" value=\"" + pid + "\"", page);
+                Assert.Contains("id=\"hdPicName\" type=\"hidden\" value=\"img2\"", page);
+
+                Assert.Equal("1", (string)Site.Ajax("nest.admin.Comm.UploadPic", "UploadImage", new { filename = "a.jpg", proID = pid.ToString(), picNum = "2", picName = "img2" }, admin)["value"]);
+                Assert.Equal("1", (string)Site.Ajax("nest.admin.Comm.UploadPic", "UploadImage", new { filename = "b.png", proID = pid.ToString(), picNum = "2", picName = "img2" }, admin)["value"]);
+                Assert.Equal("b.png png 2", Site.Scalar("select attachname || ' ' || attachext || ' ' || remark from attachment where reftableid = @p0 and isdel = 0", pid));
+                Assert.Equal(1L, Site.Scalar("select count(*) from attachment where reftableid = @p0", pid));
+
+                string deleted = PostBack(admin, url, page, new Dictionary<string, string> { { "btnDel", "x" } }, null);
+                Assert.Contains("alert('图片删除成功!');parent.document.form1.img2.src='../images/show1.gif'", deleted);
+                Assert.Equal(1, Site.Scalar("select isdel from attachment where reftableid = @p0", pid));
+                Assert.Contains("alert('没有图片可以删除!')", PostBack(admin, url, page, new Dictionary<string, string> { { "btnDel", "x" } }, null));
+            }
+        }
+
+        [Fact]
+        public void UploadRulesCheckTypeAndSizeByKind()
+        {
+            using (HttpClient client = Site.Client())
+            {
+                string url = "/Comm/UploadFiles.aspx?type=productpic&path=/uploads/cp/";
+                string page = client.GetStringAsync(url).Result;
+                Dictionary<string, string> submit = new Dictionary<string, string> { { "inputSubmit", "x" } };
+                Assert.Contains("对不起,文件必须为.jpg、.png或.gif类型!", PostBack(client, url, page, submit, "File1", "a.txt", new byte[10]));
+                Assert.Contains("大小不超过300KB!", PostBack(client, url, page, submit, "File1", "a.jpg", new byte[307201]));
+                string ok = PostBack(client, url, page, submit, "File1", "a.jpg", new byte[307200]);
+                string saved = Regex.Match(ok, "txtPath.value='([0-9]+\\.jpg)'").Groups[1].Value;
+                Assert.True(File.Exists(Path.Combine(Site.Src, "uploads", "cp", saved)));
+                File.Delete(Path.Combine(Site.Src, "uploads", "cp", saved));
+
+                url = "/Comm/UploadFiles.aspx?type=companylogo&path=/uploads/cp/";
+                Assert.Contains("大小不超过100KB!", PostBack(client, url, page, submit, "File1", "a.png", new byte[102401]));
+                url = "/Comm/UploadFiles.aspx?type=dfiletype&path=/uploads/download/";
+                Assert.Contains("对不起,文件必须为.txt,.pdf,.jpg等文件类型!", PostBack(client, url, page, submit, "File1", "a.gif", new byte[10]));
+                url = "/Comm/UploadFiles.aspx?type=banner&path=/uploads/cp/";
+                Assert.Contains("大小不能超过3M!", PostBack(client, url, page, submit, "File1", "a.swf", new byte[3145729]));
+                Assert.Contains("对不起,请选择正确的文件格式!", PostBack(client, url, page, submit, "File1", "a.exe", new byte[10]));
+            }
+        }
+
+        [Fact]
+        public void DownloadFileIsUploadedAndDeleted()
+        {
+            string folder = Path.Combine(Site.Src, "uploads", "download");
+            using (HttpClient client = Site.Client())
+            {
+                string url = "/Comm/UploadFiles.aspx?type=dfiletype&path=/uploads/download/";
+                string page = client.GetStringAsync(url).Result;
+                string answer = PostBack(client, url, page, new Dictionary<string, string> { { "inputSubmit", "x" } }, "File1", "readme.pdf", Encoding.ASCII.GetBytes("%PDF"));
+                string name = Regex.Match(answer, "href=\"/uploads/download/([0-9]+\\.pdf)\"").Groups[1].Value;
+                Assert.Contains("alert('上传成功！')", answer);
+                Assert.Equal("%PDF", File.ReadAllText(Path.Combine(folder, name)));
+
+                // 文件记录 (FileInfo) 的下载文件: 删除时清空它的 Path
+                int id = Convert.ToInt32(Site.Scalar("insert into fileinfo (path) values (@p0) returning id", name));
+                url = "/Comm/UploadFiles.aspx?type=dfiletype&path=/uploads/download/&ID=" + id + "&fileName=" + name;
+                page = client.GetStringAsync(url).Result;
+                Assert.Contains("href=\"/uploads/download/" + name + "\"", page);
+                string deleted = PostBack(client, url, page, new Dictionary<string, string> { { "btnFileDelete", "x" } }, "File1");
+                Assert.Contains("alert('删除成功！')", deleted);
+                Assert.DoesNotContain("id=\"hladdr\"", deleted);
+                Assert.False(File.Exists(Path.Combine(folder, name)));
+                Assert.Equal("", Site.Scalar("select path from fileinfo where id = @p0", id));
+            }
+        }
+
+        [Fact]
+        public void AttachmentGoesToThePictureServiceUnderTheLoggedInUser()
+        {
+            string store = Path.Combine(Path.GetDirectoryName(Site.Src), "stubs", "vendor", "UploadFiles", "CmsAttch", "admin");
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string page = admin.GetStringAsync("/Comm/NestUp.aspx").Result;
+                Dictionary<string, string> upload = new Dictionary<string, string> { { "btnUpload", "x" } };
+                Assert.Contains("alert('文件格式不正确！')", PostBack(admin, "/Comm/NestUp.aspx", page, upload, "FileUpload1", "a.exe", new byte[10]));
+                Assert.Contains("alert('文件大小必须在0-2M！')", PostBack(admin, "/Comm/NestUp.aspx", page, upload, "FileUpload1", "a.pdf", new byte[2048001]));
+
+                string answer = PostBack(admin, "/Comm/NestUp.aspx", page, upload, "FileUpload1", "price.xls", Encoding.ASCII.GetBytes("xls"));
+                Match m = Regex.Match(answer, "window.opener.addattch\\('price.xls,http://127.0.0.1:8080/vendor/UploadFiles/CmsAttch/admin/([0-9]+\\.xls)'\\)");
+                Assert.True(m.Success, answer);
+                string file = Path.Combine(store, m.Groups[1].Value);
+                Assert.Equal("xls", File.ReadAllText(file));
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void KeywordTagsAreListedSearchedAndDeleted()
+        {
+            string file = Path.Combine(Site.Src, "pages", "TKey", "ttag.txt");
+            Encoding gb = Encoding.GetEncoding("GB2312");
+            try
+            {
+                File.WriteAllText(file, "铝材|钢材|铜材|不锈钢|", gb);
+                using (HttpClient client = Site.Client())
+                {
+                    const string url = "/pages/TKey/tTaglist.aspx";
+                    string page = client.GetStringAsync(url).Result;
+                    Assert.Contains(">不锈钢</span>", page);
+                    Assert.Contains("总共4条，共1页，当前第1页", page);
+
+                    string found = PostBack(client, url, page, new Dictionary<string, string> { { "txtkeyiden", "钢" }, { "btnsearch", "x" } }, null);
+                    Assert.Contains(">钢材</span>", found);
+                    Assert.Contains(">不锈钢</span>", found);
+                    Assert.DoesNotContain(">铝材</span>", found);
+                    Assert.Contains("总共2条", found);
+
+                    // 删除一条: 行的删除链接 (铝材是第一行)
+                    page = client.GetStringAsync(url).Result;
+                    string link = Regex.Match(page, "__doPostBack\\(&#39;([^&]+lkbtnDel)&#39;").Groups[1].Value;
+                    page = PostBack(client, url, page, new Dictionary<string, string> { { "__EVENTTARGET", link }, { "__EVENTARGUMENT", "" } }, null);
+                    Assert.Equal("钢材|铜材|不锈钢|", File.ReadAllText(file, gb));
+
+                    // 删除选中: 铜材、不锈钢
+                    Dictionary<string, string> check = new Dictionary<string, string> { { "btndel", "x" } };
+                    foreach (Match row in Regex.Matches(page, "name=\"([^\"]+CheckBoxDel)\" /></td><td><span[^>]*>(铜材|不锈钢)</span>"))
+                    {
+                        check[row.Groups[1].Value] = "on";
+                    }
+                    Assert.Equal(3, check.Count);
+                    string left = PostBack(client, url, page, check, null);
+                    Assert.Equal("钢材|", File.ReadAllText(file, gb));
+                    Assert.Contains("总共1条", left);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(file, "");
+            }
+        }
+
+        [Fact]
+        public void TagEditAnswersItsCodes()
+        {
+            string file = Path.Combine(Site.Src, "pages", "TKey", "ttag.txt");
+            Encoding gb = Encoding.GetEncoding("GB2312");
+            const string Tag = "nest.admin.pages.TKey.tTagedit";
+            try
+            {
+                File.WriteAllText(file, "", gb);
+                using (HttpClient client = Site.Client())
+                {
+                    client.GetStringAsync("/pages/TKey/tTagedit.aspx?id=").Wait();
+                    Assert.Equal("5", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "" }, client)["value"]);
+                    Assert.Equal("1", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = " 铝材 " }, client)["value"]);
+                    client.GetStringAsync("/pages/TKey/tTagedit.aspx?id=").Wait();
+                    Assert.Equal("1", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "钢材" }, client)["value"]);
+                    client.GetStringAsync("/pages/TKey/tTagedit.aspx?id=").Wait();
+                    Assert.Equal("3", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "铝材" }, client)["value"]);
+                    Assert.Equal("铝材|钢材|", File.ReadAllText(file, gb));
+
+                    // 修改第二个 (id=1): 新名写在最前
+                    Assert.Contains("value=\"钢材\"", client.GetStringAsync("/pages/TKey/tTagedit.aspx?id=1").Result);
+                    Assert.Equal("3", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "钢材" }, client)["value"]);
+                    Assert.Equal("2", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "铜材" }, client)["value"]);
+                    Assert.Equal("铜材|铝材|", File.ReadAllText(file, gb));
+                }
+            }
+            finally
+            {
+                File.WriteAllText(file, "");
+            }
+        }
+
+        [Fact]
+        public void SensitiveWordsAndAppPackagesAreChecked()
+        {
+            string apk = Path.Combine(Site.Src, "uploads", "android.apk");
+            using (HttpClient client = Site.Client())
+            {
+                // SetProContents 对内容解码, CheckApp 直接用
+                string text = Uri.EscapeDataString(Uri.EscapeDataString("本店代开发票"));
+                Assert.Equal("{\"status\":\"error\",\"info\":\"代开发票\"}", client.GetStringAsync("/pages/ashx/SetProContents.ashx?flag=CheckMGKeyWords&content=" + text).Result);
+                Assert.Equal("{\"status\":\"ok\",\"info\":\"\"}", client.GetStringAsync("/pages/ashx/SetProContents.ashx?flag=CheckMGKeyWords&content=" + Uri.EscapeDataString("不锈钢管")).Result);
+                Assert.Equal("{\"status\":\"error\",\"info\":\"赌博\"}", client.GetStringAsync("/pages/ashx/CheckApp.ashx?flag=CheckMGKeyWords&content=" + Uri.EscapeDataString("网上赌博")).Result);
+                Assert.Equal("{\"status\":\"ok\",\"info\":\"\"}", client.GetStringAsync("/pages/ashx/CheckApp.ashx?flag=CheckMGKeyWords&content=" + Uri.EscapeDataString("钢管")).Result);
+
+                File.Delete(apk);
+                Assert.Equal("false", client.GetStringAsync("/pages/ashx/CheckApp.ashx?flag=checkapp").Result);
+                try
+                {
+                    File.WriteAllText(apk, "apk");
+                    Assert.Equal("true", client.GetStringAsync("/pages/ashx/CheckApp.ashx?flag=checkapp").Result);
+                }
+                finally
+                {
+                    File.Delete(apk);
+                }
+            }
+        }
+    }
+}
