@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="CrossOriginUploadFile.ashx.cs" Class="nest.admin.ashx.CrossOriginUploadFile" %>
