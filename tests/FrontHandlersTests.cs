@@ -34,6 +34,26 @@ namespace nest.admin.Tests
         }
 
         [Fact]
+        public void LoggedInVisitorAddsToTheCartAndTheSameProductIsMerged()
+        {
+            Site.Scalar("insert into products (productname, price, isdel) values ('购物车产品', 3, 0)");
+            int id = Convert.ToInt32(Site.Scalar("select max(id) from products"));
+            CookieContainer cookies = new CookieContainer();
+            using (HttpClient admin = Site.Client(cookies: cookies))
+            {
+                Site.Ajax("nest.admin.pages.css.Tow_pages.LoginfrmCube", "CheckLoginData", new { UserID = "admin", Password = "nestcms" }, admin);
+                Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync("/ashx/ValideLogin.ashx?jsoncallback=cb").Result);
+
+                cookies.Add(new Uri(Site.Root), new Cookie("admin", "7|1|short"));
+                string add = "/ashx/PurchaseOrder.ashx?jsoncallback=cb&id=" + id + "&quantity=2&spec=" + Uri.EscapeDataString("红色");
+                Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync(add).Result);
+                Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync(add).Result);
+                string cart = Uri.UnescapeDataString(cookies.GetCookies(new Uri(Site.Root))["admin"].Value);
+                Assert.Equal(id + "|4|红色|||", cart.Substring(0, cart.LastIndexOf('|')));
+            }
+        }
+
+        [Fact]
         public void PriceBracketsGiveThePriceAndTheMinimumOrder()
         {
             int product = 900000 + new Random().Next(99999);

@@ -87,6 +87,43 @@ namespace nest.admin.Tests
         }
 
         [Fact]
+        public void CallCentreSignOnSendsTheUserAndSiteEncrypted()
+        {
+            using (HttpClient anonymous = Site.Client())
+            {
+                Assert.Equal("http://www.callcenter.example/ZH400/ashx/Mechanism.ashx?username=&cid=", anonymous.GetAsync("/pages/ZH400/Mechanism.aspx").Result.Headers.Location.OriginalString);
+            }
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string location = Uri.UnescapeDataString(admin.GetAsync("/pages/ZH400/Mechanism.aspx").Result.Headers.Location.OriginalString);
+                System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(location, "username=([^&]+)&cid=(.+)$");
+                Assert.True(m.Success, location);
+                Assert.Equal(128, Convert.FromBase64String(m.Groups[1].Value).Length);
+                Assert.Equal(128, Convert.FromBase64String(m.Groups[2].Value).Length);
+            }
+        }
+
+        [Fact]
+        public void CrossOriginUploadStoresTheFileOnThePictureService()
+        {
+            using (HttpClient client = Site.Client())
+            {
+                MultipartFormDataContent form = new MultipartFormDataContent();
+                form.Add(new StringContent("pic"), "name");
+                form.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("GIF89a-data")), "pic", "a.gif");
+                string url = client.PostAsync("/ashx/CrossOriginUploadFile.ashx", form).Result.Content.ReadAsStringAsync().Result;
+                Assert.Contains("/UploadFiles/inquiry/" + DateTime.Now.ToString("yyyyMMdd") + "/", url);
+                Assert.EndsWith(".gif", url);
+                Assert.Equal("GIF89a-data", client.GetStringAsync(url).Result);
+
+                MultipartFormDataContent empty = new MultipartFormDataContent();
+                empty.Add(new StringContent("pic"), "name");
+                empty.Add(new ByteArrayContent(new byte[0]), "pic", "b.gif");
+                Assert.Equal("ToSmall", client.PostAsync("/ashx/CrossOriginUploadFile.ashx", empty).Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        [Fact]
         public void FourGAndInfoPagesRedirectAndTheErrorPageShows()
         {
             using (HttpClient client = Site.Client())

@@ -45,7 +45,7 @@ namespace nest.admin.ashx
                     sr.Read(buffer, 0, length);
 
                     string Result = String.Empty;
-                    string url = "http://img.example/WebService1.asmx";
+                    string url = System.Configuration.ConfigurationManager.AppSettings["CrossOriginUploadService"] ?? "http://img.example/WebService1.asmx";
                     string className = "WebService1"; //类名
 
                     Result = (String)WebServiceHelper.InvokeWebService(url, "UploadFiles",
