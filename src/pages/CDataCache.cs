@@ -275,6 +275,7 @@ namespace nest.admin.pages
                     newRow["keyname"] = Company.Rows[0]["keyname3"];
                     newRow["arcurl"] = "/";
                     tempTable.Rows.Add(newRow);
+                    foreach (DataRow row in tempTable.Rows) _KeyInfo.ImportRow(row);
                     foreach (DataRow row in ProductType.Rows)
                     {
                         newRow = _KeyInfo.NewRow();

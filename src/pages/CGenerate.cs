@@ -52,7 +52,7 @@ namespace nest.admin.pages
         /// <summary>
         /// 读取 SEO 设置 (Title/RelatedWords/ModuleRule 页面保存), 没有时为 null
         /// </summary>
-        private static XmlDocument LoadSeoInfo(string root)
+        internal static XmlDocument LoadSeoInfo(string root)
         {
             string file = Path.Combine(root, "pages/seo/SeoInfo.xml");
             if (!File.Exists(file))
@@ -64,7 +64,7 @@ namespace nest.admin.pages
             return doc;
         }
 
-        private static string ReadRule(XmlDocument seo, string xpath)
+        internal static string ReadRule(XmlDocument seo, string xpath)
         {
             XmlNode node = seo == null ? null : seo.SelectSingleNode("SeoInfo/" + xpath);
             if (node == null)
@@ -85,7 +85,7 @@ namespace nest.admin.pages
         /// {Cityword1}..{Cityword3} 城市热词, {companyname} 地区词 (~/product/c1.txt) 加公司名称,
         /// {name} 本页的名称 (产品、资讯、分类), {city} 城市 (城市页生成时代入)
         /// </summary>
-        private static string FillRule(string rule, XmlDocument seo, string root, string name)
+        internal static string FillRule(string rule, XmlDocument seo, string root, string name)
         {
             if (string.IsNullOrEmpty(rule))
             {

@@ -33,7 +33,7 @@ namespace nest.admin.pages.seo
         {
             if (!IsPostBack)
             {
-                if (File.Exists(HttpContext.Current.Server.MapPath("~\\Web.config")))
+                if (File.Exists(HttpContext.Current.Server.MapPath("~/Web.config")))
                 {
                     XmlDocument doc = new XmlDocument();
                     try
@@ -61,7 +61,7 @@ namespace nest.admin.pages.seo
                         }
 
                         //加载编码设置
-                        doc.Load(HttpContext.Current.Server.MapPath("~\\Web.config"));
+                        doc.Load(HttpContext.Current.Server.MapPath("~/Web.config"));
                         if (((XmlElement)doc.SelectSingleNode("//globalization")).Attributes["fileEncoding"].InnerText.ToString() == "gb2312")
                         {
                             //gb2312
@@ -162,7 +162,7 @@ namespace nest.admin.pages.seo
                 else
                 {
                     ///加载编码保存
-                    doc.Load(HttpContext.Current.Server.MapPath("~\\Web.config"));
+                    doc.Load(HttpContext.Current.Server.MapPath("~/Web.config"));
                     ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("fileEncoding", fonts);
                     ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("requestEncoding", fonts);
                     ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("responseEncoding", fonts);
@@ -181,7 +181,7 @@ namespace nest.admin.pages.seo
                     ((XmlElement)node.SelectSingleNode("//add[@key='nextinfo']")).SetAttribute("value", jpage);
                     ((XmlElement)node.SelectSingleNode("//add[@key='newsnavigation']")).SetAttribute("value", dpages);
                     ((XmlElement)node.SelectSingleNode("//add[@key='description']")).SetAttribute("value", dpages1);
-                    doc.Save(HttpContext.Current.Server.MapPath("~\\Web.config"));
+                    doc.Save(HttpContext.Current.Server.MapPath("~/Web.config"));
                     AlertMsg("保存成功！", "window.location.href=window.location.href;");
                 }
             }

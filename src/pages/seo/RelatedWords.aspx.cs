@@ -106,7 +106,7 @@ namespace nest.admin.pages.seo
                 xml += System.Security.SecurityElement.Escape(rword_5) + "</RelationWord>";
                 xml += "<RelationWord>";
                 xml += System.Security.SecurityElement.Escape(rword_6) + "</RelationWord></MainWord3>";
-                xml += "</RelationWords></SeoInfo>";
+                xml += "</RelationWords><CityWords><HotWord1>" + System.Security.SecurityElement.Escape(zword_1) + "</HotWord1><HotWord2>" + System.Security.SecurityElement.Escape(zword_2) + "</HotWord2><HotWord3>" + System.Security.SecurityElement.Escape(zword_3) + "</HotWord3></CityWords></SeoInfo>";
 
                 try
                 {

@@ -94,6 +94,7 @@ namespace nest.admin.pages.seo
                 xml += System.Security.SecurityElement.Escape(supply_) + "</SupplyRule>";
                 xml += "<NewsRule>";
                 xml += System.Security.SecurityElement.Escape(news_) + "</NewsRule>";                
+                xml += "<CityindexRule>" + System.Security.SecurityElement.Escape(cityindex_) + "</CityindexRule>";
                 xml += "</TitleRules></SeoInfo>";
 
                 try

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SetProContents.ashx.cs" Class="nest.admin.pages.ashx.SetProContents" %>
