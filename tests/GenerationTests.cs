@@ -62,6 +62,7 @@ namespace nest.admin.Tests
                 Assert.Contains("<a href=\"/news/" + d.NewsId + ".html\">" + d.News + "</a>", html);
                 Assert.Contains("深圳不锈钢管 优质钢板", html);
                 Assert.Contains("<a href=\"/supply/\">产品供应</a>", html);
+                Assert.Contains("<link rel=\"canonical\" href=\"http://" + Site.Scalar("select url from company order by id desc limit 1") + "/\" />", html);
             }
         }
 

@@ -339,6 +339,12 @@ namespace nest.admin.Tests
                 Assert.Equal("<p>about us</p>", resp.Content.ReadAsStringAsync().Result);
                 Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/" + name).Result.StatusCode);
                 Assert.Equal("<p>about us</p>", client.GetStringAsync("/en/" + name).Result);
+                string folder = "f" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                Directory.CreateDirectory(Path.Combine(Src, folder));
+                File.WriteAllText(Path.Combine(Src, folder, "index.html"), "<p>folder</p>");
+                req = new HttpRequestMessage(HttpMethod.Get, "/" + folder + "/");
+                req.Headers.Host = "localhost";
+                Assert.Equal("<p>folder</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
             }
         }
     }

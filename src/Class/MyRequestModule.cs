@@ -89,7 +89,7 @@ namespace nest.admin.Class
             }
             catch (Exception ex)
             {
-                virtualPath = url;
+                return;
             }
 
             ToolClass.WriteLogs4Bug("RealPath：" + virtualPath);
