@@ -100,8 +100,8 @@ namespace nest.admin.pages
 
     /// <summary>
     /// 一次生成: 模板 (/template/{Company.css}/)、网站数据 (CDataCache) 与 SEO 设置。
-    /// 模板中 &lt;%=字段%&gt; 依次取本页的值 (title 标题, name 名称, content 内容, time 时间, typename 分类, url 地址)、
-    /// 本页数据行的列、商家参数 (CDataCache.Company) 的列、Web.config 的页面名称 (index, supply, news...);
+    /// 模板中 &lt;%=字段%&gt; 依次取本页的值 (title 标题, name 名称, content 内容, time 时间, typename 分类, url 网站地址 CGenerate.UrlHost)、
+    /// 本页数据行的列、商家参数 (CDataCache.Company) 的列、Web.config 的页面名称 (index, supply, news...); &lt;%=hidecity%&gt; 为城市;
     /// &lt;!--块--&gt; 为生成的 HTML: TopRule/BottomRule 模块规则, List/Pages 列表与分页, PrevNext 上一篇/下一篇,
     /// ProductType_List、Product_List (首页推荐)、News_List (最新资讯)、ExtraKeywords (/extrakeywords.txt)。
     /// </summary>
