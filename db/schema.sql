@@ -180,7 +180,9 @@ create table NInventory (
     IsSkuOffer boolean not null default false,
     IsSkuTradeSupported boolean not null default false,  -- ToString() == "True"
     UpdateTime timestamp default now(),
-    Ts bigint not null default 0
+    Ts bigint not null default 0,
+    OfferId text default '',                 -- 1688 offerId (库存服务下载时写)
+    Amount integer not null default 0
 );
 
 create table NPriceRange (
@@ -207,7 +209,11 @@ create table NProductFeature (
 
 create table NSku (
     Id serial primary key,
-    IdNInventory integer not null default 0
+    IdNInventory integer not null default 0,
+    SpecId text default '',                  -- 1688 SKU (库存服务下载时写)
+    Attributes text default '',
+    Price numeric,
+    Amount integer not null default 0
 );
 
 create table NSkuChild (

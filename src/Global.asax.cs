@@ -18,9 +18,13 @@ namespace nest.admin
 {
     public class Global : System.Web.HttpApplication
     {
+        // 每小时刷新一次所有渠道的访问令牌
+        private static readonly System.Timers.Timer checkTimer = new System.Timers.Timer(3600000);
 
         protected void Application_Start(object sender, EventArgs e)
         {
+            checkTimer.Elapsed += checkTimer_Elapsed;
+            checkTimer.Start();
             // Reaches the non-public FileChangesMonitor of HttpRuntime and calls StopMonitoring on
             // its _dirMonSubdirs monitor, so that monitor stops watching changes inside
             // subfolders; these member names are internal to System.Web, so the lookups depend on

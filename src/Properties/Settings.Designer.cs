@@ -51,5 +51,14 @@ namespace nest.admin.Properties {
                 return ((string)(this["UpdateServiceUrl"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://gw.open.1688.com")]
+        public string AliOpenApiUrl {
+            get {
+                return ((string)(this["AliOpenApiUrl"]));
+            }
+        }
     }
 }

@@ -105,7 +105,8 @@ namespace nest.admin.pages
 
         public string SyncData(string ids, string host, string categoryId)
         {
-            AccessHelp.checkField();
+            if (BusinessEntitys.CEntityBase.DbClientType == CommonLibrary.DbClientType.Access) //Products.AliOfferId 列只在 Access 库里要补
+                AccessHelp.checkField();
             string msg = string.Empty;
             try
             {
@@ -356,12 +357,12 @@ namespace nest.admin.pages
 
 
         public static List<Category> categoryList = new List<Category>();
-        //必须查询数据库后获取，否则会导致页面加载速度变慢
-        public void GetCategoriesByDB()
+        //必须查询数据库后获取，否则会导致页面加载速度变慢 (搜索类目前调用; AliCategory 表只在 Access 库里要查是否存在)
+        public static void GetCategoriesByDB()
         {
             if (categoryList.Count == 0)
             {
-                if (AccessHelp.GetTables())
+                if (BusinessEntitys.CEntityBase.DbClientType != CommonLibrary.DbClientType.Access || AccessHelp.GetTables())
                 {
                     //从数据库获取数据
                     using (DataSet ds = (DataSet)CFactory.CGetData ("<AliCategory needitem=\"*\"/>"))

@@ -11,6 +11,14 @@ namespace nest.admin.pages
     public class DataSyncAliHelper
     {
         /// <summary>
+        /// 1688 开放平台的地址 (设置 AliOpenApiUrl)
+        /// </summary>
+        private static string Gateway
+        {
+            get { return Properties.Settings.Default.AliOpenApiUrl; }
+        }
+
+        /// <summary>
         /// 获取1688应用授权码
         /// 授权页面的url
         /// </summary>
@@ -23,7 +31,7 @@ namespace nest.admin.pages
             myHMACSHA1.ComputeHash(Encoding.UTF8.GetBytes(signSource));
             byte[] sign = myHMACSHA1.Hash;
             string hexSign = BitConverter.ToString(sign).Replace("-", string.Empty).ToUpper();
-            string authorizeUrl = "https://gw.open.1688.com/auth/authorize.htm?client_id=" + appkey + "&site=china&redirect_uri=" + redirecturi + "&state=" + state + "&_aop_signature=" + hexSign;
+            string authorizeUrl = Gateway + "/auth/authorize.htm?client_id=" + appkey + "&site=china&redirect_uri=" + redirecturi + "&state=" + state + "&_aop_signature=" + hexSign;
             return authorizeUrl;
         }
 
@@ -33,7 +41,7 @@ namespace nest.admin.pages
             {
                 string postData = "grant_type=authorization_code&need_refresh_token=true&client_id=" + appkey + "&client_secret=" + secretkey + "&redirect_uri=" + redirecturi + "&code=" + code;
 
-                string tokenUrl = "https://gw.open.1688.com/openapi/http/1/system.oauth2/getToken/" + appkey;
+                string tokenUrl = Gateway + "/openapi/http/1/system.oauth2/getToken/" + appkey;
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
@@ -54,7 +62,7 @@ namespace nest.admin.pages
             {
                 string postData = "grant_type=refresh_token&client_id=" + appkey + "&client_secret=" + secretkey + "&refresh_token=" + refreshToken;
 
-                string refreshUrl = "https://gw.open.1688.com/openapi/param2/1/system.oauth2/getToken/" + appkey;
+                string refreshUrl = Gateway + "/openapi/param2/1/system.oauth2/getToken/" + appkey;
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
@@ -89,7 +97,7 @@ namespace nest.admin.pages
                 string hexSign = BitConverter.ToString(sign).Replace("-", string.Empty).ToUpper();
 
 
-                string url = "https://gw.open.1688.com/openapi/param2/1/cn.alibaba.open/offer.canModify.get/" + appkey + "?offerIds=" + offerId + "&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
+                string url = Gateway + "/openapi/param2/1/cn.alibaba.open/offer.canModify.get/" + appkey + "?offerIds=" + offerId + "&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient c = new WebClient();
                 string result = Encoding.UTF8.GetString(c.DownloadData(url));
@@ -122,7 +130,7 @@ namespace nest.admin.pages
                 byte[] sign = myHMACSHA1.Hash;
                 string hexSign = BitConverter.ToString(sign).Replace("-", string.Empty).ToUpper();
 
-                string url = "https://gw.open.1688.com/openapi/param2/1/cn.alibaba.open/offer.get/" + appkey + "?offerId=" + offerId + "&returnFields=offerId,imageList&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
+                string url = Gateway + "/openapi/param2/1/cn.alibaba.open/offer.get/" + appkey + "?offerId=" + offerId + "&returnFields=offerId,imageList&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient c = new WebClient();
                 string result = Encoding.UTF8.GetString(c.DownloadData(url));
@@ -170,7 +178,7 @@ namespace nest.admin.pages
 
                 string postData = "offer="+offer+"&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
-                string Uploadurl = "https://gw.open.1688.com/openapi/param2/1/cn.alibaba.open/" + Operation + "/" + appkey;
+                string Uploadurl = Gateway + "/openapi/param2/1/cn.alibaba.open/" + Operation + "/" + appkey;
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");
@@ -203,7 +211,7 @@ namespace nest.admin.pages
                 byte[] sign = myHMACSHA1.Hash;
                 string hexSign = BitConverter.ToString(sign).Replace("-", string.Empty).ToUpper();
 
-                string url = "https://gw.open.1688.com/openapi/param2/1/cn.alibaba.open/ibank.album.list/" + appkey + "?albumType=CUSTOM&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
+                string url = Gateway + "/openapi/param2/1/cn.alibaba.open/ibank.album.list/" + appkey + "?albumType=CUSTOM&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient wc1 = new WebClient();
                 string result = Encoding.UTF8.GetString(wc1.DownloadData(url));
@@ -236,7 +244,7 @@ namespace nest.admin.pages
                 byte[] sign = myHMACSHA1.Hash;
                 string hexSign = BitConverter.ToString(sign).Replace("-", string.Empty).ToUpper();
 
-                string albumurl = "https://gw.open.1688.com/openapi/param2/1/cn.alibaba.open/ibank.album.create/" + appkey + "?name=" + albumName + "&authority=1&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
+                string albumurl = Gateway + "/openapi/param2/1/cn.alibaba.open/ibank.album.create/" + appkey + "?name=" + albumName + "&authority=1&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient wc1 = new WebClient();
                 string albumresult = Encoding.UTF8.GetString(wc1.DownloadData(albumurl));
@@ -294,7 +302,7 @@ namespace nest.admin.pages
 
                 string postData = "albumId=" + albumId + "&name=" + HttpUtility.UrlEncode(imgName, System.Text.Encoding.UTF8) + "&access_token=" + accesstoken + "&_aop_signature=" + hexSign + "&imageBytes=" + HttpUtility.UrlEncode(System.Convert.ToBase64String(imgBytes), Encoding.UTF8);
 
-                string url = "https://gw.open.1688.com/openapi/param2/1/cn.alibaba.open/ibank.image.upload/" + appkey;
+                string url = Gateway + "/openapi/param2/1/cn.alibaba.open/ibank.image.upload/" + appkey;
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");

@@ -46,13 +46,13 @@ namespace nest.admin.pages.AliData
 
                     service.GetAccessToken(entity.Id, auth);
 
-                    Alert("授权成功");
+                    AlertMsg("授权成功");
 
                     // The page then closes its own window.
                     Response.Write("<script language='javascript'>self.close();</script>");
                 }
                 else
-                    Alert("授权失败");
+                    AlertMsg("授权失败");
             }    
         }
     }

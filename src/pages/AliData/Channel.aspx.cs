@@ -194,7 +194,6 @@ namespace nest.admin.pages.AliData
                     {
                         entity.EntityState = EntityState.Deleted;
                         ChannelService.Save(entity);
-                        LoadChanel();
                     }
                 }
 
@@ -416,13 +415,14 @@ namespace nest.admin.pages.AliData
         }
 
         /// <summary>
-        /// Must stay wired even though it is empty: GridView raises this event for the Delete
-        /// command and throws when it has no handler and no data source control; the delete itself
-        /// happens in GridView1_RowCommand.
+        /// Must stay wired: GridView raises this event for the Delete command and throws when it
+        /// has no handler and no data source control; the delete itself happens in
+        /// GridView1_RowCommand, and the grid is rebound here, after GridView has read the deleted
+        /// row (Mono's GridView reads it after RowCommand, so a rebind there loses the last row).
         /// </summary>
         protected void GridView1_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            
+            LoadChanel();
         }
 
         protected void btEdit_Click(object sender, EventArgs e)
@@ -545,7 +545,7 @@ namespace nest.admin.pages.AliData
             INInventoryService inventoryService = ServiceFactory.Create<INInventoryService>();
             if (!inventoryService.HadAuthority(new Guid(id)))
             {
-                new NInventoryController().AuthorizeRequest(id, Request, Response);
+                new NInventoryController().AuthorizeRequest(id, HttpContext.Current.Request, HttpContext.Current.Response);
                 return "";
             }
             else

@@ -185,7 +185,7 @@ namespace nest.admin.pages.AliData
                 Set set = service.DownLoadInventory(idList, channel);
                 IPersister<NInventory> persiter = PersisterFactory.Create<NInventory>();
                 NInventory file = set.GetTable<NInventory>()[0];
-                Response.Redirect("ModifyOffers.aspx?idChannel=" + idChannel + "&name=" + file.Subject + "&ninventoryid=" + file.OfferId + "&pricerange=" + file.PriceRanges[0].Price.ToString() + "&amount=" + file.Amount.ToString());
+                Response.Redirect("ModifyOffers.aspx?idChannel=" + idChannel + "&name=" + HttpUtility.UrlEncode(file.Subject) + "&ninventoryid=" + file.OfferId + "&pricerange=" + file.PriceRanges[0].Price.ToString() + "&amount=" + file.Amount.ToString());
             }
             catch
             {

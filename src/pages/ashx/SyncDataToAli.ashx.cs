@@ -27,17 +27,17 @@ namespace nest.admin.pages.ashx
                     break;
                 case "checktoken":  //检查token
                     {
-                        result = aliEntity.CheckToken(Text.Post("ids"), context.Request.Url.Host);
+                        result = aliEntity.CheckToken(Text.Post("ids"), context.Request.Url.Authority);
                     }
                     break;
                 case "savetoken"://保存token
                     {
-                        result = aliEntity.SaveTokenByCode(Text.Post("code"), context.Request.Url.Host);
+                        result = aliEntity.SaveTokenByCode(Text.Post("code"), context.Request.Url.Authority);
                     }
                     break;
                 case "syncdatatoali":    //同步数据
                     {
-                        result = aliEntity.SyncData(Text.Post("ids"), context.Request.Url.Host, "");
+                        result = aliEntity.SyncData(Text.Post("ids"), context.Request.Url.Authority, Text.Post("categoryId"));
                     }
                     break;
             }
