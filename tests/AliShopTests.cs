@@ -168,6 +168,7 @@ namespace nest.admin.Tests
                 string back = Ali.SignIn(admin, authorize, login);
                 Assert.StartsWith("http://127.0.0.1:8080/pages/AliData/Authorize.aspx?code=", back);
                 Assert.Contains("alert('授权成功')", admin.GetStringAsync(back).Result);
+                Assert.Contains("alert('授权失败')", admin.GetStringAsync("/pages/AliData/Authorize.aspx").Result);
                 Assert.Equal(32, ((string)Site.Scalar("select sessionkey from saleschannel where id = @p0", id)).Length);
                 Assert.True((bool)Site.Scalar("select refreshtokenexpires > now() + interval '170 days' from saleschannel where id = @p0", id));
 
