@@ -172,6 +172,7 @@ namespace nest.admin.pages.Products
         {
             try
             {
+                AliXmlEntity.GetCategoriesByDB();
                 List<Category> cis = new List<Category>();
                 List<Category> list = AliXmlEntity.categoryList.Where(n => n.catsName.Contains(keyword)).ToList();
                 StringBuilder sb = new StringBuilder();
