@@ -28,6 +28,36 @@ namespace nest.admin.Tests
         }
 
         [Fact]
+        public void ProductListFiltersByCategoryAndSearches1688Categories()
+        {
+            Site.Scalar("insert into producttype (typename, parentid, isdel) values ('列表一级', 0, 0)");
+            int parent = Convert.ToInt32(Site.Scalar("select max(id) from producttype"));
+            Site.Scalar("insert into producttype (typename, parentid, isdel) values ('列表二级', @p0, 0)", parent);
+            int child = Convert.ToInt32(Site.Scalar("select max(id) from producttype"));
+            Site.Scalar("insert into products (productname, typeid1, typeid2, path, isdel) values ('一级产品', @p0, 0, 'a.jpg', 0), ('二级产品', @p0, @p1, '', 0), ('删掉的产品', @p0, 0, '', 1)", parent, child);
+            Site.Scalar("insert into alicategory (catsid, catsname, parentcats) values (901, '五金工具', '0'), (902, '手动工具', '901'), (903, '扳手', '902')");
+            using (HttpClient admin = Site.LoggedIn())
+            {
+                string all = admin.GetStringAsync("/pages/Products/Products_list.aspx").Result;
+                Assert.Contains("<option value=\"" + parent + "|0\">列表一级</option>", all);
+                Assert.Contains("<option value=\"" + parent + "|" + child + "\">-----列表二级</option>", all);
+
+                string first = admin.GetStringAsync("/pages/Products/Products_list.aspx?pid=0&typeid=" + parent).Result;
+                Assert.Contains("一级产品", first);
+                Assert.Contains("二级产品", first);
+                Assert.DoesNotContain("删掉的产品", first);
+                Assert.Contains("/a.jpg?path=", first);
+                Assert.Contains("/pages/images/show1.gif", first);
+                string second = admin.GetStringAsync("/pages/Products/Products_list.aspx?pid=" + parent + "&typeid=" + child).Result;
+                Assert.Contains("二级产品", second);
+                Assert.DoesNotContain("一级产品", second);
+
+                string found = (string)Site.Ajax("nest.admin.pages.Products.Products_list", "searchcategories", new { keyword = "扳手" }, admin)["value"];
+                Assert.Contains("\"fcatsId\":\"901\",\"fcatsName\":\"五金工具\",\"scatsId\":\"902\",\"scatsName\":\"手动工具\",\"tcatsId\":\"903\"", found);
+            }
+        }
+
+        [Fact]
         public void RecommendedListsShowTheirProductsWithPicturePaths()
         {
             string t = Tag();
