@@ -119,11 +119,24 @@ namespace nest.admin.Tests
         }
 
         [Fact]
-        public void UpdateCDataCacheAnswersForEachNode()
+        public void UpdateCDataCacheMakesTheCachedSiteDataReload()
         {
-            JObject answer = Site.Ajax(BasePage, "UpdateCDataCache", new { nodename = "News" });
-            Assert.Null(answer["error"]);
-            Assert.Equal("", (string)answer["value"]);
+            string map = System.IO.Path.Combine(Site.Src, "pages", "company", "CompanyMap.txt");
+            System.IO.File.WriteAllText(map, "120.1,30.2");
+            try
+            {
+                Site.Scalar("update company set phone = '0571-1111'");
+                Site.Ajax(BasePage, "UpdateCDataCache", new { nodename = "company" });
+                Assert.Contains("0571-1111", Site.Get("/pages/company/CompanyMapInfo.aspx"));
+                Site.Scalar("update company set phone = '0571-2222'");
+                Assert.Contains("0571-1111", Site.Get("/pages/company/CompanyMapInfo.aspx"));
+                Assert.Equal("", (string)Site.Ajax(BasePage, "UpdateCDataCache", new { nodename = "Company" })["value"]);
+                Assert.Contains("0571-2222", Site.Get("/pages/company/CompanyMapInfo.aspx"));
+            }
+            finally
+            {
+                System.IO.File.Delete(map);
+            }
         }
     }
 }

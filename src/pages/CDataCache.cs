@@ -25,8 +25,9 @@ namespace nest.admin.pages
         {
             get
             {
-                if (_News == null)
+                if (_News == null || CacheUpdate.NewsUpdate)
                 {
+                    CacheUpdate.NewsUpdate = false;
                     bool IsAccess = CEntityBase.DbClientType == DbClientType.Access;
                     string XmlParam = @"<News needitem=""*,'' as arcurl"" IsDel=""0"" />";
                     if (IsAccess)
@@ -63,8 +64,9 @@ namespace nest.admin.pages
         {
             get
             {
-                if (_NewsType == null)
+                if (_NewsType == null || CacheUpdate.NewsTypeUpdate)
                 {
+                    CacheUpdate.NewsTypeUpdate = false;
                     using (DataSet ds = (DataSet)CFactory.CGetData(@"<NewsType needitem=""*,'' as arcurl"" IsDel=""0"" />"))
                     {
                         _NewsType = ds.Tables[0];
@@ -85,8 +87,9 @@ namespace nest.admin.pages
         {
             get
             {
-                if (_ProductType == null)
+                if (_ProductType == null || CacheUpdate.ProductTypeUpdate)
                 {
+                    CacheUpdate.ProductTypeUpdate = false;
                     using (DataSet ds = (DataSet)CFactory.CGetData(@"<ProductType needitem=""ID, TypeName, ParentID, tj, Info, Contents, '/uploads/cp/'+path as path, IsDel,'' as arcurl"" IsDel=""0"" />"))
                     {
                         #region 获取地址
@@ -139,8 +142,9 @@ namespace nest.admin.pages
         {
             get
             {
-                if (_Products == null)
+                if (_Products == null || CacheUpdate.ProductsUpdate)
                 {
+                    CacheUpdate.ProductsUpdate = false;
 
                     string imgServer = ConfigurationManager.AppSettings["cmsimgshow"] == null ? "http://cmsimgshow.example/" : ConfigurationManager.AppSettings["cmsimgshow"];
                     DataSet ds1 = (DataSet)CFactory.CGetData(@"<Company needitem=""CID,Url"" />");//获取CID
@@ -214,8 +218,9 @@ namespace nest.admin.pages
         {
             get
             {
-                if (_Company == null)
+                if (_Company == null || CacheUpdate.CompanyUpdate)
                 {
+                    CacheUpdate.CompanyUpdate = false;
                     using (DataSet ds = (DataSet)CFactory.CGetData(@"<common><Company needitem=""*,css as css_color,url as companyurl,company_gk as company_indexinfo,qq as qqid,rname as linkpeople,zw as linkpost,fax as companyfax,address as companyaddress,email as companyemail,default_name as company_home,info as webinfo,zip as companyzip,'' as linksex"" /><Info needitem=""*,begintime as starttime,beianhao as recordid"" /></common>"))
                     {
                         foreach (DataColumn column in ds.Tables[1].Columns)
