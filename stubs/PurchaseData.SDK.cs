@@ -42,37 +42,37 @@ namespace PurchaseData.SDK
         }
     }
 
-    public class PaymentClass
+    /// <summary>一个站点 (CID 与序列号) 的一种支付设置</summary>
+    public abstract class PaymentInfoBase
     {
+        private readonly string kind;
         private readonly string cid;
         private readonly string xuLieHao;
 
-        public PaymentClass(string CID, string XuLieHao)
+        protected PaymentInfoBase(string kind, string CID, string XuLieHao)
         {
+            this.kind = kind;
             cid = CID;
             xuLieHao = XuLieHao;
         }
 
         public DataTable GetPaymentInfo()
         {
-            return Billing.Ask("alipay", cid, xuLieHao);
+            return Billing.Ask(kind, cid, xuLieHao);
         }
     }
 
-    public class AliDbPaymentClass
+    public class PaymentClass : PaymentInfoBase
     {
-        private readonly string cid;
-        private readonly string xuLieHao;
-
-        public AliDbPaymentClass(string CID, string XuLieHao)
+        public PaymentClass(string CID, string XuLieHao) : base("alipay", CID, XuLieHao)
         {
-            cid = CID;
-            xuLieHao = XuLieHao;
         }
+    }
 
-        public DataTable GetPaymentInfo()
+    public class AliDbPaymentClass : PaymentInfoBase
+    {
+        public AliDbPaymentClass(string CID, string XuLieHao) : base("alipaydb", CID, XuLieHao)
         {
-            return Billing.Ask("alipaydb", cid, xuLieHao);
         }
     }
 }
