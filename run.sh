@@ -2,7 +2,7 @@
 # nest.admin: build, start and test.
 #   ./run.sh start   build, then start PostgreSQL (db/schema.sql loaded into a new database),
 #                    fastcgi-mono-server4 and nginx: the site is at http://127.0.0.1:8080/
-#   ./run.sh test    start what is not running (with a fresh database), then run the tests
+#   ./run.sh test    start what is not running (with a fresh database), run the tests, then stop the site
 #   ./run.sh stop    stop the site (fastcgi server and nginx)
 set -euo pipefail
 top=$(cd "$(dirname "$0")" && pwd)
@@ -96,7 +96,9 @@ stop() {
 case "${1:-start}" in
     start) build; database; site; echo "nest.admin: http://127.0.0.1:8080/" ;;
     test) build; stop; database fresh; site
-          dotnet test "$top/tests/nest.admin.Tests.csproj" -nologo ;;
+          status=0
+          dotnet test "$top/tests/nest.admin.Tests.csproj" -nologo || status=$?
+          stop; exit $status ;;
     stop) stop ;;
     *) echo "usage: $0 start|test|stop"; exit 2 ;;
 esac

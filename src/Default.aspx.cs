@@ -232,7 +232,7 @@ namespace nest.admin
                 }
                 else
                 {
-                    var str = urlo.Substring(0, urlo.IndexOf("."));
+                    var str = urlo.Split('.')[0];
                     var reg = new System.Text.RegularExpressions.Regex(str);
                     var arr = new string[] { "en", "ara", "de", "fra", "it", "jp", "kor", "pl", "pt", "ru", "spa", "th", "vie" };
                     bool isExit = arr.Contains(str);

@@ -34,6 +34,9 @@ namespace nest.admin.Tests
                 Assert.Contains("<title>首页</title><meta http-equiv=\"mobile-agent\"", html);
                 Assert.False(File.Exists(rootIndex));
                 Assert.True(File.Exists(seoIndex));
+                HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Get, "/Default.aspx");
+                req.Headers.Host = "localhost";
+                Assert.Contains("generated home", Site.Client().SendAsync(req).Result.Content.ReadAsStringAsync().Result);
             }
             finally
             {

@@ -80,6 +80,9 @@ namespace nest.admin.Tests
                 string top = client.GetStringAsync("/pages/Top.aspx").Result;
                 Assert.Contains("<span id=\"uname\">admin</span>", top);
                 Assert.Contains("/ajaxpro/nest.admin.pages.Top,nest.admin.ashx", top);
+                Assert.Contains("<a href=\"http://menu.cms-vendor.example\"", top);
+                string next = Open(client, "/pages/css/Tow_pages/indexforrecommend.aspx").Headers.Location.ToString();
+                Assert.Contains("进入管理后台", client.GetStringAsync(next).Result);
                 JObject panel = Site.Ajax("nest.admin.pages.Top", "Searchzzfw", new { }, client);
                 Assert.Null(panel["error"]);
                 Assert.Equal("", (string)panel["value"]);

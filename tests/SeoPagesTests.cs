@@ -339,6 +339,10 @@ namespace nest.admin.Tests
                 Assert.Equal("<p>about us</p>", resp.Content.ReadAsStringAsync().Result);
                 Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/" + name).Result.StatusCode);
                 Assert.Equal("<p>about us</p>", client.GetStringAsync("/en/" + name).Result);
+                File.WriteAllText(Path.Combine(Src, "en", "index.html"), "<p>en home</p>");
+                req = new HttpRequestMessage(HttpMethod.Get, "/");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal("<p>en home</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
                 string folder = "f" + Guid.NewGuid().ToString("N").Substring(0, 6);
                 Directory.CreateDirectory(Path.Combine(Src, folder));
                 File.WriteAllText(Path.Combine(Src, folder, "index.html"), "<p>folder</p>");

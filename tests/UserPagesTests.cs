@@ -50,7 +50,7 @@ namespace nest.admin.Tests
                 Assert.Contains("calshow()", page);
                 Assert.Contains(title, page);
                 Assert.Contains("版本: 标准版 服务期: 2026-01-02 至 2027-01-02", page);
-                Assert.Contains("最新版本: 1.0.0", page);
+                Assert.Contains("当前版本: 1.0.0 最新版本: 1.0.0", page);
             }
         }
 
@@ -79,6 +79,9 @@ namespace nest.admin.Tests
                 Assert.Contains("/ajaxpro/nest.admin.pages.User.modi_pw_edit,nest.admin.ashx", page);
                 Assert.Equal(0, (int)Site.Ajax(Edit, "CheckLoginData", new { UserID = "admin", Password = "bad" }, admin)["value"]);
                 Assert.Equal(1, (int)Site.Ajax(Edit, "CheckLoginData", new { UserID = "admin", Password = "nestcms" }, admin)["value"]);
+                // the admin edits a user from the list without the old password; a user editing their own is asked for it
+                Assert.Contains("id=\"oldrow\" style=\"display:none\"", admin.GetStringAsync("/pages/User/modi_pw_edit.aspx?id=1").Result);
+                Assert.Contains("id=\"oldrow\">", admin.GetStringAsync("/pages/User/modi_pw_edit.aspx?id=1&type=editpassword").Result);
             }
         }
 

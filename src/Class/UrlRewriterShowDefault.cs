@@ -62,6 +62,9 @@ namespace nest.admin.Class
             }
             catch (Exception e)
             {
+                // 没有 .html 生成提供程序的主机上, 静态页原样返回
+                if (File.Exists(Context.Server.MapPath(url)))
+                    html = File.ReadAllText(Context.Server.MapPath(url));
             }
             Context.Response.Write(html);
             Context.Response.End();
