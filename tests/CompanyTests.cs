@@ -229,6 +229,29 @@ namespace nest.admin.Tests
         }
 
         [Fact]
+        public void IntroductionAndPhoneFromTheEditorsAppearOnTheHomePage()
+        {
+            using (SiteFiles files = new SiteFiles())
+            using (Generator gen = new Generator())
+            {
+                new Data();
+                string id = Convert.ToString(Site.Scalar("select id from company order by id desc limit 1"));
+                Assert.Contains("company_gk=\"", gen.Client.GetStringAsync("/pages/company/Company_gkedit.aspx").Result);
+                Assert.Contains("'phone'", gen.Client.GetStringAsync("/pages/company/Link_We.aspx?id=" + id).Result);
+                foreach (string set in new[] { "company_gk=\"钢管&#10;专业生产\"", "phone=\"0571-88886666\"" })
+                {
+                    Assert.Equal(1, (int)Site.Ajax("BusinessRules.CFactory", "CPostData", new { xml = "<Company ID=\"" + id + "\" " + set + " OperateType=\"2\" />" }, gen.Client)["value"]);
+                }
+                Site.Ajax("nest.admin.pages.BasePage", "UpdateCDataCache", new { nodename = "company" }, gen.Client);
+                gen.Open();
+                Assert.Equal("true", gen.Call("GeneratePage", new { page = 0, isdel = false }));
+                string html = Site.Get("/Default.aspx");
+                Assert.Contains("<div>钢管\n专业生产</div>", html);
+                Assert.Contains(" 0571-88886666 ", html);
+            }
+        }
+
+        [Fact]
         public void EditorPagesWithEmptyCodeOpen()
         {
             using (HttpClient admin = Site.LoggedIn())

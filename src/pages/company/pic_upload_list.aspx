@@ -10,6 +10,7 @@
                 <asp:BoundField DataField="LogoPath" HeaderText="图片" />
                 <asp:BoundField DataField="LogoUrl" HeaderText="链接" />
                 <asp:BoundField DataField="sm" HeaderText="说明" />
+                <asp:HyperLinkField Text="修改" DataNavigateUrlFields="ID" DataNavigateUrlFormatString="pic_upload.aspx?id={0}" />
                 <asp:TemplateField HeaderText="操作">
                     <ItemTemplate><asp:LinkButton ID="hldel" runat="server" Text="删除" CommandName='<%# Eval("ID") %>' OnCommand="hldel_Command" /></ItemTemplate>
                 </asp:TemplateField>
