@@ -25,7 +25,6 @@ namespace AjaxPro
     public enum HttpSessionStateRequirement
     {
         None,
-        Read,
         ReadWrite
     }
 
@@ -99,10 +98,6 @@ namespace AjaxPro
             {
                 return new AjaxSessionHandler(type);
             }
-            if (need == HttpSessionStateRequirement.Read)
-            {
-                return new AjaxReadOnlySessionHandler(type);
-            }
             return new AjaxHandler(type);
         }
 
@@ -114,13 +109,6 @@ namespace AjaxPro
     public class AjaxSessionHandler : AjaxHandler, IRequiresSessionState
     {
         public AjaxSessionHandler(Type type) : base(type)
-        {
-        }
-    }
-
-    public class AjaxReadOnlySessionHandler : AjaxHandler, IReadOnlySessionState
-    {
-        public AjaxReadOnlySessionHandler(Type type) : base(type)
         {
         }
     }

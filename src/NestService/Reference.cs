@@ -28,18 +28,9 @@ namespace nest.admin.NestService {
         
         private MySoapHeader mySoapHeaderValueField;
         
-        private bool useDefaultCredentialsSetExplicitly;
-        
         /// <remarks/>
         public NestService() {
             this.Url = global::nest.admin.Properties.Settings.Default.nest_admin_NestService_NestService;
-            if ((this.IsLocalFileSystemWebService(this.Url) == true)) {
-                this.UseDefaultCredentials = true;
-                this.useDefaultCredentialsSetExplicitly = false;
-            }
-            else {
-                this.useDefaultCredentialsSetExplicitly = true;
-            }
         }
         
         public MySoapHeader MySoapHeaderValue {
@@ -48,30 +39,6 @@ namespace nest.admin.NestService {
             }
             set {
                 this.mySoapHeaderValueField = value;
-            }
-        }
-        
-        public new string Url {
-            get {
-                return base.Url;
-            }
-            set {
-                if ((((this.IsLocalFileSystemWebService(base.Url) == true) 
-                            && (this.useDefaultCredentialsSetExplicitly == false)) 
-                            && (this.IsLocalFileSystemWebService(value) == false))) {
-                    base.UseDefaultCredentials = false;
-                }
-                base.Url = value;
-            }
-        }
-        
-        public new bool UseDefaultCredentials {
-            get {
-                return base.UseDefaultCredentials;
-            }
-            set {
-                base.UseDefaultCredentials = value;
-                this.useDefaultCredentialsSetExplicitly = true;
             }
         }
         
@@ -195,24 +162,6 @@ namespace nest.admin.NestService {
                         message});
             return ((string)(results[0]));
         }
-        
-        /// <remarks/>
-        public new void CancelAsync(object userState) {
-            base.CancelAsync(userState);
-        }
-        
-        private bool IsLocalFileSystemWebService(string url) {
-            if (((url == null) 
-                        || (url == string.Empty))) {
-                return false;
-            }
-            System.Uri wsUri = new System.Uri(url);
-            if (((wsUri.Port >= 1024) 
-                        && (string.Compare(wsUri.Host, "localHost", System.StringComparison.OrdinalIgnoreCase) == 0))) {
-                return true;
-            }
-            return false;
-        }
     }
     
     /// <remarks/>
@@ -227,8 +176,6 @@ namespace nest.admin.NestService {
         private string userIDField;
         
         private string passwordField;
-        
-        private System.Xml.XmlAttribute[] anyAttrField;
         
         /// <remarks/>
         public string UserID {
@@ -247,17 +194,6 @@ namespace nest.admin.NestService {
             }
             set {
                 this.passwordField = value;
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlAnyAttributeAttribute()]
-        public System.Xml.XmlAttribute[] AnyAttr {
-            get {
-                return this.anyAttrField;
-            }
-            set {
-                this.anyAttrField = value;
             }
         }
     }

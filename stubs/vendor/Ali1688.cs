@@ -97,7 +97,7 @@ namespace vendor
         private static string Issue(string kind, string login, string appKey, TimeSpan life)
         {
             string token = Guid.NewGuid().ToString("N");
-            VendorDb.NonQuery("insert into AliGrant (Token, Kind, AppKey, LoginId, Expires) values (@t, @k, @a, @l, @e)", new NpgsqlParameter("t", token),
+            VendorDb.Scalar("insert into AliGrant (Token, Kind, AppKey, LoginId, Expires) values (@t, @k, @a, @l, @e)", new NpgsqlParameter("t", token),
                 new NpgsqlParameter("k", kind), new NpgsqlParameter("a", appKey ?? ""), new NpgsqlParameter("l", login), new NpgsqlParameter("e", DateTime.Now + life));
             return token;
         }

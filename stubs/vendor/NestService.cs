@@ -33,7 +33,7 @@ namespace vendor
         public DataTable GetOrderInfo(string xlh)
         {
             return VendorDb.Query("select ID, xlh, tname, otime, endtime from OrderInfo where xlh = @xlh order by otime desc",
-                "OrderInfo", Text("xlh", xlh));
+                "OrderInfo", VendorDb.Text("xlh", xlh));
         }
 
         /// <summary>行业列表 (id, type)</summary>
@@ -52,7 +52,7 @@ namespace vendor
             if (string.IsNullOrEmpty(keyCode))
                 return VendorDb.Query("select ID, MenuName, KeyCode, KeyName, Memo from CmsHelp order by ID", "CmsHelp");
             return VendorDb.Query("select ID, MenuName, KeyCode, KeyName, Memo from CmsHelp where KeyCode = @KeyCode order by ID",
-                "CmsHelp", Text("KeyCode", keyCode));
+                "CmsHelp", VendorDb.Text("KeyCode", keyCode));
         }
 
         /// <summary>采购平台上对应网站公司 (CompanyItem.NestCid) 的公司</summary>
@@ -100,7 +100,7 @@ namespace vendor
         [SoapHeader("MySoapHeaderValue")]
         public DataTable GetCaiGouById(string id)
         {
-            return VendorDb.Query("select * from B2B_Inquiry where ID = @ID", "B2B_Inquiry", Text("ID", id));
+            return VendorDb.Query("select * from B2B_Inquiry where ID = @ID", "B2B_Inquiry", VendorDb.Text("ID", id));
         }
 
         /// <summary>询价单的产品明细</summary>
@@ -109,7 +109,7 @@ namespace vendor
         public DataTable GetProductById(string id)
         {
             return VendorDb.Query("select * from B2B_InquiryDetail where InquiryID = @InquiryID order by ID",
-                "B2B_InquiryDetail", Text("InquiryID", id));
+                "B2B_InquiryDetail", VendorDb.Text("InquiryID", id));
         }
 
         /// <summary>删除站内消息: 一条 (id) 或一批 (idList, 逗号分隔)</summary>
@@ -127,7 +127,7 @@ namespace vendor
             }
             if (ids.Count == 0)
                 return Failure;
-            VendorDb.NonQuery("delete from Message where ID = any(@ids)",
+            VendorDb.Scalar("delete from Message where ID = any(@ids)",
                 new NpgsqlParameter("ids", NpgsqlDbType.Array | NpgsqlDbType.Integer) { Value = ids.ToArray() });
             return Success;
         }
@@ -138,7 +138,7 @@ namespace vendor
         public string PushSend(string cid, string message, string appName)
         {
             object id = VendorDb.Scalar("insert into PushLog (cid, message, appname) values (@cid, @message, @appname) returning ID",
-                Text("cid", cid), Text("message", message), Text("appname", appName));
+                VendorDb.Text("cid", cid), VendorDb.Text("message", message), VendorDb.Text("appname", appName));
             return "{\"Result\":\"Succeed\",\"ID\":" + Convert.ToInt32(id) + "}";
         }
 
@@ -150,8 +150,8 @@ namespace vendor
             NpgsqlParameter companyId = Int("CompanyID", cid);
             if (companyId.Value == DBNull.Value)
                 return Failure;
-            VendorDb.NonQuery("insert into Message (CompanyID, CompanyName, Content, SendType) values (@CompanyID, @CompanyName, @Content, 1)",
-                companyId, Text("CompanyName", companyName), Text("Content", message));
+            VendorDb.Scalar("insert into Message (CompanyID, CompanyName, Content, SendType) values (@CompanyID, @CompanyName, @Content, 1)",
+                companyId, VendorDb.Text("CompanyName", companyName), VendorDb.Text("Content", message));
             return Success;
         }
 
@@ -166,11 +166,6 @@ namespace vendor
             {
                 return Failure;
             }
-        }
-
-        static NpgsqlParameter Text(string name, string value)
-        {
-            return new NpgsqlParameter(name, NpgsqlDbType.Text) { Value = (object)value ?? DBNull.Value };
         }
 
         /// <summary>整数参数; 不是整数时为 null (比较不到任何行)</summary>

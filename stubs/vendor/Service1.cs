@@ -6,8 +6,6 @@ using System;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Web.Services;
-using Npgsql;
-using NpgsqlTypes;
 
 namespace vendor
 {
@@ -68,14 +66,9 @@ namespace vendor
             object id = VendorDb.Scalar(
                 "insert into CompanyItem (CompanyName, Url, Title, Info, keyname1, keyname2, keyname3, Xuleihao, State) " +
                 "values (@CompanyName, @Url, @Title, @Info, @keyname1, @keyname2, @keyname3, @Xuleihao, 0) returning ID",
-                Text("CompanyName", CompanyName), Text("Url", Url), Text("Title", Title), Text("Info", Info),
-                Text("keyname1", keyname1), Text("keyname2", keyname2), Text("keyname3", keyname3), Text("Xuleihao", Xuleihao));
+                VendorDb.Text("CompanyName", CompanyName), VendorDb.Text("Url", Url), VendorDb.Text("Title", Title), VendorDb.Text("Info", Info),
+                VendorDb.Text("keyname1", keyname1), VendorDb.Text("keyname2", keyname2), VendorDb.Text("keyname3", keyname3), VendorDb.Text("Xuleihao", Xuleihao));
             return Convert.ToInt32(id);
-        }
-
-        static NpgsqlParameter Text(string name, string value)
-        {
-            return new NpgsqlParameter(name, NpgsqlDbType.Text) { Value = (object)value ?? DBNull.Value };
         }
     }
 }

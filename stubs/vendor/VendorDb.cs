@@ -10,6 +10,7 @@ using System.Data;
 using System.Text;
 using System.Text.RegularExpressions;
 using Npgsql;
+using NpgsqlTypes;
 
 namespace vendor
 {
@@ -36,7 +37,7 @@ namespace vendor
             return dt;
         }
 
-        /// <summary>执行带参数的命令 (本服务自己拼的 SQL), 返回第一行第一列</summary>
+        /// <summary>执行带参数的命令 (本服务自己拼的 SQL), 返回第一行第一列 (没有时为 null)</summary>
         public static object Scalar(string sql, params NpgsqlParameter[] parameters)
         {
             using (NpgsqlConnection conn = new NpgsqlConnection(ConnectionString))
@@ -48,16 +49,10 @@ namespace vendor
             }
         }
 
-        /// <summary>执行带参数的命令 (本服务自己拼的 SQL), 返回影响行数</summary>
-        public static int NonQuery(string sql, params NpgsqlParameter[] parameters)
+        /// <summary>文本参数 (null 为 DBNull)</summary>
+        public static NpgsqlParameter Text(string name, string value)
         {
-            using (NpgsqlConnection conn = new NpgsqlConnection(ConnectionString))
-            using (NpgsqlCommand cmd = new NpgsqlCommand(sql, conn))
-            {
-                cmd.Parameters.AddRange(parameters);
-                conn.Open();
-                return cmd.ExecuteNonQuery();
-            }
+            return new NpgsqlParameter(name, NpgsqlDbType.Text) { Value = (object)value ?? DBNull.Value };
         }
 
         /// <summary>执行调用方给的 SQL Server 语句, 返回影响行数</summary>
