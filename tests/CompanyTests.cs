@@ -224,8 +224,7 @@ namespace nest.admin.Tests
         {
             Match m = Regex.Match(page, "__doPostBack\\((?:&#39;|')([^&']+)(?:&#39;|')");
             Assert.True(m.Success);
-            string result = Site.Postback(client, path, new Dictionary<string, string> { { "__EVENTTARGET", m.Groups[1].Value }, { "__EVENTARGUMENT", "" } });
-            Assert.StartsWith("Location: ", result);
+            Assert.StartsWith("Location: ", Site.Postback(client, path, null, page, m.Groups[1].Value));
         }
 
         [Fact]

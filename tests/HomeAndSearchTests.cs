@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using Xunit;
 
@@ -46,9 +45,7 @@ namespace nest.admin.Tests
         {
             using (HttpClient client = Site.Client("Mozilla/5.0 (Linux; Android 10) Mobile Safari"))
             {
-                HttpResponseMessage resp = client.GetAsync("/Default.aspx").Result;
-                Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
-                Assert.EndsWith("/3g/", resp.Headers.Location.ToString());
+                Assert.EndsWith("/3g/", Site.Location(client, "/Default.aspx"));
             }
         }
 

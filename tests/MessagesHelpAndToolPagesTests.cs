@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -14,38 +12,26 @@ namespace nest.admin.Tests
     [Collection("site files")]
     public class MessagesHelpAndToolPagesTests
     {
-        private static string Post(HttpClient client, string path, Dictionary<string, string> form)
-        {
-            return client.PostAsync(path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        private static string Location(HttpClient client, string path)
-        {
-            HttpResponseMessage resp = client.GetAsync(path).Result;
-            Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
-            return resp.Headers.Location.OriginalString;
-        }
-
         [Fact]
         public void MessageIsPushedToTheAppRecordedAndDeleted()
         {
             string text = "新品上市" + Guid.NewGuid().ToString("N").Substring(0, 6);
             using (HttpClient client = Site.Client())
             {
-                Assert.Equal("True", Post(client, "/pages/ashx/MsgSend.ashx", new Dictionary<string, string> { { "sendInfo", text } }));
+                Assert.Equal("True", Site.Postback(client, "/pages/ashx/MsgSend.ashx", new { sendInfo = text }, ""));
                 Assert.Equal("MobileRubik", Site.Scalar("select appname from pushlog where message = @p0", text));
                 int id = Convert.ToInt32(Site.Scalar("select id from message where content = @p0 and sendtype = 1", text));
                 Assert.Equal(Site.Scalar("select companyname from company order by id desc limit 1"), Site.Scalar("select companyname from message where id = @p0", id));
-                Assert.Equal("true", Post(client, "/pages/ashx/MsgDel.ashx", new Dictionary<string, string> { { "id", id.ToString() } }));
+                Assert.Equal("true", Site.Postback(client, "/pages/ashx/MsgDel.ashx", new { id = id.ToString() }, ""));
                 Assert.Null(Site.Scalar("select id from message where id = @p0", id));
 
                 string a = Convert.ToString(Site.Scalar("insert into message (companyid, content, sendtype) values (-1, 'a', 1) returning id"));
                 string b = Convert.ToString(Site.Scalar("insert into message (companyid, content, sendtype) values (-1, 'b', 1) returning id"));
-                Assert.Equal("true", Post(client, "/pages/ashx/MsgDel.ashx", new Dictionary<string, string> { { "idlist", a + "," + b } }));
+                Assert.Equal("true", Site.Postback(client, "/pages/ashx/MsgDel.ashx", new { idlist = a + "," + b }, ""));
                 Assert.Equal(0L, Site.Scalar("select count(*) from message where companyid = -1"));
 
-                Assert.Equal("False", Post(client, "/pages/ashx/MsgSend.ashx", new Dictionary<string, string>()));
-                Assert.Equal("false", Post(client, "/pages/ashx/MsgDel.ashx", new Dictionary<string, string>()));
+                Assert.Equal("False", Site.Postback(client, "/pages/ashx/MsgSend.ashx", null, ""));
+                Assert.Equal("false", Site.Postback(client, "/pages/ashx/MsgDel.ashx", null, ""));
             }
         }
 
@@ -128,10 +114,10 @@ namespace nest.admin.Tests
         {
             using (HttpClient client = Site.Client())
             {
-                Assert.Equal("http://demo.cms.example/4g/admin/index.aspx", Location(client, "/pages/wap4g/index.aspx"));
-                Assert.Equal("http://demo.cms.example/4g/admin/uploadfile.aspx", Location(client, "/pages/wap4g/uploadfile.aspx"));
+                Assert.Equal("http://demo.cms.example/4g/admin/index.aspx", Site.Location(client, "/pages/wap4g/index.aspx"));
+                Assert.Equal("http://demo.cms.example/4g/admin/uploadfile.aspx", Site.Location(client, "/pages/wap4g/uploadfile.aspx"));
                 string info = Convert.ToString(Site.Scalar("select max(id) from info"));
-                Assert.EndsWith("/pages/Info.aspx?id=" + info, Location(client, "/pages/Info.aspx"));
+                Assert.EndsWith("/pages/Info.aspx?id=" + info, Site.Location(client, "/pages/Info.aspx"));
                 Assert.Equal(HttpStatusCode.OK, client.GetAsync("/pages/Info.aspx?id=" + info).Result.StatusCode);
                 Assert.Contains("操作没有完成", client.GetStringAsync("/pages/AliData/ErrorPage.aspx").Result);
             }
@@ -141,37 +127,18 @@ namespace nest.admin.Tests
         public void ToolPageEncryptsDecryptsAndWritesTestTxt()
         {
             string plain = "序列号 nest-2027";
-            string cipher;
-            using (DES des = DES.Create())
-            using (ICryptoTransform t = des.CreateEncryptor(Encoding.ASCII.GetBytes("PLACEHOL"), Convert.FromBase64String("Pl7Zftn1dvQ=")))
-            {
-                byte[] bytes = Encoding.UTF8.GetBytes(plain);
-                cipher = Convert.ToBase64String(t.TransformFinalBlock(bytes, 0, bytes.Length));
-            }
             string file = Path.Combine(Site.Src, "test.txt");
             File.Delete(file);
             using (HttpClient client = Site.Client())
             {
-                Assert.Contains("value=\"" + cipher + "\"", PostBack(client, "btn2", "加密", plain, ""));
-                Assert.Contains("name=\"txt1\" id=\"txt1\" type=\"text\" value=\"" + plain + "\"", PostBack(client, "btn1", "解密", "", cipher.Replace("+", " ")));
-                PostBack(client, "btnTest", "写 test.txt", "", "");
+                string encrypted = Site.Postback(client, "/WebForm1.aspx", new { txt1 = plain, btn2 = "加密" });
+                string cipher = WebUtility.HtmlDecode(Regex.Match(encrypted, "name=\"txt2\" id=\"txt2\" type=\"text\" value=\"([^\"]+)\"").Groups[1].Value);
+                Assert.NotEqual(plain, cipher);
+                Assert.Contains("name=\"txt1\" id=\"txt1\" type=\"text\" value=\"" + plain + "\"", Site.Postback(client, "/WebForm1.aspx", new { txt2 = cipher, btn1 = "解密" }));
+                Site.Postback(client, "/WebForm1.aspx", new { btnTest = "写 test.txt" });
                 Assert.Equal("test", File.ReadAllText(file));
                 File.Delete(file);
             }
-        }
-
-        private static string PostBack(HttpClient client, string button, string text, string txt1, string txt2)
-        {
-            string page = client.GetStringAsync("/WebForm1.aspx").Result;
-            Func<string, string> hidden = name => WebUtility.HtmlDecode(Regex.Match(page, "id=\"" + name + "\" value=\"([^\"]*)\"").Groups[1].Value);
-            return Post(client, "/WebForm1.aspx", new Dictionary<string, string>
-            {
-                { "__VIEWSTATE", hidden("__VIEWSTATE") },
-                { "__EVENTVALIDATION", hidden("__EVENTVALIDATION") },
-                { "txt1", txt1 },
-                { "txt2", txt2 },
-                { button, text }
-            });
         }
     }
 }

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using Newtonsoft.Json.Linq;
@@ -34,14 +32,14 @@ namespace nest.admin.Tests
             using (HttpClient admin = Site.LoggedIn())
             {
                 File.Delete(SeoInfo);
-                string page = Forms.Post(admin, "/pages/seo/Title.aspx", new { index = "{mainword1}", supply = "", news = "资讯", btnSave = "保存" });
+                string page = Site.Postback(admin, "/pages/seo/Title.aspx", new { index = "{mainword1}", supply = "", news = "资讯", btnSave = "保存" });
                 Assert.Contains("alert('请输入完整！')", page);
                 Assert.False(File.Exists(SeoInfo));
-                Assert.Contains("保存成功", Forms.Post(admin, "/pages/seo/Title.aspx", new { index = "{mainword1}-{companyname}", supply = "{name}", news = "资讯", cityindex = "{city}", btnSave = "保存" }));
+                Assert.Contains("保存成功", Site.Postback(admin, "/pages/seo/Title.aspx", new { index = "{mainword1}-{companyname}", supply = "{name}", news = "资讯", cityindex = "{city}", btnSave = "保存" }));
                 XmlDocument doc = Xml(SeoInfo);
                 Assert.Equal("{mainword1}-{companyname}", doc.SelectSingleNode("SeoInfo/TitleRules/IndexRule").InnerText);
                 Assert.Equal("{city}", doc.SelectSingleNode("SeoInfo/TitleRules/CityindexRule").InnerText);
-                Forms.Post(admin, "/pages/seo/Title.aspx", new { index = "首页规则", supply = "{name}", news = "资讯", cityindex = "城市", btnSave = "保存" });
+                Site.Postback(admin, "/pages/seo/Title.aspx", new { index = "首页规则", supply = "{name}", news = "资讯", cityindex = "城市", btnSave = "保存" });
                 Assert.Equal("城市", Xml(SeoInfo).SelectSingleNode("SeoInfo/TitleRules/CityindexRule").InnerText);
             }
         }
@@ -54,8 +52,8 @@ namespace nest.admin.Tests
             {
                 File.Delete(SeoInfo);
                 var words = new { rword1 = "r1", rword2 = "r2", rword3 = "r3", rword4 = "r4", rword5 = "r5", rword6 = "r6", zword1 = "深圳", zword2 = "广州", zword3 = "", btnSave = "保存" };
-                Assert.Contains("alert('请输入完整！')", Forms.Post(admin, "/pages/seo/RelatedWords.aspx", new { rword1 = "r1", btnSave = "保存" }));
-                Assert.Contains("保存成功", Forms.Post(admin, "/pages/seo/RelatedWords.aspx", words));
+                Assert.Contains("alert('请输入完整！')", Site.Postback(admin, "/pages/seo/RelatedWords.aspx", new { rword1 = "r1", btnSave = "保存" }));
+                Assert.Contains("保存成功", Site.Postback(admin, "/pages/seo/RelatedWords.aspx", words));
                 XmlDocument doc = Xml(SeoInfo);
                 Assert.Equal("r4", doc.SelectSingleNode("SeoInfo/RelationWords/MainWord2/RelationWord[2]").InnerText);
                 Assert.Equal("深圳", doc.SelectSingleNode("SeoInfo/CityWords/HotWord1").InnerText);
@@ -76,8 +74,8 @@ namespace nest.admin.Tests
             using (HttpClient admin = Site.LoggedIn())
             {
                 File.Delete(SeoInfo);
-                Assert.Contains("alert('请输入完整！')", Forms.Post(admin, "/pages/seo/ModuleRule.aspx", new { TopRule = "顶部", BottomRule = "", btnSave = "保存" }));
-                Assert.Contains("保存成功", Forms.Post(admin, "/pages/seo/ModuleRule.aspx", new { TopRule = "<b>{mainword1}</b>", BottomRule = "底部", btnSave = "保存" }));
+                Assert.Contains("alert('请输入完整！')", Site.Postback(admin, "/pages/seo/ModuleRule.aspx", new { TopRule = "顶部", BottomRule = "", btnSave = "保存" }));
+                Assert.Contains("保存成功", Site.Postback(admin, "/pages/seo/ModuleRule.aspx", new { TopRule = "<b>{mainword1}</b>", BottomRule = "底部", btnSave = "保存" }));
                 Assert.Equal("<b>{mainword1}</b>", Xml(SeoInfo).SelectSingleNode("SeoInfo/ModuleRules/TopRule/@value").Value);
                 Assert.Equal("底部", Xml(SeoInfo).SelectSingleNode("SeoInfo/ModuleRules/BottomRule/@value").Value);
             }
@@ -93,7 +91,7 @@ namespace nest.admin.Tests
                 File.Delete(isSeoLink);
                 Assert.Contains("<option selected=\"selected\" value=\"1\">", admin.GetStringAsync("/pages/seo/GenerateConfig.aspx").Result);
                 Assert.Equal("1", File.ReadAllText(isSeoLink).Trim());
-                Forms.Post(admin, "/pages/seo/GenerateConfig.aspx", new { IsBold = "0", regionword = "深圳" }, "btnSave");
+                Site.Postback(admin, "/pages/seo/GenerateConfig.aspx", new { IsBold = "0", regionword = "深圳" }, null, "btnSave");
                 Assert.Equal("0", File.ReadAllText(isSeoLink).Trim());
                 Assert.Equal("深圳", File.ReadAllText(Path.Combine(Src, "product", "c1.txt")));
                 string page = admin.GetStringAsync("/pages/seo/GenerateConfig.aspx").Result;
@@ -120,11 +118,11 @@ namespace nest.admin.Tests
                         { "sitemap1", "地图" }, { "rss1", "订阅" }, { "previouspage1", "前页" }, { "nextpage1", "后页" }, { "previnfo1", "前篇" },
                         { "nextinfo1", "后篇" }, { "details", "位置" }, { "description1", "" }, { "propath", "0" }, { "languagetype", "0" }
                     };
-                    Assert.Contains("alert('请输入完整！')", Forms.Post(admin, "/pages/seo/ConfigEdit.aspx", names, "btnSave"));
+                    Assert.Contains("alert('请输入完整！')", Site.Postback(admin, "/pages/seo/ConfigEdit.aspx", names, null, "btnSave"));
                     Assert.Equal(File.ReadAllText(copy), File.ReadAllText(config));
                     Assert.Equal("1", File.ReadAllText(Path.Combine(Src, "pages", "seo", "ProPathEdit.txt")));
                     names["description1"] = "说明";
-                    Assert.Contains("保存成功", Forms.Post(admin, "/pages/seo/ConfigEdit.aspx", names, "btnSave"));
+                    Assert.Contains("保存成功", Site.Postback(admin, "/pages/seo/ConfigEdit.aspx", names, null, "btnSave"));
                     Restarted(admin);
                     XmlDocument doc = Xml(config);
                     Assert.Equal("主页", doc.SelectSingleNode("//appSettings/add[@key='index']/@value").Value);
@@ -239,7 +237,7 @@ namespace nest.admin.Tests
                 File.WriteAllText(file, "<p><%=companyname%></p>");
                 string path = "/pages/seo/templateedit.aspx?path=&file=edit.html";
                 Assert.Contains("&lt;p>&lt;%=companyname%>&lt;/p>", admin.GetStringAsync(path).Result.Replace("&gt;", ">"));
-                Assert.Contains("模板保存成功", Forms.Post(admin, path, new { txtRemark1 = "<p><%=phone%></p>" }));
+                Assert.Contains("模板保存成功", Site.Postback(admin, path, new { txtRemark1 = "<p><%=phone%></p>" }));
                 Assert.Equal("<p><%=phone%></p>", File.ReadAllText(file));
             }
         }
@@ -273,12 +271,10 @@ namespace nest.admin.Tests
         {
             using (HttpClient admin = Site.LoggedIn())
             {
-                HttpResponseMessage resp = admin.GetAsync("/pages/seo/CubeWordsManage.aspx").Result;
-                Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
                 string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
                 string url = Convert.ToString(Site.Scalar("select url from company order by id desc limit 1"));
                 Assert.StartsWith("http://cmsmanage.example/Seo_Cube/CubeArea.aspx?cmstype=1&url=" + url + "&cid=" + cid + "&xlh=",
-                    Uri.UnescapeDataString(resp.Headers.Location.OriginalString));
+                    Site.Location(admin, "/pages/seo/CubeWordsManage.aspx"));
             }
         }
 
@@ -288,20 +284,21 @@ namespace nest.admin.Tests
             using (SiteFiles files = new SiteFiles())
             using (HttpClient admin = Site.LoggedIn())
             {
+                Func<string, string, byte[], string> upload = (p, file, data) => Site.Postback(admin, p, new { inputSubmit = "上传" }, fileField: "File1", fileName: file, file: data);
                 foreach (string page in new[] { "Upload_VerifyFile", "Upload_VerifyFile_Baidu", "Upload_VerifyFile_Sougou" })
                 {
                     string path = "/pages/SEO_Mobile/" + page + ".aspx";
                     string name = page.ToLower() + "_" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt";
                     File.Delete(Path.Combine(Src, "baidu_sitemap.xml"));
-                    Assert.Contains("上传成功", Forms.Upload(admin, path, name, new byte[] { 65, 66 }));
+                    Assert.Contains("上传成功", upload(path, name, new byte[] { 65, 66 }));
                     Assert.Equal("AB", File.ReadAllText(Path.Combine(Src, name)));
                     Assert.Contains("/3g/pro_article.aspx", File.ReadAllText(Path.Combine(Src, "baidu_sitemap.xml")));
                     Assert.True(File.Exists(Path.Combine(Src, "sougou_sitemap.xml")));
                     Assert.True(File.Exists(Path.Combine(Src, "shenma_sitemap.xml")));
                 }
-                Assert.Contains("对不起,文件必须为.txt、.html类型!", Forms.Upload(admin, "/pages/SEO_Mobile/Upload_VerifyFile.aspx", "verify.exe", new byte[] { 1 }));
+                Assert.Contains("对不起,文件必须为.txt、.html类型!", upload("/pages/SEO_Mobile/Upload_VerifyFile.aspx", "verify.exe", new byte[] { 1 }));
                 Assert.False(File.Exists(Path.Combine(Src, "verify.exe")));
-                Assert.Contains("大小不能超过1M!", Forms.Upload(admin, "/pages/SEO_Mobile/Upload_VerifyFile.aspx", "big.html", new byte[1024001]));
+                Assert.Contains("大小不能超过1M!", upload("/pages/SEO_Mobile/Upload_VerifyFile.aspx", "big.html", new byte[1024001]));
                 Assert.False(File.Exists(Path.Combine(Src, "big.html")));
                 Assert.Equal(HttpStatusCode.OK, admin.GetAsync("/pages/SEO_Mobile/RefreshCache.aspx").Result.StatusCode);
             }
@@ -346,52 +343,6 @@ namespace nest.admin.Tests
                 req.Headers.Host = "localhost";
                 Assert.Equal("<p>folder</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
             }
-        }
-    }
-
-    /// <summary>WebForms postbacks: the page's hidden state fields from a GET, then the form posted back.</summary>
-    internal static class Forms
-    {
-        private static Dictionary<string, string> State(HttpClient client, string path)
-        {
-            string html = client.GetStringAsync(path).Result;
-            Dictionary<string, string> form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
-            {
-                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
-            }
-            return form;
-        }
-
-        /// <summary>Posts the fields (an object's properties or a dictionary); eventTarget for a button that posts back by script.</summary>
-        public static string Post(HttpClient client, string path, object fields, string eventTarget = null)
-        {
-            Dictionary<string, string> form = State(client, path);
-            if (eventTarget != null)
-            {
-                form["__EVENTTARGET"] = eventTarget;
-                form["__EVENTARGUMENT"] = "";
-            }
-            IDictionary<string, string> values = fields as IDictionary<string, string>
-                ?? JObject.FromObject(fields).Properties().ToDictionary(p => p.Name, p => (string)p.Value);
-            foreach (KeyValuePair<string, string> field in values)
-            {
-                form[field.Key] = field.Value;
-            }
-            return client.PostAsync(path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-        }
-
-        /// <summary>Posts a file in the page's File1 input.</summary>
-        public static string Upload(HttpClient client, string path, string fileName, byte[] content)
-        {
-            MultipartFormDataContent form = new MultipartFormDataContent();
-            foreach (KeyValuePair<string, string> field in State(client, path))
-            {
-                form.Add(new StringContent(field.Value), field.Key);
-            }
-            form.Add(new ByteArrayContent(content), "File1", fileName);
-            form.Add(new StringContent("上传"), "inputSubmit");
-            return client.PostAsync(path, form).Result.Content.ReadAsStringAsync().Result;
         }
     }
 }

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Npgsql;
 
@@ -82,21 +85,55 @@ namespace nest.admin.Tests
             return client;
         }
 
-        /// <summary>Posts a WebForms page back: GET it, then POST its hidden state fields with the given fields.</summary>
-        public static string Postback(HttpClient client, string path, System.Collections.Generic.IDictionary<string, string> fields)
+        /// <summary>Posts a WebForms page back as a browser does: the hidden fields of page (already fetched; null: GET path; "": none)
+        /// with the given fields (a dictionary or an object's properties), the event target and argument of a script postback, and a
+        /// file part when fileField is given (empty when file is null). Answers the body, or "Location: ..." for a redirect.</summary>
+        public static string Postback(HttpClient client, string path, object fields, string page = null, string eventTarget = null, string eventArgument = "",
+            string fileField = null, string fileName = "", byte[] file = null)
         {
-            string page = client.GetStringAsync(path).Result;
-            System.Collections.Generic.Dictionary<string, string> form = new System.Collections.Generic.Dictionary<string, string>();
-            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(page, "<input type=\"hidden\" name=\"(__[A-Z]+)\" id=\"\\1\" value=\"([^\"]*)\""))
+            page = page ?? client.GetStringAsync(path).Result;
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
             {
-                form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
+                string name = Regex.Match(m.Value, "name=\"([^\"]+)\"").Groups[1].Value;
+                if (name != "")
+                {
+                    form[name] = WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value);
+                }
             }
-            foreach (var f in fields)
+            if (eventTarget != null)
+            {
+                form["__EVENTTARGET"] = eventTarget;
+                form["__EVENTARGUMENT"] = eventArgument;
+            }
+            foreach (var f in fields as IDictionary<string, string> ?? JObject.FromObject(fields ?? new object()).ToObject<Dictionary<string, string>>())
             {
                 form[f.Key] = f.Value;
             }
-            HttpResponseMessage resp = client.PostAsync(path, new FormUrlEncodedContent(form)).Result;
+            HttpContent content = new FormUrlEncodedContent(form);
+            if (fileField != null)
+            {
+                MultipartFormDataContent multipart = new MultipartFormDataContent();
+                foreach (var f in form)
+                {
+                    multipart.Add(new StringContent(f.Value), f.Key);
+                }
+                ByteArrayContent part = new ByteArrayContent(file ?? new byte[0]);
+                part.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                part.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + fileField + "\"", FileName = "\"" + fileName + "\"" };
+                multipart.Add(part);
+                content = multipart;
+            }
+            HttpResponseMessage resp = client.PostAsync(path, content).Result;
             return resp.StatusCode == HttpStatusCode.Found ? "Location: " + resp.Headers.Location : resp.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>GETs path, which must redirect, and answers where to (unescaped).</summary>
+        public static string Location(HttpClient client, string path)
+        {
+            HttpResponseMessage resp = client.GetAsync(path).Result;
+            Xunit.Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
+            return Uri.UnescapeDataString(resp.Headers.Location.OriginalString);
         }
 
         public static object Scalar(string sql, params object[] values)

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Net;
 using Xunit;
 
 namespace nest.admin.Tests
@@ -14,32 +12,6 @@ namespace nest.admin.Tests
     [Collection("site files")]
     public class UploadsAndTagsTests
     {
-        /// <summary>Posts a WebForms page back: its hidden fields, the given fields and an optional file (an empty file part when none).</summary>
-        private static string PostBack(HttpClient client, string url, string page, IDictionary<string, string> fields, string fileField, string fileName = "", byte[] data = null)
-        {
-            MultipartFormDataContent form = new MultipartFormDataContent();
-            foreach (Match m in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
-            {
-                string name = Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value;
-                if (name != "" && !fields.ContainsKey(name))
-                {
-                    form.Add(new StringContent(WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value)), name);
-                }
-            }
-            foreach (KeyValuePair<string, string> f in fields)
-            {
-                form.Add(new StringContent(f.Value), f.Key);
-            }
-            if (fileField != null)
-            {
-                ByteArrayContent file = new ByteArrayContent(data ?? new byte[0]);
-                file.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + fileField + "\"", FileName = "\"" + fileName + "\"" };
-                form.Add(file);
-            }
-            return client.PostAsync(url, form).Result.Content.ReadAsStringAsync().Result;
-        }
-
         [Fact]
         public void PictureSlotIsRecordedAndDeleted()
         {
@@ -56,10 +28,10 @@ namespace nest.admin.Tests
                 Assert.Equal("b.png png 2", Site.Scalar("select attachname || ' ' || attachext || ' ' || remark from attachment where reftableid = @p0 and isdel = 0", pid));
                 Assert.Equal(1L, Site.Scalar("select count(*) from attachment where reftableid = @p0", pid));
 
-                string deleted = PostBack(admin, url, page, new Dictionary<string, string> { { "btnDel", "x" } }, null);
+                string deleted = Site.Postback(admin, url, new { btnDel = "x" }, page);
                 Assert.Contains("alert('图片删除成功!');parent.document.form1.img2.src='../images/show1.gif'", deleted);
                 Assert.Equal(1, Site.Scalar("select isdel from attachment where reftableid = @p0", pid));
-                Assert.Contains("alert('没有图片可以删除!')", PostBack(admin, url, page, new Dictionary<string, string> { { "btnDel", "x" } }, null));
+                Assert.Contains("alert('没有图片可以删除!')", Site.Postback(admin, url, new { btnDel = "x" }, page));
             }
         }
 
@@ -70,21 +42,21 @@ namespace nest.admin.Tests
             {
                 string url = "/Comm/UploadFiles.aspx?type=productpic&path=/uploads/cp/";
                 string page = client.GetStringAsync(url).Result;
-                Dictionary<string, string> submit = new Dictionary<string, string> { { "inputSubmit", "x" } };
-                Assert.Contains("对不起,文件必须为.jpg、.png或.gif类型!", PostBack(client, url, page, submit, "File1", "a.txt", new byte[10]));
-                Assert.Contains("大小不超过300KB!", PostBack(client, url, page, submit, "File1", "a.jpg", new byte[307201]));
-                string ok = PostBack(client, url, page, submit, "File1", "a.jpg", new byte[307200]);
+                Func<string, int, string> upload = (name, size) => Site.Postback(client, url, new { inputSubmit = "x" }, page, fileField: "File1", fileName: name, file: new byte[size]);
+                Assert.Contains("对不起,文件必须为.jpg、.png或.gif类型!", upload("a.txt", 10));
+                Assert.Contains("大小不超过300KB!", upload("a.jpg", 307201));
+                string ok = upload("a.jpg", 307200);
                 string saved = Regex.Match(ok, "txtPath.value='([0-9]+\\.jpg)'").Groups[1].Value;
                 Assert.True(File.Exists(Path.Combine(Site.Src, "uploads", "cp", saved)));
                 File.Delete(Path.Combine(Site.Src, "uploads", "cp", saved));
 
                 url = "/Comm/UploadFiles.aspx?type=companylogo&path=/uploads/cp/";
-                Assert.Contains("大小不超过100KB!", PostBack(client, url, page, submit, "File1", "a.png", new byte[102401]));
+                Assert.Contains("大小不超过100KB!", upload("a.png", 102401));
                 url = "/Comm/UploadFiles.aspx?type=dfiletype&path=/uploads/download/";
-                Assert.Contains("对不起,文件必须为.txt,.pdf,.jpg等文件类型!", PostBack(client, url, page, submit, "File1", "a.gif", new byte[10]));
+                Assert.Contains("对不起,文件必须为.txt,.pdf,.jpg等文件类型!", upload("a.gif", 10));
                 url = "/Comm/UploadFiles.aspx?type=banner&path=/uploads/cp/";
-                Assert.Contains("大小不能超过3M!", PostBack(client, url, page, submit, "File1", "a.swf", new byte[3145729]));
-                Assert.Contains("对不起,请选择正确的文件格式!", PostBack(client, url, page, submit, "File1", "a.exe", new byte[10]));
+                Assert.Contains("大小不能超过3M!", upload("a.swf", 3145729));
+                Assert.Contains("对不起,请选择正确的文件格式!", upload("a.exe", 10));
             }
         }
 
@@ -96,7 +68,7 @@ namespace nest.admin.Tests
             {
                 string url = "/Comm/UploadFiles.aspx?type=dfiletype&path=/uploads/download/";
                 string page = client.GetStringAsync(url).Result;
-                string answer = PostBack(client, url, page, new Dictionary<string, string> { { "inputSubmit", "x" } }, "File1", "readme.pdf", Encoding.ASCII.GetBytes("%PDF"));
+                string answer = Site.Postback(client, url, new { inputSubmit = "x" }, page, fileField: "File1", fileName: "readme.pdf", file: Encoding.ASCII.GetBytes("%PDF"));
                 string name = Regex.Match(answer, "href=\"/uploads/download/([0-9]+\\.pdf)\"").Groups[1].Value;
                 Assert.Contains("alert('上传成功！')", answer);
                 Assert.Equal("%PDF", File.ReadAllText(Path.Combine(folder, name)));
@@ -106,7 +78,7 @@ namespace nest.admin.Tests
                 url = "/Comm/UploadFiles.aspx?type=dfiletype&path=/uploads/download/&ID=" + id + "&fileName=" + name;
                 page = client.GetStringAsync(url).Result;
                 Assert.Contains("href=\"/uploads/download/" + name + "\"", page);
-                string deleted = PostBack(client, url, page, new Dictionary<string, string> { { "btnFileDelete", "x" } }, "File1");
+                string deleted = Site.Postback(client, url, new { btnFileDelete = "x" }, page, fileField: "File1");
                 Assert.Contains("alert('删除成功！')", deleted);
                 Assert.DoesNotContain("id=\"hladdr\"", deleted);
                 Assert.False(File.Exists(Path.Combine(folder, name)));
@@ -121,11 +93,11 @@ namespace nest.admin.Tests
             using (HttpClient admin = Site.LoggedIn())
             {
                 string page = admin.GetStringAsync("/Comm/NestUp.aspx").Result;
-                Dictionary<string, string> upload = new Dictionary<string, string> { { "btnUpload", "x" } };
-                Assert.Contains("alert('文件格式不正确！')", PostBack(admin, "/Comm/NestUp.aspx", page, upload, "FileUpload1", "a.exe", new byte[10]));
-                Assert.Contains("alert('文件大小必须在0-2M！')", PostBack(admin, "/Comm/NestUp.aspx", page, upload, "FileUpload1", "a.pdf", new byte[2048001]));
+                Func<string, byte[], string> upload = (name, data) => Site.Postback(admin, "/Comm/NestUp.aspx", new { btnUpload = "x" }, page, fileField: "FileUpload1", fileName: name, file: data);
+                Assert.Contains("alert('文件格式不正确！')", upload("a.exe", new byte[10]));
+                Assert.Contains("alert('文件大小必须在0-2M！')", upload("a.pdf", new byte[2048001]));
 
-                string answer = PostBack(admin, "/Comm/NestUp.aspx", page, upload, "FileUpload1", "price.xls", Encoding.ASCII.GetBytes("xls"));
+                string answer = upload("price.xls", Encoding.ASCII.GetBytes("xls"));
                 Match m = Regex.Match(answer, "window.opener.addattch\\('price.xls,http://127.0.0.1:8080/vendor/UploadFiles/CmsAttch/admin/([0-9]+\\.xls)'\\)");
                 Assert.True(m.Success, answer);
                 string file = Path.Combine(store, m.Groups[1].Value);
@@ -149,7 +121,7 @@ namespace nest.admin.Tests
                     Assert.Contains(">不锈钢</span>", page);
                     Assert.Contains("总共4条，共1页，当前第1页", page);
 
-                    string found = PostBack(client, url, page, new Dictionary<string, string> { { "txtkeyiden", "钢" }, { "btnsearch", "x" } }, null);
+                    string found = Site.Postback(client, url, new { txtkeyiden = "钢", btnsearch = "x" }, page);
                     Assert.Contains(">钢材</span>", found);
                     Assert.Contains(">不锈钢</span>", found);
                     Assert.DoesNotContain(">铝材</span>", found);
@@ -158,7 +130,7 @@ namespace nest.admin.Tests
                     // 删除一条: 行的删除链接 (铝材是第一行)
                     page = client.GetStringAsync(url).Result;
                     string link = Regex.Match(page, "__doPostBack\\(&#39;([^&]+lkbtnDel)&#39;").Groups[1].Value;
-                    page = PostBack(client, url, page, new Dictionary<string, string> { { "__EVENTTARGET", link }, { "__EVENTARGUMENT", "" } }, null);
+                    page = Site.Postback(client, url, null, page, link);
                     Assert.Equal("钢材|铜材|不锈钢|", File.ReadAllText(file, gb));
 
                     // 删除选中: 铜材、不锈钢
@@ -168,7 +140,7 @@ namespace nest.admin.Tests
                         check[row.Groups[1].Value] = "on";
                     }
                     Assert.Equal(3, check.Count);
-                    string left = PostBack(client, url, page, check, null);
+                    string left = Site.Postback(client, url, check, page);
                     Assert.Equal("钢材|", File.ReadAllText(file, gb));
                     Assert.Contains("总共1条", left);
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -30,9 +29,7 @@ namespace nest.admin.Tests
             }
             using (HttpClient user = Site.LoggedIn(name, "pw1"))
             {
-                HttpResponseMessage resp = user.GetAsync("/pages/User/modi_pw.aspx").Result;
-                Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
-                Assert.EndsWith("modi_pw_edit.aspx?id=" + id + "&type=editpassword", resp.Headers.Location.ToString());
+                Assert.EndsWith("modi_pw_edit.aspx?id=" + id + "&type=editpassword", Site.Location(user, "/pages/User/modi_pw.aspx"));
             }
         }
 
@@ -122,19 +119,12 @@ namespace nest.admin.Tests
             {
                 string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
                 string xlh = Convert.ToString(Site.Scalar("select xuleihao from company order by id desc limit 1"));
-                Assert.StartsWith("http://203.0.113.10/Cube_service/datacenter.aspx?cid=" + cid + "&date=", Location(admin, "datacenter"));
-                Assert.StartsWith("http://203.0.113.10/Cube_service/check.aspx?cid=" + cid + "&date=", Location(admin, "check"));
-                Assert.Equal("http://203.0.113.20:8002/Keyword.aspx?cid=" + cid + "&xlh=" + xlh, Location(admin, "Keyword_two"));
-                Assert.Equal("http://report.vendor-service.example/Cube_message/MessageList.aspx?cid=" + cid + "&xlh=" + xlh + "&cmstype=1", Location(admin, "ReadMessageList"));
-                Assert.Equal("http://report.vendor-service.example/Message/UnreadMessageList.aspx?cid=" + cid, Location(admin, "UnreadMessageList"));
+                Assert.StartsWith("http://203.0.113.10/Cube_service/datacenter.aspx?cid=" + cid + "&date=", Site.Location(admin, "/pages/User/datacenter.aspx"));
+                Assert.StartsWith("http://203.0.113.10/Cube_service/check.aspx?cid=" + cid + "&date=", Site.Location(admin, "/pages/User/check.aspx"));
+                Assert.Equal("http://203.0.113.20:8002/Keyword.aspx?cid=" + cid + "&xlh=" + xlh, Site.Location(admin, "/pages/User/Keyword_two.aspx"));
+                Assert.Equal("http://report.vendor-service.example/Cube_message/MessageList.aspx?cid=" + cid + "&xlh=" + xlh + "&cmstype=1", Site.Location(admin, "/pages/User/ReadMessageList.aspx"));
+                Assert.Equal("http://report.vendor-service.example/Message/UnreadMessageList.aspx?cid=" + cid, Site.Location(admin, "/pages/User/UnreadMessageList.aspx"));
             }
-        }
-
-        private static string Location(HttpClient client, string page)
-        {
-            HttpResponseMessage resp = client.GetAsync("/pages/User/" + page + ".aspx").Result;
-            Assert.Equal(HttpStatusCode.Found, resp.StatusCode);
-            return Uri.UnescapeDataString(resp.Headers.Location.OriginalString);
         }
     }
 }
