@@ -91,6 +91,7 @@ namespace nest.admin.Tests
                 Assert.Equal("true", gen.Call("GeneratePage", new { page = 3, isdel = false }));
                 Assert.Contains(d.Product, Read("/supply/index.html"));
                 Assert.Contains("<h1>" + d.Product + "</h1>", Read("/supply/" + d.ProductContents));
+                Assert.Contains("<h1>无类" + d.Tag + "</h1>", Read("/supply/" + d.LoneId + ".html"));
 
                 Assert.Equal("true", gen.Call("GeneratePage", new { page = 4, isdel = false }));
                 Assert.Contains("<a href=\"/uploads/download/" + file + "\">" + file + "</a>", Read("/download/index.html"));
@@ -232,8 +233,8 @@ namespace nest.admin.Tests
     }
 
     /// <summary>
-    /// The product and news rows a generation test works on (unique names), two keywords of the company,
-    /// and the rows the generator cannot place (a product whose type is gone) hidden.
+    /// The product and news rows a generation test works on (unique names, and a product of no category), two keywords
+    /// of the company, and the categories the generator cannot place (a sub-category whose parent is gone) hidden.
     /// </summary>
     internal class Data
     {
@@ -249,12 +250,11 @@ namespace nest.admin.Tests
         public string NewsType { get { return "新闻" + Tag; } }
         public string NewsContents { get { return "xw" + Tag; } }
         public string News { get { return "资讯" + Tag; } }
-        public readonly int TopId, SubId, NewsTypeId, NewsId, OtherNewsId;
+        public readonly int TopId, SubId, NewsTypeId, NewsId, OtherNewsId, LoneId;
 
         public Data()
         {
             Site.Scalar("update producttype set isdel = 1 where isdel = 0 and parentid <> 0 and not exists (select 1 from producttype p where p.id = producttype.parentid and p.isdel = 0)");
-            Site.Scalar("update products set isdel = 1 where isdel = 0 and not exists (select 1 from producttype t where t.isdel = 0 and t.id = case when products.typeid2 = 0 then products.typeid1 else products.typeid2 end)");
             Site.Scalar("update company set keyname1 = @p0, keyname2 = '', keyname3 = ''", Keyword);
             TopId = Id("insert into producttype (typename, contents, parentid, tj) values (@p0, @p1, 0, 100)", TopType, TopContents);
             SubId = Id("insert into producttype (typename, contents, parentid) values (@p0, @p1, @p2)", "无缝" + Tag, SubContents, TopId);
@@ -262,6 +262,7 @@ namespace nest.admin.Tests
             Id("insert into products (productname, typeid1, typeid2, contents, remark, indextj, px) values (@p0, @p1, @p2, @p3, @p4, 1, 100)",
                 Product, TopId, SubId, ProductContents, "本厂" + Keyword + "与" + TopType + "出厂");
             Id("insert into products (productname, typeid1, typeid2, contents, px) values (@p0, @p1, 0, @p2, 99)", OtherProduct, other, "qt" + Tag + ".html");
+            LoneId = Id("insert into products (productname, typeid1, typeid2, contents) values (@p0, 0, 0, '')", "无类" + Tag);
             NewsTypeId = Id("insert into newstype (typename, contents) values (@p0, @p1)", NewsType, NewsContents);
             OtherNewsId = Id("insert into news (typeid, title, contents, begintime) values (0, @p0, '', now() + interval '12 hours')", "旧闻" + Tag);
             NewsId = Id("insert into news (typeid, title, contents, begintime) values (@p0, @p1, '内容', now() + interval '1 day')", NewsTypeId, News);

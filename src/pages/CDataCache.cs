@@ -190,13 +190,13 @@ namespace nest.admin.pages
                             {
                                 if (int.Parse(row["typeid2"].ToString()) == 0)
                                 {
-                                    DataRow parentRow = ProductType.Select("id=" + row["typeid1"].ToString())[0];
-                                    row["arcurl"] = parentRow["arcurl"].ToString() + row["Contents"] + "/";
+                                    DataRow[] parentRow = ProductType.Select("id=" + row["typeid1"].ToString());
+                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/";
                                 }
                                 else
                                 {
-                                    DataRow parentRow = ProductType.Select("id=" + row["typeid2"].ToString())[0];
-                                    row["arcurl"] = parentRow["arcurl"].ToString() + row["Contents"] + "/";
+                                    DataRow[] parentRow = ProductType.Select("id=" + row["typeid2"].ToString());
+                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/";
                                 }
                             }
                         }
@@ -461,13 +461,13 @@ namespace nest.admin.pages
                             {
                                 if (int.Parse(row["typeid2"].ToString()) == 0)
                                 {
-                                    DataRow parentRow = ProductType.Select("id=" + row["typeid1"].ToString())[0];
-                                    row["arcurl"] = parentRow["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
+                                    DataRow[] parentRow = ProductType.Select("id=" + row["typeid1"].ToString());
+                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
                                 }
                                 else
                                 {
-                                    DataRow parentRow = ProductType.Select("id=" + row["typeid2"].ToString())[0];
-                                    row["arcurl"] = parentRow["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
+                                    DataRow[] parentRow = ProductType.Select("id=" + row["typeid2"].ToString());
+                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
                                 }
                             }
                         }
