@@ -93,8 +93,8 @@ namespace nest.admin.Tests
         {
             string seo = Path.Combine(Site.Src, "pages", "seo", "SeoInfo.xml");
             string map = Path.Combine(Site.Src, "pages", "company", "CompanyMap.txt");
-            File.Delete(seo);
             File.Delete(map);
+            using (SiteFiles files = new SiteFiles())
             using (HttpClient admin = Site.LoggedIn())
             {
                 Assert.Contains("企业地理位置未设置！", admin.GetStringAsync("/pages/company/CompanyMapInfo.aspx").Result);
@@ -104,14 +104,7 @@ namespace nest.admin.Tests
                 const string page = "nest.admin.pages.company.Company_Info";
                 Assert.Equal("", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
                 File.WriteAllText(seo, "<SeoInfo><TitleRules><IndexRule>首页标题规则</IndexRule></TitleRules></SeoInfo>");
-                try
-                {
-                    Assert.Equal("首页标题规则", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
-                }
-                finally
-                {
-                    File.Delete(seo);
-                }
+                Assert.Equal("首页标题规则", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
             }
         }
 

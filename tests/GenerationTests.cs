@@ -325,10 +325,12 @@ namespace nest.admin.Tests
         }
     }
 
-    /// <summary>Removes the files and folders that appear under src/ while it lives (generated pages, settings files).</summary>
+    /// <summary>Removes the files and folders that appear under src/ while it lives (generated pages, settings files) and puts back the shipped SeoInfo.xml.</summary>
     internal sealed class SiteFiles : IDisposable
     {
+        private static readonly string SeoInfo = Path.Combine(Site.Src, "pages", "seo", "SeoInfo.xml");
         private readonly HashSet<string> before = new HashSet<string>(All());
+        private readonly byte[] seoInfo = File.ReadAllBytes(SeoInfo);
 
         private static IEnumerable<string> All()
         {
@@ -349,6 +351,7 @@ namespace nest.admin.Tests
                     File.Delete(path);
                 }
             }
+            File.WriteAllBytes(SeoInfo, seoInfo);
         }
     }
 }

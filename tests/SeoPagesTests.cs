@@ -33,16 +33,16 @@ namespace nest.admin.Tests
             using (SiteFiles files = new SiteFiles())
             using (HttpClient admin = Site.LoggedIn())
             {
-                File.Delete(SeoInfo);
                 string page = Forms.Post(admin, "/pages/seo/Title.aspx", new { index = "{mainword1}", supply = "", news = "资讯", btnSave = "保存" });
                 Assert.Contains("alert('请输入完整！')", page);
-                Assert.False(File.Exists(SeoInfo));
+                Assert.Equal("", Xml(SeoInfo).SelectSingleNode("SeoInfo/TitleRules/IndexRule").InnerText);
                 Assert.Contains("保存成功", Forms.Post(admin, "/pages/seo/Title.aspx", new { index = "{mainword1}-{companyname}", supply = "{name}", news = "资讯", cityindex = "{city}", btnSave = "保存" }));
                 XmlDocument doc = Xml(SeoInfo);
                 Assert.Equal("{mainword1}-{companyname}", doc.SelectSingleNode("SeoInfo/TitleRules/IndexRule").InnerText);
                 Assert.Equal("{city}", doc.SelectSingleNode("SeoInfo/TitleRules/CityindexRule").InnerText);
                 Forms.Post(admin, "/pages/seo/Title.aspx", new { index = "首页规则", supply = "{name}", news = "资讯", cityindex = "城市", btnSave = "保存" });
                 Assert.Equal("城市", Xml(SeoInfo).SelectSingleNode("SeoInfo/TitleRules/CityindexRule").InnerText);
+                Assert.Contains("value=\"首页规则\"", admin.GetStringAsync("/pages/seo/Title.aspx").Result);
             }
         }
 
@@ -75,11 +75,11 @@ namespace nest.admin.Tests
             using (SiteFiles files = new SiteFiles())
             using (HttpClient admin = Site.LoggedIn())
             {
-                File.Delete(SeoInfo);
                 Assert.Contains("alert('请输入完整！')", Forms.Post(admin, "/pages/seo/ModuleRule.aspx", new { TopRule = "顶部", BottomRule = "", btnSave = "保存" }));
                 Assert.Contains("保存成功", Forms.Post(admin, "/pages/seo/ModuleRule.aspx", new { TopRule = "<b>{mainword1}</b>", BottomRule = "底部", btnSave = "保存" }));
                 Assert.Equal("<b>{mainword1}</b>", Xml(SeoInfo).SelectSingleNode("SeoInfo/ModuleRules/TopRule/@value").Value);
                 Assert.Equal("底部", Xml(SeoInfo).SelectSingleNode("SeoInfo/ModuleRules/BottomRule/@value").Value);
+                Assert.Contains(">底部</textarea>", admin.GetStringAsync("/pages/seo/ModuleRule.aspx").Result);
             }
         }
 
