@@ -184,6 +184,12 @@ namespace nest.admin.Tests
                 Assert.Contains("执照乙 营业执照 未审核", page);
                 Assert.DoesNotContain("证书甲", page);
                 Assert.DoesNotContain("别家的", page);
+
+                // 类型选项由页面脚本 (GetTypeList) 加入: 所选类型照样筛选, 重绘后仍选中
+                page = Site.Postback(admin, "/pages/company/Company_Pic.aspx", new Dictionary<string, string> { { "ptype", "2" }, { "pstate", "-1" }, { "ButtonDataBind", "查询" } });
+                Assert.Contains("证书甲 资质证书 已审核", page);
+                Assert.DoesNotContain("执照乙", page);
+                Assert.Contains("v = '2';", page);
             }
         }
 

@@ -4,7 +4,7 @@
 <head><meta charset="utf-8" /><title>资质图片</title>
 <script type="text/javascript">
     function GetTypeList() {
-        var sel = document.getElementById('ptype'), v = sel.value;
+        var sel = document.getElementById('ptype'), v = '<%= HttpUtility.JavaScriptStringEncode(Request.Form[ptype.Name]) %>';
         var x = new XMLHttpRequest();
         x.open('POST', '/pages/ashx/GetPicType.ashx', false);
         x.send();

@@ -30,7 +30,7 @@ namespace nest.admin.pages.company
             string strSql = "<Company pagesize=\"1\" needitem=\"ID,CID,Xuleihao\" orderby=\"ID desc\" />";
             DataSet ds = (DataSet)CFactory.CGetData(strSql);
             string cid = ds.Tables[0].Rows[0]["CID"].ToString();
-            string type = string.IsNullOrEmpty(ptype.Value) || ptype.Value == "-1"? "" : ptype.Value;
+            string type = string.IsNullOrEmpty(Request.Form[ptype.Name]) || Request.Form[ptype.Name] == "-1"? "" : Request.Form[ptype.Name];
             string state = string.IsNullOrEmpty(pstate.Value) || pstate.Value == "-1" ? "" : pstate.Value;
             string param = "cid=" + cid + "&ischeck=" + state + "&method=getlist&type=" + type;
             string sitepicapi = System.Configuration.ConfigurationManager.AppSettings["PicApi"] + "/ashx/GetSiteCertiData.ashx";
