@@ -184,10 +184,11 @@ namespace nest.admin.Tests
                     File.WriteAllText(bind, "<NewDataSet><Table><username>wb" + t + "</username></Table></NewDataSet>");
                     Assert.Equal(1, (int)Site.Ajax(Factory, "CPostData", new { xml = "<ProductType TypeName=\"类" + t + "\" Contents=\"lei" + t + "\" ParentID=\"0\" IsDel=\"0\" OperateType=\"1\" />" }, admin)["value"]);
                     string type1 = Convert.ToString(Site.Scalar("select id from producttype where contents = @p0", "lei" + t));
-                    AddProduct(admin, "ProductName=\"微博" + t + "\" Remark=\"简介" + t + "\" TypeID1=\"" + type1 + "\" Contents=\"wb" + t + ".html\" Path=\"w" + t + ".jpg\"");
+                    object type2 = Site.Scalar("insert into producttype (typename, contents, parentid) values ('子类', @p0, @p1) returning id", "zi" + t, int.Parse(type1));
+                    AddProduct(admin, "ProductName=\"微博" + t + "\" Remark=\"简介" + t + "\" TypeID1=\"" + type1 + "\" TypeID2=\"" + type2 + "\" Contents=\"wb" + t + ".html\" Path=\"w" + t + ".jpg\"");
                     Assert.True((bool)Site.Ajax(Edit, "PWeiBo", new { }, admin)["value"]);
                     string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
-                    Assert.Equal("微博" + t + ":简介" + t + "...(127.0.0.1:8080/supply/lei" + t + "/wb" + t + ".html/)",
+                    Assert.Equal("微博" + t + ":简介" + t + "...(127.0.0.1:8080/supply/lei" + t + "/zi" + t + "/wb" + t + ".html/)",
                         Site.Scalar("select text from weibopost where username = @p0", "wb" + t));
                     Assert.Equal("http://127.0.0.1:8080/vendor/cmsimgshow/" + cid + "/w" + t + ".jpg",
                         Site.Scalar("select imgurl from weibopost where username = @p0", "wb" + t));

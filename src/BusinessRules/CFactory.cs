@@ -15,7 +15,7 @@ namespace BusinessRules
     /// 数据层: 把调用方的 XML 查询/命令转换为 SQL 执行。
     /// 根元素 = 表; needitem = 查询列; orderby = 排序; pagesize/pageindex = 分页; 其余属性 = 条件
     /// (以 = 开头为精确匹配, 文本列为包含匹配, 其他列为相等; ids = ID 列表; SearchTitle = 标题/名称)。
-    /// 容器元素 (query/common/CCommonRule...) 下的每个元素各得一张表。
+    /// 容器元素 (query/common/CCommonRule...) 下的每个表各得一张表, 按先后; 同一表的再次查询, 其行并入已填的那张表。
     /// OperateType: 1 新增, 2 按 ID 修改, 3 按 ID 删除; 同一根下的命令在一个事务中执行。
     /// </summary>
     public class CFactory
@@ -49,6 +49,7 @@ namespace BusinessRules
             try
             {
                 DataSet ds = new DataSet();
+                Dictionary<string, DataTable> filled = new Dictionary<string, DataTable>();
                 using (NpgsqlConnection conn = Open())
                 {
                     foreach (XmlElement element in Entities(xmlNode))
@@ -56,9 +57,12 @@ namespace BusinessRules
                         using (NpgsqlCommand cmd = BuildSelect(conn, element))
                         using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(cmd))
                         {
-                            DataTable table = new DataTable(ds.Tables.Count == 0 ? "Table" : "Table" + ds.Tables.Count);
+                            DataTable table;
+                            if (!filled.TryGetValue(element.Name, out table))
+                            {
+                                table = filled[element.Name] = ds.Tables.Add(ds.Tables.Count == 0 ? "Table" : "Table" + ds.Tables.Count);
+                            }
                             adapter.Fill(table);
-                            ds.Tables.Add(table);
                         }
                     }
                 }
