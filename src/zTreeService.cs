@@ -19,7 +19,7 @@ namespace nest.admin
             zTreeModel model = null;
             string country = string.Empty;
             System.Data.DataSet ds = new System.Data.DataSet();
-            ds.ReadXml("http://cmslibrary.example/language/language.xml");
+            ds.ReadXml(System.Configuration.ConfigurationManager.AppSettings["LanguageList"] ?? "http://cmslibrary.example/language/language.xml");
             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
                 var dt = ds.Tables[0];

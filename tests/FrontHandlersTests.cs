@@ -136,10 +136,12 @@ namespace nest.admin.Tests
             string name = Path.GetFileName(dir);
             try
             {
+                Directory.CreateDirectory(Path.Combine(Site.Src, "vie"));
                 Assert.Equal(dir, Site.Get(B + "GetServerPath&path=/" + name));
                 Assert.Contains("Inherits=\"nest.admin.pages.ZH400.Guide\"", Site.Get(B + "GetContent&path=" + root + "pages/ZH400/Guide.aspx"));
                 Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "nofile.html"));
-                Assert.Equal("", Site.Get(B + "GetDefaultFiles"));
+                Assert.Contains("\"name\":\"vie\"", Site.Get(B + "GetDefaultFiles"));
+                Assert.Contains("\"Name\":\"vie\"", Site.Get(B + "BindFileList&isparent=1&path=" + root));
 
                 Dictionary<string, string> write = new Dictionary<string, string>
                 {
@@ -168,6 +170,7 @@ namespace nest.admin.Tests
                 {
                     Directory.Delete(dir, true);
                 }
+                Directory.Delete(Path.Combine(Site.Src, "vie"));
             }
         }
 

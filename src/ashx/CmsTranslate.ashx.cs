@@ -308,7 +308,7 @@ namespace nest.admin.ashx
 
             string langstr = string.Empty;
             DataSet ds = new DataSet();
-            using (XmlReader reader = XmlReader.Create("http://cmslibrary.example/language/language.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
+            using (XmlReader reader = XmlReader.Create(System.Configuration.ConfigurationManager.AppSettings["LanguageList"] ?? "http://cmslibrary.example/language/language.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
             {
                 ds.ReadXml(reader);
             }
