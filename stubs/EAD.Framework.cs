@@ -2,7 +2,7 @@
  * Stand-in for the EAD.Framework library: written from the project's callers.
  *  - DBHandlerFactory.CreateDBHander(name): runs the caller's SQL on the named connection string
  *    of Web.config (PostgreSQL through Npgsql).
- *  - Text.Post: a posted form value ("" when missing); QL_SQl doubles single quotes for SQL text.
+ *  - Text.Post: a posted form value ("" when missing), as posted also with QL_SQl (its only caller escapes the quotes itself).
  *  - PrimaryKey.GetHalfUnixID: a new numeric key from the Unix time.
  *  - Security: constructed by Class/Comm.cs, no member is called.
  */
@@ -77,8 +77,7 @@ namespace EAD.Framework
 
         public static string Post(string name, CheckGetEnum check)
         {
-            string value = HttpContext.Current.Request.Form[name] ?? string.Empty;
-            return check == CheckGetEnum.QL_SQl ? value.Replace("'", "''") : value;
+            return HttpContext.Current.Request.Form[name] ?? string.Empty;
         }
     }
 

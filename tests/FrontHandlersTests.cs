@@ -192,15 +192,15 @@ namespace nest.admin.Tests
                 Dictionary<string, string> add = new Dictionary<string, string>
                 {
                     { "method", "addInquiry" },
-                    { "offername", "求购钢管|快递|1|1" },
+                    { "offername", "求购O'Ring|快递|1|1" },
                     { "productlist", "{钢管,每月,100,根,是,要镀锌,/a.jpg|/b.jpg,/f.zip}{螺丝,每年,5,箱,否,,,}" },
                     { "demand", "2027-01-30?一个月内?浙江?包邮?请选择?undefined?尽快" }
                 };
                 Assert.Equal("success", Post(B, add));
-                id = Convert.ToString(Site.Scalar("select id from b2b_inquiry where inquerytitle = '求购钢管' order by createtime desc limit 1"));
+                id = Convert.ToString(Site.Scalar("select id from b2b_inquiry where inquerytitle = @p0 order by createtime desc limit 1", "求购O'Ring"));
                 Assert.Equal("2", Convert.ToString(Site.Scalar("select membertype from pu_member where id = (select userid from b2b_inquiry where id = @p0)", id)));
 
-                Assert.Equal("求购钢管|加工/定制品|快递|不公开，只接受推荐|2027-01-30|一个月内|浙江|包邮|||尽快|1",
+                Assert.Equal("求购O'Ring|加工/定制品|快递|不公开，只接受推荐|2027-01-30|一个月内|浙江|包邮|||尽快|1",
                     Post(B, new Dictionary<string, string> { { "method", "getInquiry" }, { "id", id } }));
                 string rows = Post(B, new Dictionary<string, string> { { "method", "getInquiryProduct" }, { "id", id } });
                 Assert.Contains("id=\"pro0_name\" class=\"pro_in name_in\" value=\"钢管\"", rows);
