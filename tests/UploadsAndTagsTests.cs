@@ -111,6 +111,13 @@ namespace nest.admin.Tests
                 Assert.DoesNotContain("id=\"hladdr\"", deleted);
                 Assert.False(File.Exists(Path.Combine(folder, name)));
                 Assert.Equal("", Site.Scalar("select path from fileinfo where id = @p0", id));
+
+                // 没有 path: 存入站点自己的上传目录 /bjk/upload/, 用原文件名
+                string own = Path.Combine(Site.Src, "bjk", "upload", name + ".txt");
+                answer = PostBack(client, "/Comm/UploadFiles.aspx?path=", page, new Dictionary<string, string> { { "inputSubmit", "x" } }, "File1", name + ".txt", Encoding.ASCII.GetBytes("bjk"));
+                Assert.Contains("alert('上传成功！')", answer);
+                Assert.Equal("bjk", File.ReadAllText(own));
+                File.Delete(own);
             }
         }
 
