@@ -46,7 +46,7 @@
         function save() {
             var name = $('TypeName').value.replace(/^\s+|\s+$/g, ''), dir = $('Contents').value, f = isFront(), front = $('ltfront').value, behind = $('ltbehind').value;
             if (name == '') { $('msg').innerHTML = '类别名称不能为空'; return; }
-            if (dir != oldContents && !P.ValidMl(dir).value) { $('msg').innerHTML = '目录名已存在'; return; }
+            if ((dir != oldContents || id == '') && !P.ValidMl(dir).value) { $('msg').innerHTML = '目录名已存在'; return; }
             var lt = f == 2 ? (front == '' ? ' ' : front) + '|' + (behind == '' ? ' ' : behind) : front + behind;
             if (lt != oldLt && P.CheckLtWords(lt).value > 0) { $('msg').innerHTML = '类别关键字已被使用'; return; }
             var xml = ' TypeName="' + attr(name) + '" ParentID="' + $('ProductType').value + '" Contents="' + attr(dir) + '" tj="' + attr($('tj').value) + '"';
