@@ -93,8 +93,8 @@ namespace nest.admin.Tests
         {
             string seo = Path.Combine(Site.Src, "pages", "seo", "SeoInfo.xml");
             string map = Path.Combine(Site.Src, "pages", "company", "CompanyMap.txt");
-            File.Delete(seo);
             File.Delete(map);
+            using (SiteFiles files = new SiteFiles())
             using (HttpClient admin = Site.LoggedIn())
             {
                 Assert.Contains("企业地理位置未设置！", admin.GetStringAsync("/pages/company/CompanyMapInfo.aspx").Result);
@@ -104,14 +104,7 @@ namespace nest.admin.Tests
                 const string page = "nest.admin.pages.company.Company_Info";
                 Assert.Equal("", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
                 File.WriteAllText(seo, "<SeoInfo><TitleRules><IndexRule>首页标题规则</IndexRule></TitleRules></SeoInfo>");
-                try
-                {
-                    Assert.Equal("首页标题规则", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
-                }
-                finally
-                {
-                    File.Delete(seo);
-                }
+                Assert.Equal("首页标题规则", (string)Site.Ajax(page, "GetSEOTitle", new { }, admin)["value"]);
             }
         }
 
@@ -191,6 +184,12 @@ namespace nest.admin.Tests
                 Assert.Contains("执照乙 营业执照 未审核", page);
                 Assert.DoesNotContain("证书甲", page);
                 Assert.DoesNotContain("别家的", page);
+
+                // 类型选项由页面脚本 (GetTypeList) 加入: 所选类型照样筛选, 重绘后仍选中
+                page = Site.Postback(admin, "/pages/company/Company_Pic.aspx", new Dictionary<string, string> { { "ptype", "2" }, { "pstate", "-1" }, { "ButtonDataBind", "查询" } });
+                Assert.Contains("证书甲 资质证书 已审核", page);
+                Assert.DoesNotContain("执照乙", page);
+                Assert.Contains("v = '2';", page);
             }
         }
 
