@@ -86,7 +86,7 @@ namespace nest.admin.Tests
 
                 // 没有 path: 存入站点自己的上传目录 /bjk/upload/, 用原文件名
                 string own = Path.Combine(Site.Src, "bjk", "upload", name + ".txt");
-                answer = PostBack(client, "/Comm/UploadFiles.aspx?path=", page, new Dictionary<string, string> { { "inputSubmit", "x" } }, "File1", name + ".txt", Encoding.ASCII.GetBytes("bjk"));
+                answer = Site.Postback(client, "/Comm/UploadFiles.aspx?path=", new { inputSubmit = "x" }, page, fileField: "File1", fileName: name + ".txt", file: Encoding.ASCII.GetBytes("bjk"));
                 Assert.Contains("alert('上传成功！')", answer);
                 Assert.Equal("bjk", File.ReadAllText(own));
                 File.Delete(own);
