@@ -191,12 +191,12 @@ namespace nest.admin.pages
                                 if (int.Parse(row["typeid2"].ToString()) == 0)
                                 {
                                     DataRow[] parentRow = ProductType.Select("id=" + row["typeid1"].ToString());
-                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/";
+                                    row["arcurl"] = parentRow.Length == 0 ? PageMaker.SupplyLink(row) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/";
                                 }
                                 else
                                 {
                                     DataRow[] parentRow = ProductType.Select("id=" + row["typeid2"].ToString());
-                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/";
+                                    row["arcurl"] = parentRow.Length == 0 ? PageMaker.SupplyLink(row) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/";
                                 }
                             }
                         }
@@ -462,12 +462,12 @@ namespace nest.admin.pages
                                 if (int.Parse(row["typeid2"].ToString()) == 0)
                                 {
                                     DataRow[] parentRow = ProductType.Select("id=" + row["typeid1"].ToString());
-                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
+                                    row["arcurl"] = parentRow.Length == 0 ? PageMaker.SupplyLink(row) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
                                 }
                                 else
                                 {
                                     DataRow[] parentRow = ProductType.Select("id=" + row["typeid2"].ToString());
-                                    row["arcurl"] = parentRow.Length == 0 ? "/supply/" + (row["Contents"].ToString() == "" ? row["id"] + ".html" : row["Contents"]) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
+                                    row["arcurl"] = parentRow.Length == 0 ? PageMaker.SupplyLink(row) : parentRow[0]["arcurl"].ToString() + row["Contents"] + "/city_index.aspx";
                                 }
                             }
                         }

@@ -272,6 +272,14 @@ namespace nest.admin.pages
             {
                 return row["arcurl"].ToString();
             }
+            return SupplyLink(row);
+        }
+
+        /// <summary>
+        /// 静态产品页地址 /supply/{Contents} (Contents 为空时 /supply/{ID}.html); 没有分类的产品在目录式与城市页也用它
+        /// </summary>
+        public static string SupplyLink(DataRow row)
+        {
             string contents = row["Contents"].ToString();
             return "/supply/" + (contents == "" || contents == "null" ? row["ID"] + ".html" : contents);
         }
