@@ -201,6 +201,10 @@ namespace nest.admin.Tests
                 page = Read(dir + "index.html");
                 Assert.Contains("<h1>" + d.Product + "</h1>", page);
                 Assert.DoesNotContain("<a href=\"/\">" + d.Keyword + "</a>", page);
+
+                Assert.Equal("true", gen.Call("GeneratePage", new { page = 3, isdel = true }));
+                Assert.Contains("<h1>无类" + d.Tag + "</h1>", Read("/supply/" + d.LoneId + ".html"));
+                Assert.False(Exists("/supply/" + d.ProductContents));
             }
         }
 
@@ -227,6 +231,11 @@ namespace nest.admin.Tests
                 string product = "/" + d.TopContents + "/" + d.SubContents + "/" + d.ProductContents + "/city_index.aspx";
                 Assert.Contains("<a href=\"" + product + "\">" + d.Product + "</a>", Read("/" + d.TopContents + "/city_index.aspx"));
                 Assert.Contains("<title>上海" + d.Product + "-我的公司</title>", Site.Get(product + "?city=" + Uri.EscapeDataString("上海")));
+
+                Site.Scalar("insert into products (productname, typeid1, typeid2, contents) values (@p0, @p1, 0, 'xz')", "新品" + d.Tag, d.TopId);
+                gen.Open();
+                Assert.Equal("true", gen.Call("GenerateCityAspxPageByProduct", new { typeid = d.TopId }));
+                Assert.Contains(">新品" + d.Tag + "</a>", Read("/" + d.TopContents + "/city_index.aspx"));
                 Assert.Contains("没有这个城市页", gen.Call("GenerateCityAspxPage", new { page = 7 }));
             }
         }

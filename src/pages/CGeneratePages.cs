@@ -23,7 +23,7 @@ namespace nest.admin.pages
         资讯列表 = 1,
         /// <summary>每个产品分类的列表 (/{分类目录}/); 产品地址为目录式时, 也生成分类目录下的产品页</summary>
         产品列表 = 2,
-        /// <summary>/supply/: 全部产品的列表; 产品地址为静态时, 也生成 /supply/ 下的产品页</summary>
+        /// <summary>/supply/: 全部产品的列表; 产品地址为静态时 (目录式时没有分类的产品), 也生成 /supply/ 下的产品页</summary>
         供应首页 = 3,
         /// <summary>/download/: 下载文件列表</summary>
         资料下载首页 = 4,
@@ -210,12 +210,9 @@ namespace nest.admin.pages
         {
             List<DataRow> products = Products(".html");
             List("/supply/", "index", ".html", "SupplyRule", Config("supply"), products.Select(r => Link(ProductLink(r, ".html"), r["ProductName"].ToString())));
-            if (!DirectoryPath)
+            foreach (DataRow row in products.Where(r => !DirectoryPath || ProductLink(r, ".html") == SupplyLink(r)))
             {
-                foreach (DataRow row in products)
-                {
-                    Product(row, ".html");
-                }
+                Product(row, ".html");
             }
         }
 

@@ -28,6 +28,7 @@ namespace nest.admin.pages.seo
             CDataCache.NewsType = null;
             CDataCache.Products = null;
             CDataCache.ProductType = null;
+            CDataCache.ProductsAspx = null;
             nest.admin.WebReference.Service1 service = new nest.admin.WebReference.Service1();
             DataTable Dt = service.AllSeach_Data("CompanyItem", "*", 1, 1, "where [ID]=" + CDataCache.Company.Rows[0]["CID"].ToString() + "", "ID", "0", "YOUR_SERVICE_KEY").Tables[0];
             if (Dt.Rows.Count > 0 && Convert.ToInt32(Dt.Rows[0]["State"]) == 1)
