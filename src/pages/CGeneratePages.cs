@@ -210,7 +210,7 @@ namespace nest.admin.pages
         {
             List<DataRow> products = Products(".html");
             List("/supply/", "index", ".html", "SupplyRule", Config("supply"), products.Select(r => Link(ProductLink(r, ".html"), r["ProductName"].ToString())));
-            foreach (DataRow row in products.Where(r => !DirectoryPath || ProductLink(r, ".html") == SupplyLink(r)))
+            foreach (DataRow row in products.Where(r => ProductLink(r, ".html") == SupplyLink(r)))
             {
                 Product(row, ".html");
             }
