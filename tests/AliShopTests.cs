@@ -141,13 +141,13 @@ namespace nest.admin.Tests
             {
                 string page = admin.GetStringAsync(Ali.Channel).Result;
                 string authorize = Site.Postback(admin, Ali.Channel, null, page, "GridView1", "Authorize$" + Ali.Row(page, id)).Substring("Location: ".Length);
-                Assert.StartsWith("http://127.0.0.1:8080/vendor/1688/auth/authorize.htm?client_id=8001688&", authorize);
+                Assert.StartsWith(Site.Root + "/vendor/1688/auth/authorize.htm?client_id=8001688&", authorize);
                 Assert.Contains("&state=" + id, authorize);
 
                 Assert.Contains("<input name=\"loginId\"", admin.GetStringAsync(authorize).Result);
                 Assert.Contains("请输入会员登录名", admin.PostAsync(authorize, new FormUrlEncodedContent(new Dictionary<string, string> { { "loginId", "" } })).Result.Content.ReadAsStringAsync().Result);
                 string back = Ali.SignIn(admin, authorize, login);
-                Assert.StartsWith("http://127.0.0.1:8080/pages/AliData/Authorize.aspx?code=", back);
+                Assert.StartsWith(Site.Root + "/pages/AliData/Authorize.aspx?code=", back);
                 Assert.Contains("alert('授权成功')", admin.GetStringAsync(back).Result);
                 Assert.Contains("alert('授权失败')", admin.GetStringAsync("/pages/AliData/Authorize.aspx").Result);
 
@@ -221,7 +221,7 @@ namespace nest.admin.Tests
                 page = Site.Postback(admin, path, new Dictionary<string, string> { { radio, "RadioButton1" }, { "btUploadImage", "上传图片" } }, page,
                     fileField: "FileUpload1", fileName: "a.jpg", file: new byte[] { 1, 2, 3, 4 });
                 string src = Regex.Match(page, "<img id=\"Image1\" src=\"([^\"]+)\"").Groups[1].Value;
-                Assert.StartsWith("http://127.0.0.1:8080/vendor/1688/img/", src);
+                Assert.StartsWith(Site.Root + "/vendor/1688/img/", src);
                 Assert.Equal(new byte[] { 1, 2, 3, 4 }, admin.GetByteArrayAsync(src).Result);
             }
         }

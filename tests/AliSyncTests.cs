@@ -61,9 +61,9 @@ namespace nest.admin.Tests
                 JObject check = Sync(client, "method", "checktoken", "ids", "7|8|");
                 Assert.Equal("notoken", (string)check["state"]);
                 string url = (string)check["url"];
-                Assert.StartsWith("http://127.0.0.1:8080/vendor/1688/auth/authorize.htm?client_id=app1&site=china&redirect_uri=http://127.0.0.1:8080/pages/Products/Products_list.aspx&state=7|8|", url);
+                Assert.StartsWith(Site.Root + "/vendor/1688/auth/authorize.htm?client_id=app1&site=china&redirect_uri=" + Site.Root + "/pages/Products/Products_list.aspx&state=7|8|", url);
                 string back = Ali.SignIn(client, url, Ali.NewLogin());
-                Assert.StartsWith("http://127.0.0.1:8080/pages/Products/Products_list.aspx?code=", back);
+                Assert.StartsWith(Site.Root + "/pages/Products/Products_list.aspx?code=", back);
 
                 Assert.Equal("令牌获取失败", (string)Sync(client, "method", "savetoken", "code", "wrong")["msg"]);
                 Assert.Equal("true", (string)Sync(client, "method", "savetoken", "code", Regex.Match(back, "code=([^&]+)").Groups[1].Value)["state"]);

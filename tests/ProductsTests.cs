@@ -71,7 +71,7 @@ namespace nest.admin.Tests
                 Assert.Contains("首页" + t, index);
                 Assert.DoesNotContain("分类" + t, index);
                 Assert.DoesNotContain("普通" + t, index);
-                Assert.Contains("http://127.0.0.1:8080/vendor/cmsimgshow/" + cid + "/i" + t + ".jpg?path=127.0.0.1:8080/uploads/cp/i" + t + ".jpg", index);
+                Assert.Contains(Site.Root + "/vendor/cmsimgshow/" + cid + "/i" + t + ".jpg?path=" + Site.Host + "/uploads/cp/i" + t + ".jpg", index);
                 string type = admin.GetStringAsync("/pages/Products/ProductType_Tj.aspx").Result;
                 Assert.Contains("分类" + t, type);
                 Assert.Contains("/pages/images/show1.gif", type);
@@ -89,7 +89,7 @@ namespace nest.admin.Tests
                 string page = admin.GetStringAsync("/pages/Products/Products_edit.aspx").Result;
                 string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
                 Assert.Contains("id=\"hdCid\" type=\"hidden\" value=\"" + cid + "\"", page);
-                Assert.Contains("id=\"hdPicUrl\" type=\"hidden\" value=\"http://127.0.0.1:8080/vendor/cmsimgshow/\"", page);
+                Assert.Contains("id=\"hdPicUrl\" type=\"hidden\" value=\"" + Site.Root + "/vendor/cmsimgshow/\"", page);
                 Assert.Contains("/ajaxpro/nest.admin.pages.Products.Products_edit,nest.admin.ashx", page);
 
                 int id = AddProduct(admin, "ProductName=\"产品" + t + "\" Remark=\"简介\"");
@@ -188,9 +188,9 @@ namespace nest.admin.Tests
                     AddProduct(admin, "ProductName=\"微博" + t + "\" Remark=\"简介" + t + "\" TypeID1=\"" + type1 + "\" TypeID2=\"" + type2 + "\" Contents=\"wb" + t + ".html\" Path=\"w" + t + ".jpg\"");
                     Assert.True((bool)Site.Ajax(Edit, "PWeiBo", new { }, admin)["value"]);
                     string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
-                    Assert.Equal("微博" + t + ":简介" + t + "...(127.0.0.1:8080/supply/lei" + t + "/zi" + t + "/wb" + t + ".html/)",
+                    Assert.Equal("微博" + t + ":简介" + t + "...(" + Site.Host + "/supply/lei" + t + "/zi" + t + "/wb" + t + ".html/)",
                         Site.Scalar("select text from weibopost where username = @p0", "wb" + t));
-                    Assert.Equal("http://127.0.0.1:8080/vendor/cmsimgshow/" + cid + "/w" + t + ".jpg",
+                    Assert.Equal(Site.Root + "/vendor/cmsimgshow/" + cid + "/w" + t + ".jpg",
                         Site.Scalar("select imgurl from weibopost where username = @p0", "wb" + t));
                 }
             }
@@ -260,7 +260,7 @@ namespace nest.admin.Tests
                     // SqlServer 库的链接是类别目录下的静态页名 (与产品页的 PWeiBo 一致)
                     File.WriteAllText(bind, "<NewDataSet><Table><username>h" + t + "</username></Table></NewDataSet>");
                     Assert.Equal("True", admin.GetStringAsync(H + "PWeiBo").Result);
-                    Assert.Equal("把手" + t + ":...(127.0.0.1:8080/supply/bs" + t + ".html/)", Site.Scalar("select text from weibopost where username = @p0", "h" + t));
+                    Assert.Equal("把手" + t + ":...(" + Site.Host + "/supply/bs" + t + ".html/)", Site.Scalar("select text from weibopost where username = @p0", "h" + t));
                 }
             }
             finally
@@ -303,7 +303,7 @@ namespace nest.admin.Tests
                 string cid = Convert.ToString(Site.Scalar("select cid from company order by id desc limit 1"));
                 string url = Convert.ToString(Site.Scalar("select url from company order by id desc limit 1"));
                 Assert.Contains("id=\"hdCid\" type=\"hidden\" value=\"" + cid + "\"", page);
-                Assert.Contains("id=\"hdPicUrl\" type=\"hidden\" value=\"http://127.0.0.1:8080/vendor/cmsimgshow/\"", page);
+                Assert.Contains("id=\"hdPicUrl\" type=\"hidden\" value=\"" + Site.Root + "/vendor/cmsimgshow/\"", page);
                 Assert.Contains("id=\"hdSiteUrl\" type=\"hidden\" value=\"" + url + "\"", page);
             }
         }

@@ -15,7 +15,8 @@ namespace nest.admin.Tests
     /// </summary>
     public static class Site
     {
-        public const string Root = "http://127.0.0.1:8080";
+        public const string Host = "127.0.0.1:8080";
+        public const string Root = "http://" + Host;
         public static readonly string Src = FindSrc();
 
         private static string FindSrc()

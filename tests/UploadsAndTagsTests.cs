@@ -105,7 +105,7 @@ namespace nest.admin.Tests
                 Assert.Contains("alert('文件大小必须在0-2M！')", upload("a.pdf", new byte[2048001]));
 
                 string answer = upload("price.xls", Encoding.ASCII.GetBytes("xls"));
-                Match m = Regex.Match(answer, "window.opener.addattch\\('price.xls,http://127.0.0.1:8080/vendor/UploadFiles/CmsAttch/admin/([0-9]+\\.xls)'\\)");
+                Match m = Regex.Match(answer, "window.opener.addattch\\('price.xls," + Site.Root + "/vendor/UploadFiles/CmsAttch/admin/([0-9]+\\.xls)'\\)");
                 Assert.True(m.Success, answer);
                 string file = Path.Combine(store, m.Groups[1].Value);
                 Assert.Equal("xls", File.ReadAllText(file));
