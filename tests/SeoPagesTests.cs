@@ -239,6 +239,10 @@ namespace nest.admin.Tests
                 Assert.Contains("&lt;p>&lt;%=companyname%>&lt;/p>", admin.GetStringAsync(path).Result.Replace("&gt;", ">"));
                 Assert.Contains("模板保存成功", Site.Postback(admin, path, new { txtRemark1 = "<p><%=phone%></p>" }));
                 Assert.Equal("<p><%=phone%></p>", File.ReadAllText(file));
+                Assert.DoesNotContain("connectionString", admin.GetStringAsync("/pages/seo/templateedit.aspx?path=../..&file=Web.config").Result);
+                string outside = Path.Combine(Src, "edit" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".aspx");
+                Site.Postback(admin, path, new { txtfile = outside, txtRemark1 = "<p><%=phone%></p>" });
+                Assert.False(File.Exists(outside));
             }
         }
 

@@ -1,6 +1,7 @@
 using BusinessRules;
 using System;
 using System.Data;
+using System.IO;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -24,12 +25,16 @@ namespace nest.admin.pages.seo
                 using (DataSet ds = (DataSet)CFactory.CGetData(xml))
                 {
                     string css = ds.Tables[0].Rows[0][0].ToString();
-                    string WAP66PATH = Server.MapPath("/template/") + css + "/" + Request["path"] + "/" + Request.QueryString["file"];
-                    this.txtfile.Value = WAP66PATH;
-                    this.txtRemark1.Value = CGenerate.ReadFromFile(WAP66PATH);
+                    string WAP66PATH = Path.GetFullPath(Server.MapPath("/template/") + css + "/" + Request["path"] + "/" + Request.QueryString["file"]);
+                    //只读取模板目录下的文件
+                    if (WAP66PATH.StartsWith(Server.MapPath("/template/"), StringComparison.Ordinal))
+                    {
+                        this.txtfile.Value = WAP66PATH;
+                        this.txtRemark1.Value = CGenerate.ReadFromFile(WAP66PATH);
+                    }
                 }
             }
-            else
+            else if (Path.GetFullPath(this.txtfile.Value).StartsWith(Server.MapPath("/template/"), StringComparison.Ordinal))
             {
                 CGenerate.WriteToFile(this.txtRemark1.Value, this.txtfile.Value);
                 ClientScript.RegisterStartupScript(this.GetType(), "load1", "<script>alert('模板保存成功！')</script>");
