@@ -197,6 +197,8 @@ namespace nest.admin.Tests
                 Assert.False((bool)Site.Ajax(Update, "CheckImg", new { path = "/template/" + name + "/preview.jpg" }, admin)["value"]);
                 try
                 {
+                    Assert.False((bool)Site.Ajax(Update, "UpdateWebTemplate", new { css = name })["value"]);
+                    Assert.Equal("default", Site.Scalar("select css from company order by id desc limit 1"));
                     Assert.True((bool)Site.Ajax(Update, "UpdateWebTemplate", new { css = name }, admin)["value"]);
                     Assert.Equal(name, Site.Scalar("select css from company order by id desc limit 1"));
                     Assert.Contains("<option selected=\"selected\" value=\"" + name + "\">", admin.GetStringAsync("/pages/seo/update.aspx").Result);

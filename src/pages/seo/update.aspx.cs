@@ -63,9 +63,10 @@ namespace nest.admin.pages.seo
         /// </summary>
         /// <param name="css"></param>
         /// <returns></returns>
-        [AjaxPro.AjaxMethod]
+        [AjaxPro.AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public bool UpdateWebTemplate(string css)
         {
+            if (HttpContext.Current.Session["UserData"] == null) return false;
             XmlNode xmlnoderoot = CommonClass.GetSysXmlNode("CCommonRule");
             //数据
             XmlNode xmlnode = CommonClass.AddChildXmlNode(xmlnoderoot, "Company");
