@@ -121,6 +121,10 @@ namespace nest.admin.Tests
                     Assert.Contains("alert('请输入完整！')", Site.Postback(admin, "/pages/seo/ConfigEdit.aspx", names, null, "btnSave"));
                     Assert.Equal(File.ReadAllText(copy), File.ReadAllText(config));
                     Assert.Equal("1", File.ReadAllText(Path.Combine(Src, "pages", "seo", "ProPathEdit.txt")));
+                    names["propath"] = "-1";
+                    Site.Postback(admin, "/pages/seo/ConfigEdit.aspx", names, null, "btnSave");
+                    Assert.Equal("", File.ReadAllText(Path.Combine(Src, "pages", "seo", "ProPathEdit.txt")));
+                    names["propath"] = "0";
                     names["description1"] = "说明";
                     Assert.Contains("保存成功", Site.Postback(admin, "/pages/seo/ConfigEdit.aspx", names, null, "btnSave"));
                     Restarted(admin);

@@ -140,11 +140,9 @@ namespace nest.admin.pages.seo
             }
             else
             {
-                if (!File.Exists(Server.MapPath("/") + "/pages/seo/ProPathEdit.txt"))
-                {
-                    StreamWriter writer = File.CreateText(Server.MapPath("/") + "/pages/seo/ProPathEdit.txt");
-                    writer.Close();
-                }
+                //静态显示: 清空文件中的目录标记
+                StreamWriter writer = File.CreateText(Server.MapPath("/") + "/pages/seo/ProPathEdit.txt");
+                writer.Close();
             }
 
             //将数据保存到XML文件中
