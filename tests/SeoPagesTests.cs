@@ -41,6 +41,9 @@ namespace nest.admin.Tests
                 Site.Postback(admin, "/pages/seo/Title.aspx", new { index = "首页规则", supply = "{name}", news = "资讯", cityindex = "城市", btnSave = "保存" });
                 Assert.Equal("城市", Xml(SeoInfo).SelectSingleNode("SeoInfo/TitleRules/CityindexRule").InnerText);
                 Assert.Contains("value=\"首页规则\"", admin.GetStringAsync("/pages/seo/Title.aspx").Result);
+                File.Delete(SeoInfo);
+                Assert.Contains("保存成功", Site.Postback(admin, "/pages/seo/Title.aspx", new { index = "首次规则", supply = "{name}", news = "资讯", cityindex = "城市", btnSave = "保存" }));
+                Assert.Contains("value=\"首次规则\"", admin.GetStringAsync("/pages/seo/Title.aspx").Result);
             }
         }
 

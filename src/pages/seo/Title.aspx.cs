@@ -87,7 +87,9 @@ namespace nest.admin.pages.seo
             {  
                 string xml =string.Empty;
                 xml = "<?xml version='1.0' encoding='utf-8'?>";
-                xml += "<SeoInfo><TitleRules>";
+                //新文件也写入相关词、城市热词节点 (空), 加载时才能读到标题规则
+                xml += "<SeoInfo><RelationWords><MainWord1><RelationWord /><RelationWord /></MainWord1><MainWord2><RelationWord /><RelationWord /></MainWord2><MainWord3><RelationWord /><RelationWord /></MainWord3></RelationWords>";
+                xml += "<CityWords><HotWord1 /><HotWord2 /><HotWord3 /></CityWords><TitleRules>";
                 xml += "<IndexRule>";
                 xml += System.Security.SecurityElement.Escape(index_) + "</IndexRule>";
                 xml += "<SupplyRule>";
