@@ -63,6 +63,19 @@ namespace nest.admin.Tests
                 Assert.Contains("深圳不锈钢管 优质钢板", html);
                 Assert.Contains("<a href=\"/supply/\">产品供应</a>", html);
                 Assert.Contains("<link rel=\"canonical\" href=\"http://" + Site.Scalar("select url from company order by id desc limit 1") + "/\" />", html);
+                string url = Convert.ToString(Site.Scalar("select url from company order by id desc limit 1"));
+                Site.Scalar("update company set url = @p0 where id = (select max(id) from company)", "https://" + url);
+                try
+                {
+                    gen.Open();
+                    Assert.Equal("true", gen.Call("GeneratePage", new { page = 0, isdel = false }));
+                    Assert.Contains("<link rel=\"canonical\" href=\"https://" + url + "/\" />", Site.Get("/Default.aspx"));
+                }
+                finally
+                {
+                    Site.Scalar("update company set url = @p0 where id = (select max(id) from company)", url);
+                    gen.Open();
+                }
             }
         }
 

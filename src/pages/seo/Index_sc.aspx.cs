@@ -40,7 +40,7 @@ namespace nest.admin.pages.seo
                 form1.InnerHtml = "<div>该站点暂未通过审核，无法使用该功能！</div>";
             //根据访问ip,修改生成的主机地址
             string host = CDataCache.Company.Rows[0]["companyurl"].ToString();
-            CGenerate.UrlHost = host.Contains("http://") ? host : "http://" + host;
+            CGenerate.UrlHost = host.Contains("http://") || host.Contains("https://") ? host : "http://" + host;
         }
 
         [AjaxPro.AjaxMethodAttribute]//分类集
@@ -81,7 +81,11 @@ namespace nest.admin.pages.seo
                                 {
                                     foreach (System.Data.DataRow dr in ds.Tables[0].Rows)
                                     {
-                                        DelFile(Server.MapPath("/") + dr["Contents"]);
+                                        //没有目录名的分类不删除 (否则为网站根目录)
+                                        if (!string.IsNullOrEmpty(dr["Contents"].ToString()))
+                                        {
+                                            DelFile(Server.MapPath("/") + dr["Contents"]);
+                                        }
                                     }
                                 }
                             }
