@@ -143,7 +143,11 @@ namespace nest.admin.Tests
                 Assert.Contains("addAddress(116.395645,39.929986);", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
                 Assert.Equal("数据保存成功！", admin.GetStringAsync("/pages/ashx/SaveAddress.ashx?lng=120.15&lat=30.28").Result);
                 Assert.Equal("120.15,30.28", File.ReadAllText(file).Trim());
-                Assert.Matches(@"addAddress\(120\.15,30\.28\s*\);", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                Assert.Contains("addAddress('120.15','30.28');", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                // a quote in a saved value stays inside the script's string
+                Assert.Equal("数据保存成功！", admin.GetStringAsync("/pages/ashx/SaveAddress.ashx?lng=120.15&lat=30'28").Result);
+                Assert.Contains("addAddress('120.15','30\\u002728');", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                Assert.Contains("addAddress('120.15','30&#39;28',", admin.GetStringAsync("/pages/company/CompanyMapInfo.aspx").Result);
             }
         }
 

@@ -24,8 +24,8 @@ namespace nest.admin.pages.company
                 if (str != string.Empty)
                 {
                     string[] zuobiao = str.Split(',');
-                    string x = zuobiao[0].Trim();
-                    string y = zuobiao[1].Trim();
+                    string x = HttpUtility.HtmlEncode(zuobiao[0].Trim());
+                    string y = HttpUtility.HtmlEncode(zuobiao[1].Trim());
                     string CompanyName = CDataCache.Company.Rows[0]["CompanyName"].ToString();
                     string Address = CDataCache.Company.Rows[0]["Address"] == null ? "" : CDataCache.Company.Rows[0]["Address"].ToString();
                     string Phone = CDataCache.Company.Rows[0]["Phone"] == null ? "" : CDataCache.Company.Rows[0]["Phone"].ToString();
@@ -42,7 +42,7 @@ namespace nest.admin.pages.company
                     sbHtml.AppendLine("<div id=\"dituContent\" style=\"width: 800px; height: 600px;border: 1px solid gray;\">");
                     sbHtml.AppendLine("</div>");
                     sbHtml.AppendLine("<script type=\"text/javascript\">");
-                    string jsscript = "addAddress('" + x + "','" + y + "','" + desc + "');";
+                    string jsscript = "addAddress('" + HttpUtility.JavaScriptStringEncode(x) + "','" + HttpUtility.JavaScriptStringEncode(y) + "','" + HttpUtility.JavaScriptStringEncode(desc) + "');";
                     sbHtml.AppendLine(jsscript);
                     sbHtml.AppendLine("</script>");
                 }

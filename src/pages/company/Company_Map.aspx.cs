@@ -21,7 +21,7 @@ namespace nest.admin.pages.company
                 if (str != string.Empty)
                 {
                     string[] zuobiao = str.Split(',');
-                    this.ClientScript.RegisterStartupScript(this.GetType(), "Find", "<script>addAddress(" + zuobiao[0] + "," + zuobiao[1] + ");</script>");
+                    this.ClientScript.RegisterStartupScript(this.GetType(), "Find", "<script>addAddress('" + HttpUtility.JavaScriptStringEncode(zuobiao[0].Trim()) + "','" + HttpUtility.JavaScriptStringEncode(zuobiao[1].Trim()) + "');</script>");
                 }
             }
             catch (Exception)
