@@ -85,6 +85,11 @@ namespace nest.admin.Tests
                 Assert.Equal("阀门公司", (string)Site.Scalar("select companyname from companyitem where id = @p0", cid));
                 Assert.Equal("钢管", (string)Site.Scalar("select keyname1 from companyitem where id = @p0", cid));
                 Assert.Equal("新词", (string)Site.Scalar("select keyname3 from companyitem where id = @p0", cid));
+
+                // approved: the site's data is saved
+                Site.Scalar("update companyitem set state = 2 where id = @p0", cid);
+                Assert.Contains("showdiv('保存成功！',1)", Site.Postback(admin, "/pages/company/Company_Info.aspx?id=" + id, SiteForm("改名公司")));
+                Assert.Equal("改名公司", (string)Site.Scalar("select companyname from companyitem where id = @p0", cid));
             }
         }
 

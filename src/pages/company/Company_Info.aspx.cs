@@ -132,11 +132,12 @@ namespace nest.admin.pages.company
                         if (dt4.Rows.Count > 0)
                         {
                             int itemState = int.Parse(dt4.Rows[0]["state"].ToString().Trim());
-                            if (itemState == 0)
+                            if (itemState == 0 || itemState == 2)//未通过或已通过: 保存修改
                             {
                                 string strSql = "update CompanyItem set CompanyName='" + CompanyName + "',Url='" + Url + "',Title='" + Title + "',Info='" + info + "',keyname1='" + keyname1 + "',keyname2='" + keyname2 + "',keyname3='" + keyname3 + "',UserID=" + UserID + " where [ID]=" + CID;
                                 int updated = ser.QueryCs_sql(strSql, "YOUR_SERVICE_KEY");
-                                msg = "审核中，请十分钟后重新登陆！";
+                                if (itemState == 0)
+                                    msg = "审核中，请十分钟后重新登陆！";
                             }
                         }
                     }
