@@ -81,7 +81,8 @@ namespace nest.admin.Tests
             }
             using (HttpClient admin = Site.LoggedIn())
             {
-                string location = Uri.UnescapeDataString(admin.GetAsync("/pages/ZH400/Mechanism.aspx").Result.Headers.Location.OriginalString);
+                // decoded as the receiving server decodes a query ("+" is a space)
+                string location = WebUtility.UrlDecode(admin.GetAsync("/pages/ZH400/Mechanism.aspx").Result.Headers.Location.OriginalString);
                 System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(location, "username=([^&]+)&cid=(.+)$");
                 Assert.True(m.Success, location);
                 Assert.Equal(128, Convert.FromBase64String(m.Groups[1].Value).Length);

@@ -32,7 +32,7 @@ namespace nest.admin.pages.ZH400
                 cid = Common.Common.RSAEncrypt(pubpublickey, cid);
             }
 
-            Response.Redirect("http://www.callcenter.example/ZH400/ashx/Mechanism.ashx?username=" + username + "&cid=" + cid);
+            Response.Redirect("http://www.callcenter.example/ZH400/ashx/Mechanism.ashx?username=" + HttpUtility.UrlEncode(username) + "&cid=" + HttpUtility.UrlEncode(cid));
 
         }
     }
