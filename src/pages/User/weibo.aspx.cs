@@ -41,7 +41,7 @@ namespace nest.admin.pages.User
                     DataSet ds = new DataSet();
                     XmlReaderSettings settings = new XmlReaderSettings();
                     settings.DtdProcessing = DtdProcessing.Prohibit;
-                    using (XmlReader reader = XmlReader.Create("http://t.weibo-partner.example/links/checkuser.aspx?user=" + user.Trim() + "&pass=" + pass.Trim(), settings))
+                    using (XmlReader reader = XmlReader.Create("http://t.weibo-partner.example/links/checkuser.aspx?user=" + HttpUtility.UrlEncode(user.Trim()) + "&pass=" + HttpUtility.UrlEncode(pass.Trim()), settings))
                     {
                         ds.ReadXml(reader);
                     }
