@@ -48,6 +48,18 @@ namespace nest.admin.Tests
                 Assert.Contains(title, page);
                 Assert.Contains("版本: 标准版 服务期: 2026-01-02 至 2027-01-02", page);
                 Assert.Contains("当前版本: 1.0.0 最新版本: 1.0.0", page);
+
+                // the update server does not answer: the desktop still opens
+                string version = Path.Combine(Site.Src, "..", "stubs", "vendor", "updateservice", "version.txt");
+                File.Move(version, version + ".off");
+                try
+                {
+                    Assert.Contains("当前版本: 1.0.0 最新版本: </p>", admin.GetStringAsync("/pages/User/desktop.aspx").Result);
+                }
+                finally
+                {
+                    File.Move(version + ".off", version);
+                }
             }
         }
 

@@ -100,9 +100,17 @@ namespace nest.admin.pages.User
                 GetVersionInfo();
             }
 
-            WebClient client = new WebClient();
-            UpdateMsg = client.DownloadString(Properties.Settings.Default.UpdateServiceUrl + "updateinfo.txt");
-            NewVersion = client.DownloadString(Properties.Settings.Default.UpdateServiceUrl + "version.txt");
+            using (WebClient client = new WebClient())
+            {
+                try
+                {
+                    UpdateMsg = client.DownloadString(Properties.Settings.Default.UpdateServiceUrl + "updateinfo.txt");
+                    NewVersion = client.DownloadString(Properties.Settings.Default.UpdateServiceUrl + "version.txt");
+                }
+                catch (WebException)
+                {
+                }
+            }
             if (File.Exists(Server.MapPath("/pages/seo/version.txt")))
             {
                 using (StreamReader sr = new StreamReader(Server.MapPath("/pages/seo/version.txt"), Encoding.GetEncoding("GB2312")))
