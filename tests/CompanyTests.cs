@@ -85,6 +85,11 @@ namespace nest.admin.Tests
                 Assert.Equal("阀门公司", (string)Site.Scalar("select companyname from companyitem where id = @p0", cid));
                 Assert.Equal("钢管", (string)Site.Scalar("select keyname1 from companyitem where id = @p0", cid));
                 Assert.Equal("新词", (string)Site.Scalar("select keyname3 from companyitem where id = @p0", cid));
+
+                // approved: the site's data is saved
+                Site.Scalar("update companyitem set state = 2 where id = @p0", cid);
+                Assert.Contains("showdiv('保存成功！',1)", Site.Postback(admin, "/pages/company/Company_Info.aspx?id=" + id, SiteForm("改名公司")));
+                Assert.Equal("改名公司", (string)Site.Scalar("select companyname from companyitem where id = @p0", cid));
             }
         }
 
@@ -143,7 +148,11 @@ namespace nest.admin.Tests
                 Assert.Contains("addAddress(116.395645,39.929986);", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
                 Assert.Equal("数据保存成功！", admin.GetStringAsync("/pages/ashx/SaveAddress.ashx?lng=120.15&lat=30.28").Result);
                 Assert.Equal("120.15,30.28", File.ReadAllText(file).Trim());
-                Assert.Matches(@"addAddress\(120\.15,30\.28\s*\);", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                Assert.Contains("addAddress('120.15','30.28');", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                // a quote in a saved value stays inside the script's string
+                Assert.Equal("数据保存成功！", admin.GetStringAsync("/pages/ashx/SaveAddress.ashx?lng=120.15&lat=30'28").Result);
+                Assert.Contains("addAddress('120.15','30\\u002728');", admin.GetStringAsync("/pages/company/Company_Map.aspx").Result);
+                Assert.Contains("addAddress('120.15','30&#39;28',", admin.GetStringAsync("/pages/company/CompanyMapInfo.aspx").Result);
             }
         }
 
