@@ -132,13 +132,15 @@ namespace nest.admin.Tests
         {
             const string B = "/ashx/CmsTranslate.ashx?action=";
             string root = Site.Src.TrimEnd('/') + "/";
-            string dir = Path.Combine(Site.Src, "t" + Guid.NewGuid().ToString("N").Substring(0, 6));
-            string name = Path.GetFileName(dir);
+            string dir = Path.Combine(Site.Src, "vie", "t" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            string name = "vie/" + Path.GetFileName(dir);
             try
             {
                 Directory.CreateDirectory(Path.Combine(Site.Src, "vie"));
                 Assert.Equal(dir, Site.Get(B + "GetServerPath&path=/" + name));
-                Assert.Contains("Inherits=\"nest.admin.pages.ZH400.Guide\"", Site.Get(B + "GetContent&path=" + root + "pages/ZH400/Guide.aspx"));
+                Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "pages/ZH400/Guide.aspx"));
+                Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "Web.config"));
+                Assert.Equal("", Site.Get(B + "BindFileList&path=" + root + "pages"));
                 Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "nofile.html"));
                 Assert.Contains("\"name\":\"vie\"", Site.Get(B + "GetDefaultFiles"));
                 Assert.Contains("\"Name\":\"vie\"", Site.Get(B + "BindFileList&isparent=1&path=" + root));
@@ -152,17 +154,22 @@ namespace nest.admin.Tests
                 };
                 Assert.Equal("true", Post(B + "WriteToFile", write));
                 Assert.Equal("<p>1+1</p>", File.ReadAllText(Path.Combine(dir, "index.html")));
+                Assert.Equal("<p>1+1</p>", Site.Get(B + "GetContent&path=" + dir + "/index.html"));
+                Assert.Contains("\"Name\":\"index\"", Site.Get(B + "BindFileList&path=" + dir));
                 write["keywords"] = "新闻|关于";
                 Assert.Equal("true", Post(B + "WriteToFile", write));
                 Assert.Equal(new[] { "产品", "新闻", "关于" }, File.ReadAllLines(Path.Combine(dir, "keys.txt")));
 
                 write["file"] = "../" + name + ".html";
                 Assert.Equal("false", Post(B + "WriteToFile", write));
+                write["file"] = name + "/other.aspx";
+                Assert.Equal("false", Post(B + "WriteToFile", write));
                 write["file"] = name + "/other.html";
                 write["keyfile"] = "../" + name + ".txt";
                 Assert.Equal("false", Post(B + "WriteToFile", write));
                 Assert.False(File.Exists(Path.Combine(Site.Src, "..", name + ".html")));
                 Assert.False(File.Exists(Path.Combine(Site.Src, "..", name + ".txt")));
+                Assert.False(File.Exists(Path.Combine(dir, "other.aspx")));
             }
             finally
             {

@@ -96,7 +96,7 @@ namespace nest.admin.ashx
                 file = HttpContext.Current.Server.MapPath("~") + file;//相对路径计算 
 
             file = Path.GetFullPath(file);
-            if (!IsUnderRoot(context.Server.MapPath("~"), file))
+            if (!IsInLangFolder(file, false) || !Path.GetExtension(file).Equals(".html", StringComparison.OrdinalIgnoreCase))//只写语言目录下的静态页
             {
                 return "false";
             }
@@ -139,7 +139,7 @@ namespace nest.admin.ashx
             string replaceKeywords = string.Empty;
             keyfile = HttpContext.Current.Server.MapPath("~") + keyfile;//相对路径计算 
             keyfile = Path.GetFullPath(keyfile);
-            if (!IsUnderRoot(HttpContext.Current.Server.MapPath("~"), keyfile))
+            if (!IsInLangFolder(keyfile, false) || !Path.GetExtension(keyfile).Equals(".txt", StringComparison.OrdinalIgnoreCase))//只写语言目录下的文本
             {
                 throw new UnauthorizedAccessException("keyfile");
             }
@@ -212,6 +212,28 @@ namespace nest.admin.ashx
                 || string.Equals(fullPath + Path.DirectorySeparatorChar, baseDir, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// 翻译只在站点根下的语言目录（语言列表的 shortName，如 en、fra）里读写；orRoot 时站点根本身也可（目录树与列表从根列出语言目录）
+        /// </summary>
+        private static bool IsInLangFolder(string path, bool orRoot)
+        {
+            string root = Path.GetFullPath(HttpContext.Current.Server.MapPath("~"));
+            string fullPath = Path.GetFullPath(path);
+            if (orRoot && string.Equals(fullPath.TrimEnd(Path.DirectorySeparatorChar), root.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+                return true;
+            DataSet ds = new DataSet();
+            using (XmlReader reader = XmlReader.Create(System.Configuration.ConfigurationManager.AppSettings["LanguageList"] ?? "http://cmslibrary.example/language/language.xml", new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
+            {
+                ds.ReadXml(reader);
+            }
+            foreach (DataRow da in ds.Tables[0].Rows)
+            {
+                if (IsUnderRoot(Path.Combine(root, da["shortName"].ToString()), fullPath))
+                    return true;
+            }
+            return false;
+        }
+
         public static List<string> ReadFromFile(string file)
         {
             List<string> linelist = null;
@@ -237,6 +259,8 @@ namespace nest.admin.ashx
         public string GetSingleLevelNodes(HttpContext context)
         {
             string path = context.Request["path"];
+            if (!IsInLangFolder(path, true))
+                throw new UnauthorizedAccessException("path");
 
             zTreeService zservice = new zTreeService();
             List<zTreeModel> tree = zservice.GetDefaultFiles(path);  //只查询当前目录
@@ -251,6 +275,8 @@ namespace nest.admin.ashx
 
             if (string.IsNullOrEmpty(path))
                 path = System.Web.HttpContext.Current.Server.MapPath("/");
+            if (!IsInLangFolder(path, true))
+                throw new UnauthorizedAccessException("path");
 
             zTreeDefaultBaseModel baseModel = new zTreeDefaultBaseModel();
             zTreeService zservice = new zTreeService();
@@ -285,6 +311,8 @@ namespace nest.admin.ashx
         public string GetHtmlContent(HttpContext context)
         {
             string path = context.Request["path"];
+            if (!IsInLangFolder(path, false))
+                throw new UnauthorizedAccessException("path");
             string content = ReadFromFile2(path);
             return content;
         }
@@ -298,6 +326,8 @@ namespace nest.admin.ashx
         {
             string path = context.Request["path"];
             string isparent = context.Request["isparent"];
+            if (!IsInLangFolder(path, true))
+                throw new UnauthorizedAccessException("path");
 
             FileBrowserInfo info = null;
             List<FileBrowserInfo> list = new List<FileBrowserInfo>();
