@@ -216,11 +216,15 @@ namespace nest.admin.Tests
                 Assert.Contains("id=\"pro0-attach1\" class=\"pro_attach1\" value=\"/f.zip|\"", rows);
 
                 add["id"] = id;
+                add["productlist"] = "";
+                Assert.Equal("Err", Post(B, add));
+                Assert.Contains("value=\"钢管\"", Post(B, new Dictionary<string, string> { { "method", "getInquiryProduct" }, { "id", id } }));
                 add["offername"] = "求购无缝钢管|物流|0|0";
-                add["productlist"] = "{无缝钢管,每周,20,吨,否,,,}";
+                add["productlist"] = "{无缝钢管<b>,每周,20,吨,否,,,}";
                 Assert.Equal("success", Post(B, add));
                 Assert.Equal("求购无缝钢管|现货/标准品|物流|公开，所有人可见|2027-01-30|一个月内|浙江|包邮|||尽快|0",
                     Post(B, new Dictionary<string, string> { { "method", "getInquiry" }, { "id", id } }));
+                Assert.Contains("value=\"无缝钢管&lt;b&gt;\"", Post(B, new Dictionary<string, string> { { "method", "getInquiryProduct" }, { "id", id } }));
             }
             finally
             {

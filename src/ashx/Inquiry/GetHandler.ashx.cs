@@ -171,11 +171,11 @@ namespace nest.admin.ashx.Inquiry
                         string sql1 = "update B2B_Inquiry set InqueryTitle='" + qid.Replace("'", "''") + "',ExpirationDate='" + jiaoqi + "',IsTicket='" + fapiao + "',Remark='" + remark.Replace("'", "''") + "',Area='" + area + "',ProductCategory='" + isxuni + "',ReceiptDate='" + buyTime + "',Calculation='" + isCost + "',Documentation='" + file + "',PublicDemand='" + isOpenStr + "',Temp2='" + wl + "' where ID='" + SafeSql(id) + "'";
                         string jg1 = NestClient.HandleB2BInfo(sql1);
                         string sql2 = "delete B2B_InquiryDetail where InquiryID='" + SafeSql(id) + "'";
-                        string jg2 = NestClient.HandleB2BInfo(sql2);
                         string sql3 = @"insert into [NestB2B].[dbo].[B2B_InquiryDetail] (ID,InquiryID,CID,ProductID,Category,ProductNum,Unit,Remark,Price,IsDel,Temp1,PictureAttach1,PictureAttach2,PictureAttach3,FileAttach1,FileAttach2,FileAttach3,Temp2,Temp3)values" + dui;
-                        string jg3 = NestClient.HandleB2BInfo(sql3);
+                        //删旧明细与插新明细同一批执行：插入不成（如没有产品）时旧明细不删
+                        string jg3 = NestClient.HandleB2BInfo(sql2 + ";" + sql3);
 
-                        if (jg1 == "{\"Success\":\"true\"}" && jg2 == "{\"Success\":\"true\"}" && jg3 == "{\"Success\":\"true\"}")
+                        if (jg1 == "{\"Success\":\"true\"}" && jg3 == "{\"Success\":\"true\"}")
                         {
                             result = "success";
                         }
@@ -302,15 +302,15 @@ namespace nest.admin.ashx.Inquiry
                 foreach (DataRow dr in dt.Rows)
                 {
                     build.Append("  <tr class=\"pro_list_con productid\">  <td class=\"w300 pr\"> <i class=\"pro_dele pa\" style=\"display: none;\"></i>");
-                    build.Append(" <div class=\"web_link pr\"> <input type=\"text\" id=\"pro" + i + "_name\" class=\"pro_in name_in\" value=\"" + dr["Temp1"] + "\"></div></td>");
-                    build.Append("  <td class=\"w140\"> <div class=\"purTdWek\"> <b id=\"pro" + i + "_time\">" + dr["Temp2"] + "</b>");
+                    build.Append(" <div class=\"web_link pr\"> <input type=\"text\" id=\"pro" + i + "_name\" class=\"pro_in name_in\" value=\"" + HttpUtility.HtmlEncode(dr["Temp1"]) + "\"></div></td>");
+                    build.Append("  <td class=\"w140\"> <div class=\"purTdWek\"> <b id=\"pro" + i + "_time\">" + HttpUtility.HtmlEncode(dr["Temp2"]) + "</b>");
                     build.Append("   <ul><li><span>每年</span></li> <li><span>每月</span></li><li><span>每周</span></li> <div class=\"last\">");
                     build.Append(" <span> <input type=\"text\" class=\"wekIn\"></span><a href=\"javascript:void(0)\" class=\"Radius\">确定</a></div></ul>");
-                    build.Append("</div></td><td class=\"w90\"> <input type=\"text\" id=\"pro" + i + "_num\" class=\"pro_in num_in text_c\" value=\"" + dr["ProductNum"] + "\"></td>");
-                    build.Append("  <td class=\"w90\"> <input type=\"text\" id=\"pro" + i + "_unit\" class=\"pro_in unit_in text_c\" value=\"" + dr["Unit"] + "\"></td>");
-                    build.Append("<td class=\"w110\"><div class=\"purAsk\">  <b id=\"pro" + i + "_need\">" + dr["Temp3"] + "</b>");
+                    build.Append("</div></td><td class=\"w90\"> <input type=\"text\" id=\"pro" + i + "_num\" class=\"pro_in num_in text_c\" value=\"" + HttpUtility.HtmlEncode(dr["ProductNum"]) + "\"></td>");
+                    build.Append("  <td class=\"w90\"> <input type=\"text\" id=\"pro" + i + "_unit\" class=\"pro_in unit_in text_c\" value=\"" + HttpUtility.HtmlEncode(dr["Unit"]) + "\"></td>");
+                    build.Append("<td class=\"w110\"><div class=\"purAsk\">  <b id=\"pro" + i + "_need\">" + HttpUtility.HtmlEncode(dr["Temp3"]) + "</b>");
                     build.Append("<ul> <li><span>是，需要</span></li>  <li><span>否，不需要</span></li></ul>   </div>  </td>");
-                    build.Append("   <td class=\"w172\">  <div class=\"purText\"> <textarea id=\"pro" + i + "_remark\">" + dr["Remark"] + "</textarea> </div></td>");
+                    build.Append("   <td class=\"w172\">  <div class=\"purText\"> <textarea id=\"pro" + i + "_remark\">" + HttpUtility.HtmlEncode(dr["Remark"]) + "</textarea> </div></td>");
                     build.Append("   <td class=\"w110\"> <div class=\"file_fj upload_con\"><a href=\"javascript:void(0)\" class=\"upload upload_pic_h pr upload_file_h\">上传图片<i></i>");
                     build.Append("  <input name=\"pro" + i + "_file0\" type=\"file\" class=\"in_file pa\"></a>");
                     build.Append("<div class=\"upload_warp pa fs12\" style=\"display: none;\">    <div class=\"file_list\">   <ul class=\"pro" + i + "_ul0 pro_ul0\">");
@@ -318,23 +318,23 @@ namespace nest.admin.ashx.Inquiry
                     if (!string.IsNullOrEmpty(dr["PictureAttach1"].ToString()))
                     {
                         pic += dr["PictureAttach1"].ToString() + "|";
-                        build2.Append("  <li class=\"up_pic\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + dr["PictureAttach1"] + "</span><i class=\"fr file_close file_del\"></i><div class=\"pic_list fl\"><h2><img src=\"http://img.shop.example" + dr["PictureAttach1"] + "\" width=\"120\" height=\"120\"></h2></div></li>");
+                        build2.Append("  <li class=\"up_pic\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + HttpUtility.HtmlEncode(dr["PictureAttach1"]) + "</span><i class=\"fr file_close file_del\"></i><div class=\"pic_list fl\"><h2><img src=\"http://img.shop.example" + HttpUtility.HtmlEncode(dr["PictureAttach1"]) + "\" width=\"120\" height=\"120\"></h2></div></li>");
                     }
                     if (!string.IsNullOrEmpty(dr["PictureAttach2"].ToString()))
                     {
                         pic += dr["PictureAttach2"].ToString() + "|";
-                        build2.Append("  <li class=\"up_pic\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + dr["PictureAttach2"] + "</span><i class=\"fr file_close file_del\"></i><div class=\"pic_list fl\"><h2><img src=\"http://img.shop.example" + dr["PictureAttach2"] + "\" width=\"120\" height=\"120\"></h2></div></li>");
+                        build2.Append("  <li class=\"up_pic\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + HttpUtility.HtmlEncode(dr["PictureAttach2"]) + "</span><i class=\"fr file_close file_del\"></i><div class=\"pic_list fl\"><h2><img src=\"http://img.shop.example" + HttpUtility.HtmlEncode(dr["PictureAttach2"]) + "\" width=\"120\" height=\"120\"></h2></div></li>");
                     }
                     if (!string.IsNullOrEmpty(dr["PictureAttach3"].ToString()))
                     {
                         pic += dr["PictureAttach3"].ToString() + "|";
-                        build2.Append("  <li class=\"up_pic\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + dr["PictureAttach3"] + "</span><i class=\"fr file_close file_del\"></i><div class=\"pic_list fl\"><h2><img src=\"http://img.shop.example" + dr["PictureAttach3"] + "\" width=\"120\" height=\"120\"></h2></div></li>");
+                        build2.Append("  <li class=\"up_pic\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + HttpUtility.HtmlEncode(dr["PictureAttach3"]) + "</span><i class=\"fr file_close file_del\"></i><div class=\"pic_list fl\"><h2><img src=\"http://img.shop.example" + HttpUtility.HtmlEncode(dr["PictureAttach3"]) + "\" width=\"120\" height=\"120\"></h2></div></li>");
                     }
                     if (!string.IsNullOrEmpty(pic))
                     {
                         pic = pic.Substring(0, pic.Length - 1);
                     }
-                    build.Append("         <input type=\"hidden\" id=\"pro" + i + "-attach0\" class=\"pro_attach\" value=\"" + pic + "\">" + build2.ToString() + "</ul> </div><h6 class=\"clearfix\"> </h6>  <div class=\"pic_bottom fs14 fw text_c border_t\">单个商品只能上传3个图片哦</div>");
+                    build.Append("         <input type=\"hidden\" id=\"pro" + i + "-attach0\" class=\"pro_attach\" value=\"" + HttpUtility.HtmlEncode(pic) + "\">" + build2.ToString() + "</ul> </div><h6 class=\"clearfix\"> </h6>  <div class=\"pic_bottom fs14 fw text_c border_t\">单个商品只能上传3个图片哦</div>");
                     build.Append(" </div></div> <div class=\"file_fj upload_con\"> <a href=\"javascript:void(0)\" class=\"upload upload_file_h pr\">上传附件<i></i>");
                     build.Append(" <input name=\"pro" + i + "_file1\" type=\"file\" class=\"in_file pa\"></a> <div class=\"upload_warp pa fs12\" style=\"display: none;\">");
                     build.Append(" <div class=\"file_list\"><ul class=\"pro0_ul1 pro_ul1\">");
@@ -342,20 +342,20 @@ namespace nest.admin.ashx.Inquiry
                     if (!string.IsNullOrEmpty(dr["FileAttach1"].ToString()))
                     {
                         file += dr["FileAttach1"].ToString() + "|";
-                        build3.Append("   <li class=\"up_file\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + dr["FileAttach1"] + "<div style=\"display:none;\"><img src=\"http://img.shop.example" + dr["FileAttach1"] + "\" width=\"120\" height=\"120\"></div></span><i class=\"fr file_close file_del\"></i></li>");
+                        build3.Append("   <li class=\"up_file\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + HttpUtility.HtmlEncode(dr["FileAttach1"]) + "<div style=\"display:none;\"><img src=\"http://img.shop.example" + HttpUtility.HtmlEncode(dr["FileAttach1"]) + "\" width=\"120\" height=\"120\"></div></span><i class=\"fr file_close file_del\"></i></li>");
                     }
                     if (!string.IsNullOrEmpty(dr["FileAttach2"].ToString()))
                     {
                         file += dr["FileAttach2"].ToString() + "|";
-                        build3.Append("   <li class=\"up_file\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + dr["FileAttach2"] + "<div style=\"display:none;\"><img src=\"http://img.shop.example" + dr["FileAttach2"] + "\" width=\"120\" height=\"120\"></div></span><i class=\"fr file_close file_del\"></i></li>");
+                        build3.Append("   <li class=\"up_file\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + HttpUtility.HtmlEncode(dr["FileAttach2"]) + "<div style=\"display:none;\"><img src=\"http://img.shop.example" + HttpUtility.HtmlEncode(dr["FileAttach2"]) + "\" width=\"120\" height=\"120\"></div></span><i class=\"fr file_close file_del\"></i></li>");
                     }
                     if (!string.IsNullOrEmpty(dr["FileAttach3"].ToString()))
                     {
                         file += dr["FileAttach3"].ToString() + "|";
-                        build3.Append("   <li class=\"up_file\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + dr["FileAttach3"] + "<div style=\"display:none;\"><img src=\"http://img.shop.example" + dr["FileAttach3"] + "\" width=\"120\" height=\"120\"></div></span><i class=\"fr file_close file_del\"></i></li>");
+                        build3.Append("   <li class=\"up_file\"><span class=\"fl\" style=\"overflow: hidden;white-space: nowrap;word-break: break-all;text-overflow: ellipsis;width: 350px;\"><em></em>" + HttpUtility.HtmlEncode(dr["FileAttach3"]) + "<div style=\"display:none;\"><img src=\"http://img.shop.example" + HttpUtility.HtmlEncode(dr["FileAttach3"]) + "\" width=\"120\" height=\"120\"></div></span><i class=\"fr file_close file_del\"></i></li>");
                     }
 
-                    build.Append("   <input type=\"hidden\" id=\"pro" + i + "-attach1\" class=\"pro_attach1\" value=\"" + file + "\">" + build3.ToString());
+                    build.Append("   <input type=\"hidden\" id=\"pro" + i + "-attach1\" class=\"pro_attach1\" value=\"" + HttpUtility.HtmlEncode(file) + "\">" + build3.ToString());
                     build.Append("    </ul> </div> <h6 class=\"clearfix\"> </h6> <div class=\"pic_bottom fs14 fw text_c border_t\"> 单个商品只能上传3个附件,文件只能是图片或者压缩文件哦</div> </div>  </div> </td>  </tr>");
                     i++;
                 }
