@@ -47,7 +47,7 @@ namespace nest.admin.Tests
                 cookies.Add(new Uri(Site.Root), new Cookie("admin", "7|1|short"));
                 string add = "/ashx/PurchaseOrder.ashx?jsoncallback=cb&id=" + id + "&quantity=2&spec=" + Uri.EscapeDataString("红色");
                 Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync(add).Result);
-                Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync(add).Result);
+                Assert.Equal("({\"retValue\":\"True\"})", admin.GetStringAsync(add.Replace("jsoncallback=cb&", "")).Result);
                 string cart = Uri.UnescapeDataString(cookies.GetCookies(new Uri(Site.Root))["admin"].Value);
                 Assert.Equal(id + "|4|红色|||", cart.Substring(0, cart.LastIndexOf('|')));
             }
@@ -68,6 +68,7 @@ namespace nest.admin.Tests
             Assert.Equal("cb({\"retValue\":\"8\"})", ask("getandvalidate&quantity=99"));
             Assert.Equal("cb({\"retValue\":\"False:2\"})", ask("getandvalidate&quantity=1"));
             Assert.Equal("cb({\"retValue\":\"2\"})", ask("validatenum"));
+            Assert.Equal("({\"retValue\":\"2\"})", Site.Get("/ashx/Aliproduct.ashx?jsoncallback=alert(1);x&id=" + product + "&method=validatenum"));
             Assert.Equal("cb({\"retValue\":\"Err\"})", Site.Get("/ashx/Aliproduct.ashx?jsoncallback=cb&id=0&method=validatenum"));
 
             Site.Scalar("update ninventory set isskutradesupported = true where id = @p0", inventory);

@@ -14,7 +14,11 @@ namespace nest.admin.ashx
         {
             context.Response.ContentType = "text/plain";
 
-            string jsoncallback = HttpContext.Current.Request["jsoncallback"].Trim();
+            string jsoncallback = (HttpContext.Current.Request["jsoncallback"] ?? "").Trim();
+            if (!IsCallbackName(jsoncallback))
+            {
+                jsoncallback = string.Empty;
+            }
            
             //在对请求的参数进行校验后，组装用于请求支付宝的参数集合
 
@@ -65,6 +69,11 @@ namespace nest.admin.ashx
             string html = alipayService.Create_direct_pay_by_user(sParaTemp);
 
             context.Response.Write(jsoncallback + "({\"retValue\":\"" + HttpUtility.UrlEncode(html) + "\"})");
+        }
+
+        private static bool IsCallbackName(string name)
+        {
+            return System.Text.RegularExpressions.Regex.IsMatch(name, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$");
         }
 
         public bool IsReusable

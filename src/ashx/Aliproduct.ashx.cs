@@ -25,7 +25,11 @@ namespace nest.admin.ashx
             string quantity = context.Request["quantity"];
             string id = context.Request["id"];
 
-            string jsoncallback = HttpContext.Current.Request["jsoncallback"].Trim();
+            string jsoncallback = (HttpContext.Current.Request["jsoncallback"] ?? "").Trim();
+            if (!IsCallbackName(jsoncallback))
+            {
+                jsoncallback = string.Empty;
+            }
 
             switch (method)
             {
@@ -249,6 +253,11 @@ namespace nest.admin.ashx
                     context.Response.Write(jsoncallback + "({\"retValue\":\"\"})");
                     break;
             }
+        }
+
+        private static bool IsCallbackName(string name)
+        {
+            return System.Text.RegularExpressions.Regex.IsMatch(name, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$");
         }
 
         public bool IsReusable

@@ -39,7 +39,7 @@ namespace nest.admin.ashx
             express = context.Request["express"] == null ? "" : context.Request["express"];
             expresstype = context.Request["expresstype"] == null ? "" : context.Request["expresstype"];
             userName = context.Session["userName"] == null ? "" : context.Session["userName"].ToString();
-            string jsoncallback = HttpContext.Current.Request["jsoncallback"].Trim();
+            string jsoncallback = (HttpContext.Current.Request["jsoncallback"] ?? "").Trim();
             if (!IsCallbackName(jsoncallback))
             {
                 jsoncallback = string.Empty;

@@ -14,7 +14,7 @@ namespace nest.admin.ashx
         {
             context.Response.ContentType = "text/plain";
             string userName = context.Session["userName"] == null ? "" : context.Session["userName"].ToString();
-            string jsoncallback = HttpContext.Current.Request["jsoncallback"].Trim();
+            string jsoncallback = (HttpContext.Current.Request["jsoncallback"] ?? "").Trim();
             if (!IsCallbackName(jsoncallback))
             {
                 jsoncallback = string.Empty;
