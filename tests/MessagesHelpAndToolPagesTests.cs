@@ -106,6 +106,11 @@ namespace nest.admin.Tests
                 empty.Add(new StringContent("pic"), "name");
                 empty.Add(new ByteArrayContent(new byte[0]), "pic", "b.gif");
                 Assert.Equal("ToSmall", client.PostAsync("/ashx/CrossOriginUploadFile.ashx", empty).Result.Content.ReadAsStringAsync().Result);
+
+                MultipartFormDataContent page = new MultipartFormDataContent();
+                page.Add(new StringContent("pic"), "name");
+                page.Add(new ByteArrayContent(Encoding.ASCII.GetBytes("<%= 1 %>")), "pic", "c.aspx");
+                Assert.Equal("Error", client.PostAsync("/ashx/CrossOriginUploadFile.ashx", page).Result.Content.ReadAsStringAsync().Result);
             }
         }
 

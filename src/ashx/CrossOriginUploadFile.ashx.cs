@@ -36,6 +36,11 @@ namespace nest.admin.ashx
                 if (imgFile.ContentLength > 0)
                 {
                     string extstr = imgFile.FileName.Substring(imgFile.FileName.LastIndexOf('.'));
+                    if (Array.IndexOf(new string[] { ".jpg", ".jpeg", ".gif", ".png", ".bmp", ".zip", ".rar" }, extstr.ToLower()) < 0)//询价附件只能是图片或者压缩文件
+                    {
+                        context.Response.Write("Error");
+                        return;
+                    }
                     filepath = Guid.NewGuid().ToString() + extstr;
 
                     int length = imgFile.ContentLength;
