@@ -169,6 +169,7 @@ namespace nest.admin.Tests
             Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck, checker, checkdate) values (@p0, 2, '证书甲', 'c/1.jpg', 1, '李四', '2026-03-04 05:06:07')", Cid());
             Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck) values (@p0, 1, '执照乙', 'c/2.jpg', 0)", Cid());
             Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck) values ('99999', 1, '别家的', 'c/3.jpg', 0)");
+            Site.Scalar("insert into sitecertipic (cid, pictype, pictitle, picpath, ischeck) values (@p0, 2, '<b>证书丙</b>', 'c/4.jpg', 2)", Cid());
             using (HttpClient admin = Site.LoggedIn())
             {
                 Assert.Contains("<option value=\"2\">资质证书</option>", admin.PostAsync("/pages/ashx/GetPicType.ashx", null).Result.Content.ReadAsStringAsync().Result);
@@ -178,6 +179,9 @@ namespace nest.admin.Tests
                 Assert.Contains(">已审核<", table);
                 Assert.Contains(">2026-03-04 05:06:07<", table);
                 Assert.DoesNotContain("执照乙", table);
+                Assert.Contains(">&lt;b&gt;证书丙&lt;/b&gt;<", table);
+                table = admin.PostAsync("/pages/ashx/GetCompanyPic.ashx", new FormUrlEncodedContent(new Dictionary<string, string> { { "type", "2" }, { "ischeck", "1&" } })).Result.Content.ReadAsStringAsync().Result;
+                Assert.DoesNotContain("证书甲", table);
 
                 string page = Site.Postback(admin, "/pages/company/Company_Pic.aspx", new Dictionary<string, string> { { "ptype", "-1" }, { "pstate", "0" }, { "ButtonDataBind", "查询" } });
                 Assert.Contains("/c/2.jpg", page);

@@ -27,7 +27,7 @@ namespace nest.admin.pages.ashx
             CID = ds.Tables[0].Rows[0]["CID"].ToString();
             string Type = context.Request.Form["type"] == null ? "" : context.Request.Form["type"];
             string Ischeck = context.Request.Form["ischeck"] == null ? "" : context.Request.Form["ischeck"];
-            string pars = "cid=" + CID + "&ischeck=" + Ischeck + "&method=getlist&type=" + Type;
+            string pars = "cid=" + CID + "&ischeck=" + HttpUtility.UrlEncode(Ischeck) + "&method=getlist&type=" + HttpUtility.UrlEncode(Type);
             string url = ConfigurationManager.AppSettings["PicApi"] + "/ashx/GetSiteCertiData.ashx";
             string returnValue = postMethod(url, pars);
             if (!returnValue.Contains("Err") && returnValue != "")
@@ -69,7 +69,7 @@ namespace nest.admin.pages.ashx
             foreach (DataRow dr in dt.Rows)
             {
                 Temp = "check" + rowsnum;
-                string imgsrc = ConfigurationManager.AppSettings["PicUrl"] + "/" + dr["PicPath"].ToString();
+                string imgsrc = HttpUtility.HtmlEncode(ConfigurationManager.AppSettings["PicUrl"] + "/" + dr["PicPath"].ToString());
                 string filePath = dr["PicPath"].ToString().Replace("\\", "@");
                 string strIscheck = dr["IsCheck"].ToString().Trim();
                 switch (strIscheck)
@@ -85,12 +85,12 @@ namespace nest.admin.pages.ashx
                         break;
 
                 }
-                sbHtml.AppendLine("<tr id=\"" + rowsnum + "\"><td align=\"center\" style=\"font-size:12px\">" + dr["CertifiTypeName"].ToString() + "</td>" +
-                    "<td style=\"font-size:12px\" align=\"center\">" + dr["PicTitle"].ToString() + "</td>" +
+                sbHtml.AppendLine("<tr id=\"" + rowsnum + "\"><td align=\"center\" style=\"font-size:12px\">" + HttpUtility.HtmlEncode(dr["CertifiTypeName"].ToString()) + "</td>" +
+                    "<td style=\"font-size:12px\" align=\"center\">" + HttpUtility.HtmlEncode(dr["PicTitle"].ToString()) + "</td>" +
                     "<td style=\"font-size:12px\" align=\"center\"><a href='" + imgsrc + "' target=\"_blank\"><img src=\"" + imgsrc + "\" alt=\"点击图片查看原图\" width=\"100\" height=\"60\"/></a></td>" +
                     "<td style=\"font-size:12px\" id=\"" + Temp + "\" align=\"center\">" + CheckText + "</td>" +
-                    "<td style=\"font-size:12px\" align=\"center\">" + dr["Checker"].ToString() + "</td>" +
-                    "<td style=\"font-size:12px\" align=\"center\">" + dr["CheckDate"].ToString() + "</td></tr>");
+                    "<td style=\"font-size:12px\" align=\"center\">" + HttpUtility.HtmlEncode(dr["Checker"].ToString()) + "</td>" +
+                    "<td style=\"font-size:12px\" align=\"center\">" + HttpUtility.HtmlEncode(dr["CheckDate"].ToString()) + "</td></tr>");
                 rowsnum++;
             }
 
