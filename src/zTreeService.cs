@@ -195,15 +195,15 @@ namespace nest.admin
                             zTreeModel m = new zTreeModel();
                             m.name = file.Name;
                             m.fullName = file.FullName;
-                            if (file.Directory == null || file.Directory.Parent == null)
+                            if (file.Directory == null)
                             {
                                 m.pName = "";
                                 m.pFullName = "";
                             }
                             else
                             {
-                                m.pName = file.Directory.Parent.Name;
-                                m.pFullName = file.Directory.Parent.FullName;
+                                m.pName = file.Directory.Name;
+                                m.pFullName = file.Directory.FullName;
                             }
                             m.isParent = false;
                             m.isFile = true;
