@@ -47,7 +47,7 @@ namespace nest.admin.Tests
                 cookies.Add(new Uri(Site.Root), new Cookie("admin", "7|1|short"));
                 string add = "/ashx/PurchaseOrder.ashx?jsoncallback=cb&id=" + id + "&quantity=2&spec=" + Uri.EscapeDataString("红色");
                 Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync(add).Result);
-                Assert.Equal("cb({\"retValue\":\"True\"})", admin.GetStringAsync(add).Result);
+                Assert.Equal("({\"retValue\":\"True\"})", admin.GetStringAsync(add.Replace("jsoncallback=cb&", "")).Result);
                 string cart = Uri.UnescapeDataString(cookies.GetCookies(new Uri(Site.Root))["admin"].Value);
                 Assert.Equal(id + "|4|红色|||", cart.Substring(0, cart.LastIndexOf('|')));
             }
@@ -68,6 +68,7 @@ namespace nest.admin.Tests
             Assert.Equal("cb({\"retValue\":\"8\"})", ask("getandvalidate&quantity=99"));
             Assert.Equal("cb({\"retValue\":\"False:2\"})", ask("getandvalidate&quantity=1"));
             Assert.Equal("cb({\"retValue\":\"2\"})", ask("validatenum"));
+            Assert.Equal("({\"retValue\":\"2\"})", Site.Get("/ashx/Aliproduct.ashx?jsoncallback=alert(1);x&id=" + product + "&method=validatenum"));
             Assert.Equal("cb({\"retValue\":\"Err\"})", Site.Get("/ashx/Aliproduct.ashx?jsoncallback=cb&id=0&method=validatenum"));
 
             Site.Scalar("update ninventory set isskutradesupported = true where id = @p0", inventory);
@@ -132,13 +133,15 @@ namespace nest.admin.Tests
         {
             const string B = "/ashx/CmsTranslate.ashx?action=";
             string root = Site.Src.TrimEnd('/') + "/";
-            string dir = Path.Combine(Site.Src, "t" + Guid.NewGuid().ToString("N").Substring(0, 6));
-            string name = Path.GetFileName(dir);
+            string dir = Path.Combine(Site.Src, "vie", "t" + Guid.NewGuid().ToString("N").Substring(0, 6));
+            string name = "vie/" + Path.GetFileName(dir);
             try
             {
                 Directory.CreateDirectory(Path.Combine(Site.Src, "vie"));
                 Assert.Equal(dir, Site.Get(B + "GetServerPath&path=/" + name));
-                Assert.Contains("Inherits=\"nest.admin.pages.ZH400.Guide\"", Site.Get(B + "GetContent&path=" + root + "pages/ZH400/Guide.aspx"));
+                Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "pages/ZH400/Guide.aspx"));
+                Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "Web.config"));
+                Assert.Equal("", Site.Get(B + "BindFileList&path=" + root + "pages"));
                 Assert.Equal("", Site.Get(B + "GetContent&path=" + root + "nofile.html"));
                 Assert.Contains("\"name\":\"vie\"", Site.Get(B + "GetDefaultFiles"));
                 Assert.Contains("\"Name\":\"vie\"", Site.Get(B + "BindFileList&isparent=1&path=" + root));
@@ -152,17 +155,22 @@ namespace nest.admin.Tests
                 };
                 Assert.Equal("true", Post(B + "WriteToFile", write));
                 Assert.Equal("<p>1+1</p>", File.ReadAllText(Path.Combine(dir, "index.html")));
+                Assert.Equal("<p>1+1</p>", Site.Get(B + "GetContent&path=" + dir + "/index.html"));
+                Assert.Contains("\"Name\":\"index\"", Site.Get(B + "BindFileList&path=" + dir));
                 write["keywords"] = "新闻|关于";
                 Assert.Equal("true", Post(B + "WriteToFile", write));
                 Assert.Equal(new[] { "产品", "新闻", "关于" }, File.ReadAllLines(Path.Combine(dir, "keys.txt")));
 
                 write["file"] = "../" + name + ".html";
                 Assert.Equal("false", Post(B + "WriteToFile", write));
+                write["file"] = name + "/other.aspx";
+                Assert.Equal("false", Post(B + "WriteToFile", write));
                 write["file"] = name + "/other.html";
                 write["keyfile"] = "../" + name + ".txt";
                 Assert.Equal("false", Post(B + "WriteToFile", write));
                 Assert.False(File.Exists(Path.Combine(Site.Src, "..", name + ".html")));
                 Assert.False(File.Exists(Path.Combine(Site.Src, "..", name + ".txt")));
+                Assert.False(File.Exists(Path.Combine(dir, "other.aspx")));
             }
             finally
             {
@@ -209,11 +217,15 @@ namespace nest.admin.Tests
                 Assert.Contains("id=\"pro0-attach1\" class=\"pro_attach1\" value=\"/f.zip|\"", rows);
 
                 add["id"] = id;
+                add["productlist"] = "";
+                Assert.Equal("Err", Post(B, add));
+                Assert.Contains("value=\"钢管\"", Post(B, new Dictionary<string, string> { { "method", "getInquiryProduct" }, { "id", id } }));
                 add["offername"] = "求购无缝钢管|物流|0|0";
-                add["productlist"] = "{无缝钢管,每周,20,吨,否,,,}";
+                add["productlist"] = "{无缝钢管<b>,每周,20,吨,否,,,}";
                 Assert.Equal("success", Post(B, add));
                 Assert.Equal("求购无缝钢管|现货/标准品|物流|公开，所有人可见|2027-01-30|一个月内|浙江|包邮|||尽快|0",
                     Post(B, new Dictionary<string, string> { { "method", "getInquiry" }, { "id", id } }));
+                Assert.Contains("value=\"无缝钢管&lt;b&gt;\"", Post(B, new Dictionary<string, string> { { "method", "getInquiryProduct" }, { "id", id } }));
             }
             finally
             {
