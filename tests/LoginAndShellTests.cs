@@ -64,7 +64,9 @@ namespace nest.admin.Tests
                         Assert.EndsWith("/pages/css/Tow_pages/LoginfrmCube.aspx", Open(client, next).Headers.Location.ToString());
                     }
                 }
-                Assert.Contains("window.top.location.href='/pages/index.aspx'", client.GetStringAsync("/pages/User/modi_pw.aspx").Result);
+                string page = client.GetStringAsync("/pages/User/modi_pw.aspx").Result;
+                Assert.Contains("window.top.location.href='/pages/index.aspx'", page);
+                Assert.DoesNotContain("<form", page);
             }
         }
 

@@ -113,12 +113,13 @@ namespace nest.admin.Tests
         public void FourGAndInfoPagesRedirectAndTheErrorPageShows()
         {
             using (HttpClient client = Site.Client())
+            using (HttpClient admin = Site.LoggedIn())
             {
                 Assert.Equal("http://demo.cms.example/4g/admin/index.aspx", Site.Location(client, "/pages/wap4g/index.aspx"));
                 Assert.Equal("http://demo.cms.example/4g/admin/uploadfile.aspx", Site.Location(client, "/pages/wap4g/uploadfile.aspx"));
                 string info = Convert.ToString(Site.Scalar("select max(id) from info"));
-                Assert.EndsWith("/pages/Info.aspx?id=" + info, Site.Location(client, "/pages/Info.aspx"));
-                Assert.Equal(HttpStatusCode.OK, client.GetAsync("/pages/Info.aspx?id=" + info).Result.StatusCode);
+                Assert.EndsWith("/pages/Info.aspx?id=" + info, Site.Location(admin, "/pages/Info.aspx"));
+                Assert.Equal(HttpStatusCode.OK, admin.GetAsync("/pages/Info.aspx?id=" + info).Result.StatusCode);
                 Assert.Contains("操作没有完成", client.GetStringAsync("/pages/AliData/ErrorPage.aspx").Result);
             }
         }

@@ -22,8 +22,11 @@ namespace nest.admin.pages
             }
             else
             {
-                this.Page.ClientScript.RegisterStartupScript(this.GetType(), "DataLose", "window.top.location.href='/pages/index.aspx'", true);
+                //未登录: 只输出跳转脚本, 不再呈现页面
+                Response.Write("<script type=\"text/javascript\">window.top.location.href='/pages/index.aspx';</script>");
+                Response.End();
             }
+            base.OnInit(e);
         }
 
         public DataSet GetCompanyInfo()
