@@ -116,6 +116,11 @@ namespace nest.admin.Tests
             int top = Convert.ToInt32(Site.Scalar("select max(id) from producttype where isdel = 0"));
             string second = (string)Site.Ajax(BasePage, "GetChnCharInfo", new { m = "钢管 厂家", entity = "ProductType", id = "" })["value"];
             Assert.Equal("gg-cj" + (top + 1), second);
+
+            string name = "g" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Site.Scalar("insert into producttype (typename, contents, isdel) values (@p0, @p0, 0)", name);
+            string other = Convert.ToString(Site.Scalar("insert into producttype (typename, contents, isdel) values ('b', 'b', 0) returning id"));
+            Assert.Equal(name + other, (string)Site.Ajax(BasePage, "GetChnCharInfo", new { m = name, entity = "ProductType", id = other })["value"]);
         }
 
         [Fact]

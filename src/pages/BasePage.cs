@@ -129,7 +129,7 @@ namespace nest.admin.pages
                 contents = contents + ((int)source.Rows[0]["id"] + 1);
                 changed = true;
             }
-            if (!id.Trim().Equals("") && rows.Length > 1)
+            if (!id.Trim().Equals("") && Array.Exists(rows, r => r["id"].ToString() != id.Trim()))
             {
                 contents = contents + id;
                 changed = true;
