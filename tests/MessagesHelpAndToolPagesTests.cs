@@ -44,6 +44,37 @@ namespace nest.admin.Tests
         }
 
         [Fact]
+        public void HelpXmlTakesAnAmpersandAndKeepsItsEntriesWhileTheServiceFails()
+        {
+            string file = Path.Combine(Site.Src, "help.xml"), key = "size" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Action<string> version = v => File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "<helpversion>.*?</helpversion>", "<helpversion>" + v + "</helpversion>"));
+            Site.Scalar("insert into cmshelp (menuname, keycode, keyname, memo) values ('工具', @p0, 'R&D <尺寸>', '长 < 10 & 宽')", key);
+            try
+            {
+                Site.Get("/pages/ashx/GetHelpInfo.ashx?keycode=products");
+                version("old");
+                Assert.Equal("长 < 10 & 宽", Site.Get("/pages/ashx/GetHelpInfo.ashx?keycode=" + key));
+                version("old");
+                Site.Scalar("alter table cmshelp rename to cmshelp_off");
+                try
+                {
+                    Site.Get("/pages/ashx/GetHelpInfo.ashx?keycode=" + key);
+                }
+                finally
+                {
+                    Site.Scalar("alter table cmshelp_off rename to cmshelp");
+                }
+                version("");
+                Assert.Equal("长 < 10 & 宽", Site.Get("/pages/ashx/GetHelpInfo.ashx?keycode=" + key));
+            }
+            finally
+            {
+                Site.Scalar("delete from cmshelp where keycode = @p0", key);
+                version("old");
+            }
+        }
+
+        [Fact]
         public void TipCookieHidesTheDesktopPrompt()
         {
             using (HttpClient admin = Site.LoggedIn())

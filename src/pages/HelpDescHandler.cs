@@ -86,87 +86,95 @@ namespace nest.admin.pages
         /// </summary>
         private static List<HelpDesc> helps = new List<HelpDesc>();
         /// <summary>
+        /// CacheData 的锁
+        /// </summary>
+        private static readonly object locker = new object();
+        /// <summary>
         /// 写入缓存
         /// </summary>
         public List<HelpDesc> CacheData()
         {
             //检查服务器端的XML版本
             string serverVersion = GetServerVersion();
-            // The static list is shared by every instance and request; while it is empty, the
-            // local file or the service must supply the entries.
-            if (helps.Count == 0 || helps == null)
+            // 多个请求同时读写静态列表与文件, 须加锁
+            lock (locker)
             {
-                helps = new List<HelpDesc>();
-
-                if (System.IO.File.Exists(docpath))//检查本地的XML版本
+                // The static list is shared by every instance and request; while it is empty, the
+                // local file or the service must supply the entries.
+                if (helps.Count == 0 || helps == null)
                 {
-                    //创建XML文档对象
-                    System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
-                    //XML路径
-                    xml.Load(docpath);
-                    //查询出根节点
-                    System.Xml.XmlNode root = xml.SelectSingleNode("helps");
-                    //获取所有节点
-                    System.Xml.XmlNodeList helpList = root.SelectNodes("help");
-                    // The stored version is compared to the server text as-is, without trimming,
-                    // so any difference, even whitespace, forces a refetch; a failed download
-                    // gives an empty server version, which differs from any non-empty stored one.
-                    System.Xml.XmlNode helpversion = root.SelectSingleNode("helpversion");
-                    //本地版本与服务器版本不一致
-                    if (helpversion.InnerXml != serverVersion)
+                    helps = new List<HelpDesc>();
+
+                    if (System.IO.File.Exists(docpath))//检查本地的XML版本
                     {
-                        //取得XML数据
-                        GetHelpDesc(serverVersion);
+                        //创建XML文档对象
+                        System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+                        //XML路径
+                        xml.Load(docpath);
+                        //查询出根节点
+                        System.Xml.XmlNode root = xml.SelectSingleNode("helps");
+                        //获取所有节点
+                        System.Xml.XmlNodeList helpList = root.SelectNodes("help");
+                        // The stored version is compared to the server text as-is, without trimming,
+                        // so any difference, even whitespace, forces a refetch; a failed download
+                        // gives an empty server version, which differs from any non-empty stored one.
+                        System.Xml.XmlNode helpversion = root.SelectSingleNode("helpversion");
+                        //本地版本与服务器版本不一致
+                        if (helpversion.InnerXml != serverVersion)
+                        {
+                            //取得XML数据
+                            GetHelpDesc(serverVersion);
+                        }
+                        else
+                        {
+                            // Entries are read from the file only when the versions match, and every
+                            // help node must have all four child elements.
+                            foreach (System.Xml.XmlNode help in helpList)
+                            {
+                                HelpDesc hd = new HelpDesc();
+                                hd.menuname = help.SelectSingleNode("menuname").InnerText;
+                                hd.keycode = help.SelectSingleNode("keycode").InnerText;
+                                hd.keyname = help.SelectSingleNode("keyname").InnerText;
+                                hd.memo = help.SelectSingleNode("memo").InnerText;
+                                helps.Add(hd);
+                            }
+                        }
                     }
                     else
                     {
-                        // Entries are read from the file only when the versions match, and every
-                        // help node must have all four child elements.
-                        foreach (System.Xml.XmlNode help in helpList)
-                        {
-                            HelpDesc hd = new HelpDesc();
-                            hd.menuname = help.SelectSingleNode("menuname").InnerXml;
-                            hd.keycode = help.SelectSingleNode("keycode").InnerXml;
-                            hd.keyname = help.SelectSingleNode("keyname").InnerXml;
-                            hd.memo = help.SelectSingleNode("memo").InnerXml;
-                            helps.Add(hd);
-                        }
+                        //取得XML数据
+                        GetHelpDesc(serverVersion);
                     }
                 }
                 else
                 {
-                    //取得XML数据
-                    GetHelpDesc(serverVersion);
-                }
-            }
-            else
-            {
-                // With the cache already filled, the file is read only for its version and its
-                // entries are not reloaded.
-                if (System.IO.File.Exists(docpath))//检查本地的XML版本
-                {
-                    //创建XML文档对象
-                    System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
-                    //XML路径
-                    xml.Load(docpath);
-                    //查询出根节点
-                    System.Xml.XmlNode root = xml.SelectSingleNode("helps");
-
-                    System.Xml.XmlNode helpversion = root.SelectSingleNode("helpversion");
-                    //本地版本与服务器版本不一致
-                    if (helpversion.InnerXml != serverVersion)
+                    // With the cache already filled, the file is read only for its version and its
+                    // entries are not reloaded.
+                    if (System.IO.File.Exists(docpath))//检查本地的XML版本
                     {
-                        // Reset first so that, if GetHelpDesc returns early on a null table, the
-                        // caller gets an empty list rather than the old entries.
-                        helps = new List<HelpDesc>();
-                        //取得XML数据
-                        GetHelpDesc(serverVersion);
+                        //创建XML文档对象
+                        System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+                        //XML路径
+                        xml.Load(docpath);
+                        //查询出根节点
+                        System.Xml.XmlNode root = xml.SelectSingleNode("helps");
+
+                        System.Xml.XmlNode helpversion = root.SelectSingleNode("helpversion");
+                        //本地版本与服务器版本不一致
+                        if (helpversion.InnerXml != serverVersion)
+                        {
+                            // Reset first so that, if GetHelpDesc returns early on a null table, the
+                            // caller gets an empty list rather than the old entries.
+                            helps = new List<HelpDesc>();
+                            //取得XML数据
+                            GetHelpDesc(serverVersion);
+                        }
                     }
                 }
+                // Returns whatever the static field holds now, which GetHelpDesc may have swapped for
+                // a new list.
+                return helps;
             }
-            // Returns whatever the static field holds now, which GetHelpDesc may have swapped for
-            // a new list.
-            return helps;
         }
         /// <summary>
         /// 取得帮助列表
@@ -178,9 +186,8 @@ namespace nest.admin.pages
             List<HelpDesc> helps = new List<HelpDesc>();
             DataTable helpDescData = GetHelpData("");
 
-            // Only a null table stops the update; when the service call throws, GetHelpData hands
-            // back an empty table, so the file is still rewritten with the new version and no
-            // entries.
+            // A null table (the service call threw, or returned nothing) stops the update, so the
+            // file keeps its old version and entries.
             if (helpDescData == null)
             {
                 return;
@@ -212,10 +219,10 @@ namespace nest.admin.pages
                 helps.Add(hd);
 
                 sb.AppendLine("<help>");
-                sb.AppendLine("<menuname>" + dr["MenuName"] + "</menuname>");
-                sb.AppendLine("<keycode>" + dr["KeyCode"] + "</keycode>");
-                sb.AppendLine("<keyname>" + dr["KeyName"] + "</keyname>");
-                sb.AppendLine("<memo>" + dr["Memo"] + "</memo>");
+                sb.AppendLine("<menuname>" + System.Security.SecurityElement.Escape(dr["MenuName"].ToString()) + "</menuname>");
+                sb.AppendLine("<keycode>" + System.Security.SecurityElement.Escape(dr["KeyCode"].ToString()) + "</keycode>");
+                sb.AppendLine("<keyname>" + System.Security.SecurityElement.Escape(dr["KeyName"].ToString()) + "</keyname>");
+                sb.AppendLine("<memo>" + System.Security.SecurityElement.Escape(dr["Memo"].ToString()) + "</memo>");
                 sb.AppendLine("</help>");
             }
             // The cache is swapped before the file is written, so a failure while writing still
@@ -251,12 +258,13 @@ namespace nest.admin.pages
             service.MySoapHeaderValue = myHeader;
             try
             {
-                // Any exception leaves dt as the empty table made above, so failures reach callers
-                // as an empty table; a null result can only come from the service itself.
+                // Any exception gives null, so GetHelpDesc keeps the old file and version and the
+                // next request asks the service again.
                 dt = service.GetCmsHelpListMethod(keyCode);
             }
             catch (Exception)
             {
+                dt = null;
             }
             return dt;
         }
