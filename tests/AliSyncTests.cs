@@ -92,6 +92,10 @@ namespace nest.admin.Tests
                 Assert.Equal("true", (string)Sync(client, "method", "syncdatatoali", "ids", ids, "categoryId", "1031")["state"]);
                 Assert.Equal(offer, Site.Scalar("select aliofferid from products where id = @p0", id));
                 Assert.Equal("发布阀门二代", Site.Scalar("select string_agg(subject, ',') from alioffer where loginid = @p0", login));
+
+                Site.Scalar("update products set productname = '2\" 阀门' where id = @p0", id);
+                Assert.Equal("true", (string)Sync(client, "method", "syncdatatoali", "ids", ids, "categoryId", "1031")["state"]);
+                Assert.Equal("2\" 阀门", Site.Scalar("select string_agg(subject, ',') from alioffer where loginid = @p0", login));
             }
         }
 

@@ -247,7 +247,7 @@ namespace nest.admin.pages
 
                                 strimgurl += "]";
 
-                                string jsonStr = "{\"bizType\":1,\"supportOnlineTrade\":true,\"pictureAuthOffer\":false,\"priceAuthOffer\":false,\"mixWholeSale\":false,\"categoryID\":" + categoryId + ",\"offerDetail\":\"" + ToUnicode(productDetail) + "\",\"subject\":\"" + drProduct["ProductName"] + "\",\"imageUriList\":" + strimgurl + ",\"price\":\"" + drProduct["Price"] + "\",\"skuTradeSupport\":false,\"priceRanges\":\"10:" + drProduct["Price"] + "\"";
+                                string jsonStr = "{\"bizType\":1,\"supportOnlineTrade\":true,\"pictureAuthOffer\":false,\"priceAuthOffer\":false,\"mixWholeSale\":false,\"categoryID\":" + Convert.ToInt64(categoryId) + ",\"offerDetail\":\"" + ToUnicode(productDetail) + "\",\"subject\":\"" + ToUnicode(drProduct["ProductName"].ToString()) + "\",\"imageUriList\":" + strimgurl + ",\"price\":\"" + drProduct["Price"] + "\",\"skuTradeSupport\":false,\"priceRanges\":\"10:" + drProduct["Price"] + "\"";
                                 int actiontype = 1;//创建产品
                                 if (drProduct["AliOfferId"] != null && !string.IsNullOrEmpty(drProduct["AliOfferId"].ToString()))
                                 {
@@ -342,7 +342,7 @@ namespace nest.admin.pages
             return obj;
         } 
         /// <summary>
-        /// 将产品详细转为unicode编码，因为json传值带其他字符时请求会失败
+        /// 将产品详细与名称转为unicode编码，因为json传值带其他字符时请求会失败
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
@@ -360,44 +360,47 @@ namespace nest.admin.pages
         //必须查询数据库后获取，否则会导致页面加载速度变慢 (搜索类目前调用; AliCategory 表只在 Access 库里要查是否存在)
         public static void GetCategoriesByDB()
         {
-            if (categoryList.Count == 0)
+            lock (categoryList) //多个请求同时加载时只加载一次
             {
-                if (BusinessEntitys.CEntityBase.DbClientType != CommonLibrary.DbClientType.Access || AccessHelp.GetTables())
+                if (categoryList.Count == 0)
                 {
-                    //从数据库获取数据
-                    using (DataSet ds = (DataSet)CFactory.CGetData ("<AliCategory needitem=\"*\"/>"))
+                    if (BusinessEntitys.CEntityBase.DbClientType != CommonLibrary.DbClientType.Access || AccessHelp.GetTables())
                     {
-                        if (ds != null)
+                        //从数据库获取数据
+                        using (DataSet ds = (DataSet)CFactory.CGetData ("<AliCategory needitem=\"*\"/>"))
                         {
-                            foreach (DataRow dr in ds.Tables[0].Rows)
+                            if (ds != null)
                             {
-                                Category ca = new Category()
+                                foreach (DataRow dr in ds.Tables[0].Rows)
                                 {
-                                    applyRealPrice = (bool)dr["applyRealPrice"],
-                                    applySpu = (bool)dr["applySpu"],
-                                    batchPost = (bool)dr["batchPost"],
-                                    catsDescription = dr["catsDescription"].ToString(),
-                                    catsId = Convert.ToInt32(dr["catsId"]),
-                                    catsName = dr["catsName"].ToString(),
-                                    leaf = (bool)dr["leaf"],
-                                    spuPriceExt = (bool)dr["spuPriceExt"],
-                                    supportMixWholesale = (bool)dr["supportMixWholesale"],
-                                    supportOnlineTrade = (bool)dr["supportOnlineTrade"],
-                                    supportSKUPrice = (bool)dr["supportSKUPrice"],
-                                    tradeType = Convert.ToInt32(dr["tradeType"])
-                                };
-
-                                string[] parentCats = dr["parentCats"].ToString().Split(',');
-                                List<ParentCats> parentCatsList = new List<ParentCats>();
-                                foreach (string c in parentCats)
-                                {
-                                    parentCatsList.Add(new ParentCats()
+                                    Category ca = new Category()
                                     {
-                                        parentCatsId = Convert.ToInt32(c)
-                                    });
+                                        applyRealPrice = (bool)dr["applyRealPrice"],
+                                        applySpu = (bool)dr["applySpu"],
+                                        batchPost = (bool)dr["batchPost"],
+                                        catsDescription = dr["catsDescription"].ToString(),
+                                        catsId = Convert.ToInt32(dr["catsId"]),
+                                        catsName = dr["catsName"].ToString(),
+                                        leaf = (bool)dr["leaf"],
+                                        spuPriceExt = (bool)dr["spuPriceExt"],
+                                        supportMixWholesale = (bool)dr["supportMixWholesale"],
+                                        supportOnlineTrade = (bool)dr["supportOnlineTrade"],
+                                        supportSKUPrice = (bool)dr["supportSKUPrice"],
+                                        tradeType = Convert.ToInt32(dr["tradeType"])
+                                    };
+
+                                    string[] parentCats = dr["parentCats"].ToString().Split(',');
+                                    List<ParentCats> parentCatsList = new List<ParentCats>();
+                                    foreach (string c in parentCats)
+                                    {
+                                        parentCatsList.Add(new ParentCats()
+                                        {
+                                            parentCatsId = Convert.ToInt32(c)
+                                        });
+                                    }
+                                    ca.parentCats = parentCatsList.ToArray();
+                                    categoryList.Add(ca);
                                 }
-                                ca.parentCats = parentCatsList.ToArray();
-                                categoryList.Add(ca);
                             }
                         }
                     }
@@ -411,28 +414,31 @@ namespace nest.admin.pages
 
             try
             {
-                List<Category> categories = categoryList.Where(n => n.parentCats.Where(a => a.parentCatsId == parentId).Count() > 0 && n.parentCats.Length == 1).ToList();
-                if (categories.Count == 0)
+                lock (categoryList)
                 {
-                    //从阿里API获取数据
-                    StringBuilder operateXml = new StringBuilder();
-                    categories = GetChildCategories(parentId, appkey).ToList();
-                    categoryList.AddRange(categories);
-                    foreach (Category ca in categories)
+                    List<Category> categories = categoryList.Where(n => n.parentCats.Where(a => a.parentCatsId == parentId).Count() > 0 && n.parentCats.Length == 1).ToList();
+                    if (categories.Count == 0)
                     {
-                        string pCats = string.Empty;
-                        foreach (ParentCats p in ca.parentCats)
+                        //从阿里API获取数据
+                        StringBuilder operateXml = new StringBuilder();
+                        categories = GetChildCategories(parentId, appkey).ToList();
+                        categoryList.AddRange(categories);
+                        foreach (Category ca in categories)
                         {
-                            pCats += p.parentCatsId + ",";
+                            string pCats = string.Empty;
+                            foreach (ParentCats p in ca.parentCats)
+                            {
+                                pCats += p.parentCatsId + ",";
+                            }
+                            operateXml.Append("<AliCategory supportMixWholesale=\"" + ca.supportMixWholesale + "\" applySpu=\"" + ca.applySpu + "\" supportSKUPrice=\"" + ca.supportSKUPrice + "\" supportOnlineTrade=\"" + ca.supportOnlineTrade + "\" batchPost=\"" + ca.batchPost + "\" spuPriceExt=\"" + ca.spuPriceExt + "\" leaf=\"" + ca.leaf + "\" applyRealPrice=\"" + ca.applyRealPrice + "\" tradeType=\"" + ca.tradeType + "\" catsId=\"" + ca.catsId + "\" catsName=\"" + System.Security.SecurityElement.Escape(ca.catsName) + "\" parentCats=\"" + pCats.TrimEnd(',') + "\" catsDescription=\"" + System.Security.SecurityElement.Escape(ca.catsDescription) + "\"  OperateType=\"1\"/>");
                         }
-                        operateXml.Append("<AliCategory supportMixWholesale=\"" + ca.supportMixWholesale + "\" applySpu=\"" + ca.applySpu + "\" supportSKUPrice=\"" + ca.supportSKUPrice + "\" supportOnlineTrade=\"" + ca.supportOnlineTrade + "\" batchPost=\"" + ca.batchPost + "\" spuPriceExt=\"" + ca.spuPriceExt + "\" leaf=\"" + ca.leaf + "\" applyRealPrice=\"" + ca.applyRealPrice + "\" tradeType=\"" + ca.tradeType + "\" catsId=\"" + ca.catsId + "\" catsName=\"" + ca.catsName + "\" parentCats=\"" + pCats.TrimEnd(',') + "\" catsDescription=\"" + ca.catsDescription + "\"  OperateType=\"1\"/>");
-                    }
-                    if (!string.IsNullOrEmpty(operateXml.ToString()))
-                    {
-                        //Insert数据至AliCategory
-                        CFactory.CPostData ("<common>" + operateXml.ToString() + "</common>");
-                    }
+                        if (!string.IsNullOrEmpty(operateXml.ToString()))
+                        {
+                            //Insert数据至AliCategory
+                            CFactory.CPostData ("<common>" + operateXml.ToString() + "</common>");
+                        }
 
+                    }
                 }
             }
             catch { }
