@@ -75,6 +75,8 @@ namespace nest.admin.Tests
                 Data d = new Data();
                 string file = "dl" + d.Tag + ".pdf";
                 Site.Scalar("insert into fileinfo (path) values (@p0)", file);
+                object gone = Site.Scalar("insert into producttype (typename, contents, parentid, isdel) values ('旧类', 'jl', 0, 1) returning id");
+                Site.Scalar("insert into producttype (typename, contents, parentid) values (@p0, @p1, @p2)", "留类" + d.Tag, "ll" + d.Tag, gone);
                 gen.Open();
                 Assert.Equal("true", gen.Call("GeneratePage", new { page = 1, isdel = false }));
                 Assert.Contains(d.News, Read("/news/index.html"));
@@ -85,6 +87,7 @@ namespace nest.admin.Tests
                 Assert.Equal("true", gen.Call("GeneratePage", new { page = 2, isdel = false }));
                 Assert.Contains(d.Product, Read("/" + d.TopContents + "/index.html"));
                 Assert.Contains(d.Product, Read("/" + d.TopContents + "/" + d.SubContents + "/index.html"));
+                Assert.Contains("留类" + d.Tag, Read("/ll" + d.Tag + "/index.html"));
                 Assert.False(Exists("/supply/index.html"));
                 Assert.False(Exists("/supply/" + d.ProductContents));
 
@@ -242,8 +245,8 @@ namespace nest.admin.Tests
     }
 
     /// <summary>
-    /// The product and news rows a generation test works on (unique names, and a product of no category), two keywords
-    /// of the company, and the categories the generator cannot place (a sub-category whose parent is gone) hidden.
+    /// The product and news rows a generation test works on (unique names, and a product of no category), and two keywords
+    /// of the company.
     /// </summary>
     internal class Data
     {
@@ -263,7 +266,6 @@ namespace nest.admin.Tests
 
         public Data()
         {
-            Site.Scalar("update producttype set isdel = 1 where isdel = 0 and parentid <> 0 and not exists (select 1 from producttype p where p.id = producttype.parentid and p.isdel = 0)");
             Site.Scalar("update company set keyname1 = @p0, keyname2 = '', keyname3 = ''", Keyword);
             TopId = Id("insert into producttype (typename, contents, parentid, tj) values (@p0, @p1, 0, 100)", TopType, TopContents);
             SubId = Id("insert into producttype (typename, contents, parentid) values (@p0, @p1, @p2)", "无缝" + Tag, SubContents, TopId);

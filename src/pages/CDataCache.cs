@@ -119,8 +119,9 @@ namespace nest.admin.pages
                             }
                             else
                             {
-                                DataRow parentRow = ds.Tables[0].Select("id=" + row["ParentID"].ToString())[0];
-                                row["arcurl"] = "/" + parentRow["Contents"] + "/" + row["Contents"] + "/";
+                                //上级分类已删除时, 本分类按一级分类的地址
+                                DataRow[] parentRow = ds.Tables[0].Select("id=" + row["ParentID"].ToString());
+                                row["arcurl"] = parentRow.Length == 0 ? "/" + row["Contents"] + "/" : "/" + parentRow[0]["Contents"] + "/" + row["Contents"] + "/";
                             }
                         }
                         #endregion
