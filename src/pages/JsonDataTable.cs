@@ -36,14 +36,14 @@ namespace nest.admin.pages
                     if (j < tb.Columns.Count - 1)
                     {
                         JsonString.Append("{value:\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\"},");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\"},");
                     }
                     else if (j == tb.Columns.Count - 1)
                     {
                         JsonString.Append("{value:\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\"}");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\"}");
                     }
                 }
                 if (i < tb.Rows.Count - 1)
@@ -107,13 +107,13 @@ namespace nest.admin.pages
                     if (j < tb.Columns.Count - 1)
                     {
                         JsonString.Append("\"" + colms[j].ToString() + "\":\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\",");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\",");
                     }
                     else
                         JsonString.Append("\"" + colms[j].ToString() + "\":\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\"");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\"");
                 }
                 JsonString.Append("}");
             }
@@ -147,13 +147,13 @@ namespace nest.admin.pages
                     if (j < tb.Columns.Count - 1)
                     {
                         JsonString.Append(colms[j].ToString() + ":\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\",");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\",");
                     }
                     else
                         JsonString.Append(colms[j].ToString() + ":\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\"");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\"");
                 }
                 JsonString.Append("}");
             }
@@ -190,13 +190,13 @@ namespace nest.admin.pages
                     if (j < tb.Columns.Count - 1)
                     {
                         JsonString.Append("\"" + colms[j].ToString() + "\":\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\",");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\",");
                     }
                     else
                         JsonString.Append("\"" + colms[j].ToString() + "\":\"" +
-                            tb.Rows[i][j].ToString().Replace(",", "，")
-                            .Replace(":", "：").Replace("\r\n", "  ") + "\"");
+                            System.Web.HttpUtility.JavaScriptStringEncode(tb.Rows[i][j].ToString().Replace(",", "，")
+                            .Replace(":", "：").Replace("\r\n", "  ")) + "\"");
                 }
                 JsonString.Append("}");
             }
