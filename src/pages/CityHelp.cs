@@ -553,7 +553,7 @@ namespace nest.admin.pages
                     string[] hotcitys = hotcity.Split('\n');
                     foreach (string hostit in hotcitys)
                     {
-                        if (!string.IsNullOrEmpty(hostit))
+                        if (hostit.Contains("|"))//没有分隔符的行跳过
                         {                            
                             string[] Onecity = hostit.Split('|');
                             HotStr += "<a href=\"/" + Onecity[1].ToLower() + ".html\">" + Onecity[0] + "</a>";                            
