@@ -119,7 +119,7 @@ namespace nest.admin.Tests
 
             string name = "g" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Site.Scalar("insert into producttype (typename, contents, isdel) values (@p0, @p0, 0)", name);
-            string other = Convert.ToString(Site.Scalar("insert into producttype (typename, contents, isdel) values ('b', 'b', 0) returning id"));
+            string other = Convert.ToString(Site.Scalar("insert into producttype (typename, contents, isdel) values (@p0, @p0, 0) returning id", name + "z"));
             Assert.Equal(name + other, (string)Site.Ajax(BasePage, "GetChnCharInfo", new { m = name, entity = "ProductType", id = other })["value"]);
         }
 
