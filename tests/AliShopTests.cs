@@ -223,6 +223,7 @@ namespace nest.admin.Tests
                 string src = Regex.Match(page, "<img id=\"Image1\" src=\"([^\"]+)\"").Groups[1].Value;
                 Assert.StartsWith(Site.Root + "/vendor/1688/img/", src);
                 Assert.Equal(new byte[] { 1, 2, 3, 4 }, admin.GetByteArrayAsync(src).Result);
+                Assert.Contains("请选择渠道或者刷新渠道界面在操作！", Ali.Alerts(Site.Postback(admin, "/pages/AliData/AlbumList.aspx?idChannel=", new { btUploadImage = "上传图片" })));
             }
         }
 
@@ -241,10 +242,14 @@ namespace nest.admin.Tests
                 Ali.Authorize(admin, id, login);
                 string page = admin.GetStringAsync(path).Result;
                 Assert.Equal(10, Regex.Matches(page, "<td>钢管\\d+</td>").Count);
+                // 输入了查询文字但没按查询就翻页: 按查到的商品分页
+                Assert.Equal(new[] { "钢管1", "钢管10", "钢管11", "钢管12" }, Regex.Matches(Site.Postback(admin, path, new { tbName = "钢管1" }, page, "AspNetPager1", "2"), "<td>(钢管\\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
                 page = Site.Postback(admin, path, null, page, "AspNetPager1", "2");
                 Assert.Equal(new[] { "钢管11", "钢管12" }, Regex.Matches(page, "<td>(钢管\\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
                 page = Site.Postback(admin, path, new { tbName = "钢管1", btQuery = "查询" }, page);
                 Assert.Equal(new[] { "钢管1", "钢管10", "钢管11", "钢管12" }, Regex.Matches(page, "<td>(钢管\\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
+                // 清空查询文字再查询: 回到全部商品的第 2 页
+                Assert.Equal(new[] { "钢管11", "钢管12" }, Regex.Matches(Site.Postback(admin, path, new { tbName = "", btQuery = "查询" }, page), "<td>(钢管\\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
             }
         }
 
@@ -276,6 +281,12 @@ namespace nest.admin.Tests
 
                 Site.Scalar("update alioffer set subject = '', skutradesupport = false where offerid = @p0", valve);
                 Assert.StartsWith("下载失败!,下载失败原因:", (string)Site.Ajax(page2, "Upload", new { obj = new[] { valve.ToString() }, id = id.ToString() }, admin)["value"]);
+
+                // 下载失败的商品名带引号: 提示照样弹出
+                Site.Scalar("update alioffer set subject = 'O''Ring' where offerid = @p0", valve);
+                Dictionary<string, string> all = Regex.Matches(page, "name=\"(GridView3\\$ctl\\d+\\$cbSelect)\"").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => "on");
+                all["btDownload"] = "下载选中";
+                Assert.Contains(Ali.Alerts(Site.Postback(admin, path, all, page)), a => a.Contains("O\\u0027Ring下载失败原因：没有价格区间"));
             }
         }
 

@@ -58,6 +58,12 @@ namespace nest.admin.pages.AliData
         protected void btUploadImage_Click(object sender, EventArgs e)
         {
             string id = Request["idChannel"].ToString();
+            // As in listing, an empty idChannel gets the alert instead of an upload.
+            if (id == "")
+            {
+                Response.Write("<script>alert('请选择渠道或者刷新渠道界面在操作！');</script>");
+                return;
+            }
             SalesChannel channel = service.ReQuerySalesChannel(new Guid(id));
             int selectIndex=-1;
             foreach (GridViewRow gr in GridView4.Rows)

@@ -92,6 +92,7 @@ namespace nest.admin.pages.AliData
             if (tbName.Text != "" && tbName.Text.ToString().ToLower() != "all" && tbName.Text != "请输入产品名称")
             {
                 List<NInventory> temp = new List<NInventory>();
+                AspNetPager1.RecordCount = QueryedList.Count;
                 for (int i = AspNetPager1.StartRecordIndex - 1; i < AspNetPager1.EndRecordIndex; i++)
                 {
                     temp.Add(QueryedList[i]);
@@ -102,6 +103,7 @@ namespace nest.admin.pages.AliData
             else
             {
                 List<NInventory> temp = new List<NInventory>();
+                AspNetPager1.RecordCount = BindList.Count;
                 for (int i = AspNetPager1.StartRecordIndex - 1; i < AspNetPager1.EndRecordIndex; i++)
                 {
                     temp.Add(BindList[i]);
@@ -154,11 +156,11 @@ namespace nest.admin.pages.AliData
                     }
                     if (!resultList.Contains("没有"))
                     {
-                        this.Page.ClientScript.RegisterStartupScript(this.GetType(), "", "<script>alert('下载完成!" + string.Join("<\br>", resultList.ToArray()) + "')</script>");
+                        this.Page.ClientScript.RegisterStartupScript(this.GetType(), "", "<script>alert('下载完成!" + HttpUtility.JavaScriptStringEncode(string.Join("<\br>", resultList.ToArray())) + "')</script>");
                     }
                     else
                     {
-                        this.Page.ClientScript.RegisterStartupScript(this.GetType(), "", "<script>alert('下载完成!" + string.Join("<\br>", resultList.ToArray()) + "')</script>");
+                        this.Page.ClientScript.RegisterStartupScript(this.GetType(), "", "<script>alert('下载完成!" + HttpUtility.JavaScriptStringEncode(string.Join("<\br>", resultList.ToArray())) + "')</script>");
                     }
                 }
                 catch (Exception ex)
