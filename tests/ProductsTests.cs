@@ -35,7 +35,7 @@ namespace nest.admin.Tests
             Site.Scalar("insert into producttype (typename, parentid, isdel) values ('列表二级', @p0, 0)", parent);
             int child = Convert.ToInt32(Site.Scalar("select max(id) from producttype"));
             Site.Scalar("insert into products (productname, typeid1, typeid2, path, isdel) values ('一级产品', @p0, 0, 'a.jpg', 0), ('二级产品', @p0, @p1, '', 0), ('删掉的产品', @p0, 0, '', 1)", parent, child);
-            Site.Scalar("insert into alicategory (catsid, catsname, parentcats) values (901, '五金工具', '0'), (902, '手动工具', '901'), (903, '扳手', '902')");
+            Site.Scalar("insert into alicategory (catsid, catsname, parentcats) values (901, '五金工具', '0'), (902, '手动工具', '901'), (904, '扳手架', '0'), (903, '扳手', '902')");
             using (HttpClient admin = Site.LoggedIn())
             {
                 string all = admin.GetStringAsync("/pages/Products/Products_list.aspx").Result;
@@ -54,6 +54,7 @@ namespace nest.admin.Tests
 
                 string found = (string)Site.Ajax("nest.admin.pages.Products.Products_list", "searchcategories", new { keyword = "扳手" }, admin)["value"];
                 Assert.Contains("\"fcatsId\":\"901\",\"fcatsName\":\"五金工具\",\"scatsId\":\"902\",\"scatsName\":\"手动工具\",\"tcatsId\":\"903\"", found);
+                Assert.Contains("\"fcatsId\":\"904\",\"fcatsName\":\"扳手架\",\"scatsId\":\"0\"", found);
             }
         }
 

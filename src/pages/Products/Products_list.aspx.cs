@@ -212,7 +212,7 @@ namespace nest.admin.pages.Products
                             {
                                 cis.Add(third);
                             }
-                            cis.AddRange(new Category[] { frist, second });
+                            cis.AddRange(new Category[] { frist, second }.Where(n => n != null));//一级类目没有子类目时 second 为 null, 不加入
                         }
                     }
 
