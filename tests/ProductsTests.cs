@@ -225,11 +225,13 @@ namespace nest.admin.Tests
 
                 Site.Ajax(Edit, "UpdateNpriceRange", new { npriceRangeID = range.ToString(), price = "12.5", range = "1-19", convertPrice = "" }, admin);
                 Assert.Equal("1-19 12.5", Site.Scalar("select range || ' ' || price from npricerange where id = @p0", range));
+                Assert.NotNull(Site.Ajax(Edit, "UpdateNpriceRange", new { npriceRangeID = range.ToString(), price = "13元", range = "1-19", convertPrice = "" }, admin)["error"]);
                 Site.Ajax(Edit, "UpdateNProductFeature", new { nProductFeatureID = feature.ToString(), mValues = "", name = "颜色", mValue = "蓝" }, admin);
                 Assert.Equal("蓝", Site.Scalar("select mvalue from nproductfeature where id = @p0", feature));
                 Site.Ajax(Edit, "UpdateNInventory", new { id = nid.ToString(), title = "标题" + t, content = "<p>好&nbsp;</p>", unit = "件", priceUnit = "元" }, admin);
                 Assert.Equal("标题" + t + " &lt;p&gt;好nbsp;&lt;/p&gt; 件", Site.Scalar("select subject || ' ' || details || ' ' || unit from ninventory where id = @p0", nid));
                 Assert.True((long)Site.Scalar("select ts from ninventory where id = @p0", nid) > 0);
+                Assert.NotNull(Site.Ajax(Edit, "UpdateNInventory", new { id = nid.ToString(), title = "标题" + t, content = (string)null, unit = "件", priceUnit = "元" }, admin)["error"]);
             }
         }
 

@@ -61,11 +61,11 @@
             var h = '', r = P.GetNpriceRange(nid).value.Table;
             for (var i = 0; i < r.length; i++)
                 h += '<p>区间 <input id="range' + i + '" value="' + attr(r[i].range) + '" /> 价格 <input id="price' + i + '" value="' + attr(r[i].price) + '" /> 换算价 <input id="cprice' + i + '" value="' + attr(r[i].convertprice == null ? '' : r[i].convertprice) + '" />'
-                    + ' <input type="button" value="保存" onclick="P.UpdateNpriceRange(\'' + r[i].id + '\', $(\'price' + i + '\').value, $(\'range' + i + '\').value, $(\'cprice' + i + '\').value)" /></p>';
+                    + ' <input type="button" value="保存" onclick="if (P.UpdateNpriceRange(\'' + r[i].id + '\', $(\'price' + i + '\').value, $(\'range' + i + '\').value, $(\'cprice' + i + '\').value).error) alert(\'保存失败\')" /></p>';
             $('ranges').innerHTML = h; h = ''; r = P.GetNProductFeature(nid).value.Table;
             for (var i = 0; i < r.length; i++)
                 h += '<p>' + attr(r[i].name) + ' <input id="mvalue' + i + '" value="' + attr(r[i].mvalue) + '" />'
-                    + ' <input type="button" value="保存" onclick="P.UpdateNProductFeature(\'' + r[i].id + '\', \'' + attr(r[i].mvalues) + '\', \'' + attr(r[i].name) + '\', $(\'mvalue' + i + '\').value)" /></p>';
+                    + ' <input type="button" value="保存" onclick="if (P.UpdateNProductFeature(\'' + r[i].id + '\', ' + attr(JSON.stringify(r[i].mvalues)) + ', ' + attr(JSON.stringify(r[i].name)) + ', $(\'mvalue' + i + '\').value).error) alert(\'保存失败\')" /></p>';
             $('features').innerHTML = h; h = ''; r = P.GetSku(nid).value.Table;
             for (var i = 0; i < r.length; i++) h += 'SKU ' + r[i].id + ': ' + JSON.stringify(P.GetSkuChild(String(r[i].id)).value.Table) + '\n';
             $('skus').innerHTML = attr(h);
@@ -88,7 +88,7 @@
                 if (contents.indexOf('@@') >= 0) F.CPostData('<Products ID="' + newId + '" Contents="' + contents.replace('@@', newId) + '" OperateType="2" />');
             } else {
                 P.UpdateProLtWords(parseInt(id), front, behind, f);
-                if (nid != '') P.UpdateNInventory(nid, name, $('Remark').value, $('Unit').value, $('PriceUnit').value);
+                if (nid != '' && P.UpdateNInventory(nid, name, $('Remark').value, $('Unit').value, $('PriceUnit').value).error) { $('msg').innerHTML = '保存失败'; return; }
             }
             if ($('weibo').checked) P.PWeiBo();
             $('msg').innerHTML = '保存成功';

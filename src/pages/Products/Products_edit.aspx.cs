@@ -291,10 +291,14 @@ namespace nest.admin.pages.Products
                 CommonClass.AddNodeAttribute(detailNode, "UpdateTime", time);
                 CommonClass.AddNodeAttribute(detailNode, "Ts", ts);
                 CommonClass.AddNodeAttribute(detailNode, "OperateType", "2");
-                CFactory.CPostData(rootNode);
+                if ((int)CFactory.CPostData(rootNode) != 1)
+                {
+                    throw ExceptionHelper.Exception;
+                }
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         #endregion
@@ -326,15 +330,20 @@ namespace nest.admin.pages.Products
                 XmlNode rootNode = CommonClass.GetSysXmlNode("CCommonRule");
                 XmlNode detailNode = CommonClass.AddChildXmlNode(rootNode, "NProductFeature");
                 CommonClass.AddNodeAttribute(detailNode, "ID", nProductFeatureID);
+                CommonClass.AddNodeAttribute(detailNode, "MValues", mValues);
                 CommonClass.AddNodeAttribute(detailNode, "Name", name);
                 CommonClass.AddNodeAttribute(detailNode, "MValue", mValue);
                 CommonClass.AddNodeAttribute(detailNode, "UpdateTime", time);
                 CommonClass.AddNodeAttribute(detailNode, "Ts", ts);
                 CommonClass.AddNodeAttribute(detailNode, "OperateType", "2");
-                CFactory.CPostData(rootNode);
+                if ((int)CFactory.CPostData(rootNode) != 1)
+                {
+                    throw ExceptionHelper.Exception;
+                }
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         #endregion
@@ -359,10 +368,14 @@ namespace nest.admin.pages.Products
                 CommonClass.AddNodeAttribute(detailNode, "UpdateTime", time);
                 CommonClass.AddNodeAttribute(detailNode, "Ts", ts);
                 CommonClass.AddNodeAttribute(detailNode, "OperateType", "2");
-                CFactory.CPostData(rootNode);
+                if ((int)CFactory.CPostData(rootNode) != 1)
+                {
+                    throw ExceptionHelper.Exception;
+                }
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         #endregion
