@@ -183,6 +183,15 @@ namespace nest.admin.Tests
                     Assert.Equal("3", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "钢材" }, client)["value"]);
                     Assert.Equal("2", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "铜材" }, client)["value"]);
                     Assert.Equal("铜材|铝材|", File.ReadAllText(file, gb));
+
+                    // 另一位管理员随后打开另一个关键词 (id=0): 这里保存的仍是自己打开的 id=1
+                    client.GetStringAsync("/pages/TKey/tTagedit.aspx?id=1").Wait();
+                    using (HttpClient other = Site.Client())
+                    {
+                        other.GetStringAsync("/pages/TKey/tTagedit.aspx?id=0").Wait();
+                    }
+                    Assert.Equal("2", (string)Site.Ajax(Tag, "SaveKeyName", new { keyname = "铁材" }, client)["value"]);
+                    Assert.Equal("铁材|铜材|", File.ReadAllText(file, gb));
                 }
             }
             finally

@@ -20,9 +20,13 @@ namespace nest.admin.pages.TKey
 
         public static object obj = new object();
         public static DataTable dt = new DataTable();
-        //上一个页面传来的ID
-        public static string id = "";
-        public static string key = "";
+        //上一个页面传来的ID (存在各自的会话里, 几个管理员同时编辑互不覆盖)
+        public static string id
+        {
+            get { return HttpContext.Current.Session["tTagedit.id"] as string ?? ""; }
+            set { HttpContext.Current.Session["tTagedit.id"] = value; }
+        }
+        public string key = "";
         protected void Page_Load(object sender, EventArgs e)
         {
             Utility.RegisterTypeForAjax(typeof(tTagedit));
@@ -90,7 +94,7 @@ namespace nest.admin.pages.TKey
             }
         }
 
-        [AjaxMethod]
+        [AjaxMethod(HttpSessionStateRequirement.ReadWrite)]
         public string SaveKeyName(string keyname)
         {
             try
