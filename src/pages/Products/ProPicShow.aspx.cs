@@ -40,7 +40,7 @@ namespace nest.admin.pages.Products
                 string strConn = ConfigurationManager.AppSettings["conn"].ToString();
                 if (strConn.Contains("Microsoft.Jet.OLEDB.4.0"))
                 {
-                    OleDbConnection Conn = new OleDbConnection(strConn.Replace("{0}", HttpContext.Current.Server.MapPath("/").TrimEnd('\\')) + "Jet OLEDB:Database Password=DB_PASSWORD;");
+                    OleDbConnection Conn = new OleDbConnection(strConn.Replace("{0}", HttpContext.Current.Server.MapPath("/").TrimEnd('\\')) + "Jet OLEDB:Database Password=" + (ConfigurationManager.AppSettings["AccessPassword"] ?? "DB_PASSWORD") + ";");
                     try
                     {
                         if (!GetTables(Conn))
