@@ -35,7 +35,7 @@ namespace nest.admin.Tests
             Site.Scalar("insert into producttype (typename, parentid, isdel) values ('列表二级', @p0, 0)", parent);
             int child = Convert.ToInt32(Site.Scalar("select max(id) from producttype"));
             Site.Scalar("insert into products (productname, typeid1, typeid2, path, isdel) values ('一级产品', @p0, 0, 'a.jpg', 0), ('二级产品', @p0, @p1, '', 0), ('删掉的产品', @p0, 0, '', 1)", parent, child);
-            Site.Scalar("insert into alicategory (catsid, catsname, parentcats) values (901, '五金工具', '0'), (902, '手动工具', '901'), (903, '扳手', '902')");
+            Site.Scalar("insert into alicategory (catsid, catsname, parentcats) values (901, '五金工具', '0'), (902, '手动工具', '901'), (904, '扳手架', '0'), (903, '扳手', '902')");
             using (HttpClient admin = Site.LoggedIn())
             {
                 string all = admin.GetStringAsync("/pages/Products/Products_list.aspx").Result;
@@ -54,6 +54,7 @@ namespace nest.admin.Tests
 
                 string found = (string)Site.Ajax("nest.admin.pages.Products.Products_list", "searchcategories", new { keyword = "扳手" }, admin)["value"];
                 Assert.Contains("\"fcatsId\":\"901\",\"fcatsName\":\"五金工具\",\"scatsId\":\"902\",\"scatsName\":\"手动工具\",\"tcatsId\":\"903\"", found);
+                Assert.Contains("\"fcatsId\":\"904\",\"fcatsName\":\"扳手架\",\"scatsId\":\"0\"", found);
             }
         }
 
@@ -224,11 +225,13 @@ namespace nest.admin.Tests
 
                 Site.Ajax(Edit, "UpdateNpriceRange", new { npriceRangeID = range.ToString(), price = "12.5", range = "1-19", convertPrice = "" }, admin);
                 Assert.Equal("1-19 12.5", Site.Scalar("select range || ' ' || price from npricerange where id = @p0", range));
+                Assert.NotNull(Site.Ajax(Edit, "UpdateNpriceRange", new { npriceRangeID = range.ToString(), price = "13元", range = "1-19", convertPrice = "" }, admin)["error"]);
                 Site.Ajax(Edit, "UpdateNProductFeature", new { nProductFeatureID = feature.ToString(), mValues = "", name = "颜色", mValue = "蓝" }, admin);
                 Assert.Equal("蓝", Site.Scalar("select mvalue from nproductfeature where id = @p0", feature));
                 Site.Ajax(Edit, "UpdateNInventory", new { id = nid.ToString(), title = "标题" + t, content = "<p>好&nbsp;</p>", unit = "件", priceUnit = "元" }, admin);
                 Assert.Equal("标题" + t + " &lt;p&gt;好nbsp;&lt;/p&gt; 件", Site.Scalar("select subject || ' ' || details || ' ' || unit from ninventory where id = @p0", nid));
                 Assert.True((long)Site.Scalar("select ts from ninventory where id = @p0", nid) > 0);
+                Assert.NotNull(Site.Ajax(Edit, "UpdateNInventory", new { id = nid.ToString(), title = "标题" + t, content = (string)null, unit = "件", priceUnit = "元" }, admin)["error"]);
             }
         }
 
