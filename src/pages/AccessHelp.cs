@@ -7,7 +7,7 @@ namespace nest.admin.pages
 {
     public class AccessHelp
     {
-        private static string conn = ConfigurationManager.AppSettings["conn"].ToString().Replace("{0}", HttpContext.Current.Server.MapPath("/")) + "Jet OLEDB:Database Password=YOUR_DB_PASSWORD;";
+        private static string conn = ConfigurationManager.AppSettings["conn"].ToString().Replace("{0}", HttpContext.Current.Server.MapPath("/")) + "Jet OLEDB:Database Password=" + (ConfigurationManager.AppSettings["AccessPassword"] ?? "YOUR_DB_PASSWORD") + ";";
         public static bool Additems(string field, string items)
         {
             OleDbConnection myConn = new OleDbConnection(conn);
