@@ -106,11 +106,12 @@ namespace nest.admin.Comm
                             //取上传文件的格式
                             string AcceptType2 = Path.GetExtension(filename);
                             //重新命名追加日期
-                            string newName = DateTime.Now.ToString("yyyyMMddhhmmss") + AcceptType2;//根据创建时间生成文件名
+                            string newName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + AcceptType2;//根据创建时间(到毫秒)生成文件名
 
-                            //这里需要判断路径是否真实存在且合法
-                            string RelativePath = HttpContext.Current.Request.MapPath(Request["path"]);
-                            if (!RelativePath.ToLower().Contains("upload"))
+                            //这里需要判断路径是否真实存在且合法: 只能在站点的上传目录 uploads 或 bjk/upload 之内
+                            string RelativePath = Path.GetFullPath(HttpContext.Current.Request.MapPath(Request["path"]));
+                            if (!(RelativePath + Path.DirectorySeparatorChar).StartsWith(Path.GetFullPath(Server.MapPath("/") + "uploads/"), StringComparison.Ordinal)
+                                && !(RelativePath + Path.DirectorySeparatorChar).StartsWith(Path.GetFullPath(Server.MapPath("/") + "bjk/upload/"), StringComparison.Ordinal))
                             {
                                 throw new Exception("error path");
                             }
@@ -143,8 +144,11 @@ namespace nest.admin.Comm
                                     imgname = Request["imgCname"];
                                 }
 
+                                txtname = HttpUtility.JavaScriptStringEncode(txtname);
+                                imgname = HttpUtility.JavaScriptStringEncode(imgname);
+
                                 //把值返回到前台的那个页面 此时窗口点击确定之后自动关闭
-                                ClientScript.RegisterStartupScript(this.GetType(), "load", "<script>alert('上传成功！');parent.document.forms[0]." + txtname + ".value='" + newName + "';if(parent.document.forms[0]." + imgname + "!=null){parent.document.forms[0]." + imgname + ".src='" + Request["path"].Replace(".", "") + newName + "';}</script>");
+                                ClientScript.RegisterStartupScript(this.GetType(), "load", "<script>alert('上传成功！');parent.document.forms[0]['" + txtname + "'].value='" + newName + "';if(parent.document.forms[0]['" + imgname + "']!=null){parent.document.forms[0]['" + imgname + "'].src='" + HttpUtility.JavaScriptStringEncode(Request["path"].Replace(".", "") + newName) + "';}</script>");
                             }
                         }
                     }
