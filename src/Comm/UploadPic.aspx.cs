@@ -68,6 +68,10 @@ namespace nest.admin.Comm
         private int doUploadFile(string filename, string proID, string picNum, string picName)
         {
             int result = 0;
+            //值写入 XML 属性, 先转义
+            filename = System.Security.SecurityElement.Escape(filename);
+            proID = System.Security.SecurityElement.Escape(proID);
+            picNum = System.Security.SecurityElement.Escape(picNum);
             string AcceptType = filename.Substring(filename.LastIndexOf(".") + 1);
             string vdetail = string.Empty;
 
@@ -122,7 +126,7 @@ namespace nest.admin.Comm
         public string HandleData2(string attachName, string attachOldName, string refTableID, string attachExt, string attachPath, string attachType, string remark)
         {
             string xml = string.Empty;
-            if (!string.IsNullOrEmpty(refTableID))
+            if (!string.IsNullOrEmpty(refTableID) && refTableID != "0")
             {
                 xml = "<Attachment ID=\"" + refTableID + "\" AttachName=\"" + attachName + "\" AttachOldName=\"" + attachOldName + "\" AttachExt=\"" + attachExt + "\" AttachPath=\"" + attachPath + "\" OperateType=\"2\" />";
             }
@@ -134,7 +138,7 @@ namespace nest.admin.Comm
         }
         protected void btnDel_Click(object sender, EventArgs e)
         {
-            string strSQL = "<Attachment RefTableName=\"Products\" RefTableID=\"" + proID + "\" Remark=\"" + picNum + "\" IsDel=\"0\" />";
+            string strSQL = "<Attachment RefTableName=\"Products\" RefTableID=\"" + System.Security.SecurityElement.Escape(proID) + "\" Remark=\"" + System.Security.SecurityElement.Escape(picNum) + "\" IsDel=\"0\" />";
             DataSet ds = (DataSet)BusinessRules.CFactory.CGetData(strSQL);
             using (ds)
             {
@@ -158,7 +162,7 @@ namespace nest.admin.Comm
                             }
 
                         }
-                        ClientScript.RegisterStartupScript(this.GetType(), "Wrong", "<script>alert('图片删除成功!');parent.document.form1." + picName + ".src='../images/show1.gif'</script>");
+                        ClientScript.RegisterStartupScript(this.GetType(), "Wrong", "<script>alert('图片删除成功!');parent.document.form1['" + HttpUtility.JavaScriptStringEncode(picName) + "'].src='../images/show1.gif'</script>");
 
                     }
                     catch (Exception ex)
