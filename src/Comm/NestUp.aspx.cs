@@ -55,7 +55,7 @@ namespace nest.admin.Comm
                 }
                
                 
-                name = DateTime.Now.ToString("yyyyMMddhhmmss") + ext_name;
+                name = DateTime.Now.ToString("yyyyMMddHHmmssfff") + ext_name;
 
                 byte[] Buffer = new byte[postedFile.ContentLength];
                 System.IO.Stream MyData = postedFile.InputStream;
@@ -70,7 +70,7 @@ namespace nest.admin.Comm
                 //上传服务器
 
                 Response.Clear();
-                Response.Write("<script>window.close();window.opener.addattch('" + orTxt + "," + imgURL + "');</script>");
+                Response.Write("<script>window.close();window.opener.addattch('" + HttpUtility.JavaScriptStringEncode(orTxt) + "," + imgURL + "');</script>");
                 
                 Response.End();
             }
