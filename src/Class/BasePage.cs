@@ -12,6 +12,7 @@ namespace nest.admin.Class
     {
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
         }
     }
 }
