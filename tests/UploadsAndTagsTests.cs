@@ -29,9 +29,20 @@ namespace nest.admin.Tests
                 Assert.Equal(1L, Site.Scalar("select count(*) from attachment where reftableid = @p0", pid));
 
                 string deleted = Site.Postback(admin, url, new { btnDel = "x" }, page);
-                Assert.Contains("alert('图片删除成功!');parent.document.form1.img2.src='../images/show1.gif'", deleted);
+                Assert.Contains("alert('图片删除成功!');parent.document.form1['img2'].src='../images/show1.gif'", deleted);
                 Assert.Equal(1, Site.Scalar("select isdel from attachment where reftableid = @p0", pid));
                 Assert.Contains("alert('没有图片可以删除!')", Site.Postback(admin, url, new { btnDel = "x" }, page));
+
+                // 名称带引号: 原样登记; 图片名在脚本里转义
+                Assert.Equal("1", (string)Site.Ajax("nest.admin.Comm.UploadPic", "UploadImage", new { filename = "o\"neil.jpg", proID = pid.ToString(), picNum = "3", picName = "img'3" }, admin)["value"]);
+                Assert.Equal("o\"neil.jpg", Site.Scalar("select attachname from attachment where reftableid = @p0 and remark = '3'", pid));
+                url = "/Comm/UploadPic.aspx?proID=" + pid + "&picNum=3&picName=img'3";
+                Assert.Contains("parent.document.form1['img\\u00273'].src=", Site.Postback(admin, url, new { btnDel = "x" }, admin.GetStringAsync(url).Result));
+
+                // 新产品 (proID=0) 的图片也登记
+                string fresh = "new" + pid + ".jpg";
+                Assert.Equal("1", (string)Site.Ajax("nest.admin.Comm.UploadPic", "UploadImage", new { filename = fresh, proID = "0", picNum = "1", picName = "img1" }, admin)["value"]);
+                Assert.Equal(1L, Site.Scalar("select count(*) from attachment where reftableid = 0 and attachname = @p0", fresh));
             }
         }
 
@@ -46,9 +57,22 @@ namespace nest.admin.Tests
                 Assert.Contains("对不起,文件必须为.jpg、.png或.gif类型!", upload("a.txt", 10));
                 Assert.Contains("大小不超过300KB!", upload("a.jpg", 307201));
                 string ok = upload("a.jpg", 307200);
-                string saved = Regex.Match(ok, "txtPath.value='([0-9]+\\.jpg)'").Groups[1].Value;
-                Assert.True(File.Exists(Path.Combine(Site.Src, "uploads", "cp", saved)));
+                string saved = Regex.Match(ok, "\\['txtPath'\\]\\.value='([0-9]+\\.jpg)'").Groups[1].Value;
+                // 紧接着的第二个文件另取一名, 不覆盖第一个
+                string next = Regex.Match(upload("b.jpg", 10), "\\['txtPath'\\]\\.value='([0-9]+\\.jpg)'").Groups[1].Value;
+                Assert.NotEqual(saved, next);
+                Assert.Equal(307200, new FileInfo(Path.Combine(Site.Src, "uploads", "cp", saved)).Length);
                 File.Delete(Path.Combine(Site.Src, "uploads", "cp", saved));
+                File.Delete(Path.Combine(Site.Src, "uploads", "cp", next));
+
+                // 只存入站点的上传目录; 父页面的控件名在脚本里转义
+                url = "/Comm/UploadFiles.aspx?type=banner&path=/template/upload/";
+                Assert.DoesNotContain("上传成功", upload("a.txt", 10));
+                Assert.False(Directory.Exists(Path.Combine(Site.Src, "template", "upload")));
+                url = "/Comm/UploadFiles.aspx?type=banner&path=/uploads/cp/&pathCname=txt'Path&imgCname=typeimg";
+                Match named = Regex.Match(upload("a.txt", 10), "\\['txt\\\\u0027Path'\\]\\.value='([0-9]+\\.txt)'");
+                Assert.True(named.Success);
+                File.Delete(Path.Combine(Site.Src, "uploads", "cp", named.Groups[1].Value));
 
                 url = "/Comm/UploadFiles.aspx?type=companylogo&path=/uploads/cp/";
                 Assert.Contains("大小不超过100KB!", upload("a.png", 102401));
@@ -110,6 +134,11 @@ namespace nest.admin.Tests
                 string file = Path.Combine(store, m.Groups[1].Value);
                 Assert.Equal("xls", File.ReadAllText(file));
                 File.Delete(file);
+
+                // 原文件名在脚本里转义
+                m = Regex.Match(upload("o'neil.xls", Encoding.ASCII.GetBytes("xls")), "addattch\\('o\\\\u0027neil.xls,[^']*/([0-9]+\\.xls)'\\)");
+                Assert.True(m.Success);
+                File.Delete(Path.Combine(store, m.Groups[1].Value));
             }
         }
 
