@@ -32,7 +32,7 @@ namespace nest.admin
 
             if (File.Exists(mobileurl))
             {
-                StreamReader sr = new StreamReader(new FileStream(mobileurl, FileMode.Open, FileAccess.Read, FileShare.None), Encoding.Default);
+                StreamReader sr = new StreamReader(new FileStream(mobileurl, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.Default);
                 try
                 {
                     mobileurl = sr.ReadToEnd();
@@ -42,7 +42,7 @@ namespace nest.admin
                     }
                     else
                     {
-                        mobileurl = "http://" + mobileurl;
+                        mobileurl = "http://" + mobileurl.Trim();
                     }
                 }
                 finally
@@ -119,7 +119,7 @@ namespace nest.admin
                 #region 域名判断
                 if (File.Exists(cid_txt) && File.Exists(murl) && File.GetLastWriteTime(murl).AddDays(30) > DateTime.Now)
                 {
-                    StreamReader sr = new StreamReader(new FileStream(murl, FileMode.Open, FileAccess.Read, FileShare.None), Encoding.Default);
+                    StreamReader sr = new StreamReader(new FileStream(murl, FileMode.Open, FileAccess.Read, FileShare.Read), Encoding.Default);
                     try
                     {
                         murl = sr.ReadToEnd();
@@ -137,7 +137,7 @@ namespace nest.admin
                         DataSet ds = (DataSet)CFactory.CGetData("<Company needitem=\"url,cid\" pagesize=\"1\"/>");
                         try
                         {
-                            FileStream fs = new FileStream(murl, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Write);
+                            FileStream fs = new FileStream(murl, FileMode.Create, FileAccess.Write, FileShare.Write);
                             try
                             {
                                 StreamWriter sw = new StreamWriter(fs, Encoding.Default);
@@ -315,9 +315,9 @@ namespace nest.admin
         private bool isMobile()
         {
             string kw = (Request.UserAgent ?? "").ToLower();
-            if ((!kw.Contains("Windows NT")) || (kw.Contains("Windows NT") && kw.Contains("compatible; MSIE 9.0;")))
+            if ((!kw.Contains("windows nt")) || (kw.Contains("windows nt") && kw.Contains("compatible; msie 9.0;")))
             {
-                if (!kw.Contains("Windows NT") && (!kw.Contains("Macintosh")))
+                if (!kw.Contains("windows nt") && (!kw.Contains("macintosh")))
                 {
                     if (!kw.Contains("ipad"))
                     {

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Net.Http;
 using Xunit;
 
@@ -24,6 +26,12 @@ namespace nest.admin.Tests
             Assert.Contains("首页没有生成！", Site.Get("/Default.aspx"));
             string cid = Convert.ToString(Site.Scalar("select cid from company order by id limit 1"));
             Assert.Equal(cid, File.ReadAllText(Path.Combine(Src, "cid.txt")).Trim('\uFEFF'));
+            // a month-old url.txt is written again with the company's (shorter) host, nothing left of the old one
+            string urlTxt = Path.Combine(Src, "url.txt");
+            File.WriteAllText(urlTxt, "www.an-older-and-longer-host.example");
+            File.SetLastWriteTime(urlTxt, DateTime.Now.AddDays(-40));
+            Site.Get("/Default.aspx");
+            Assert.Equal(Convert.ToString(Site.Scalar("select url from company order by id limit 1")), File.ReadAllText(urlTxt).Trim('\uFEFF'));
 
             File.WriteAllText(rootIndex, "<html><head><title>首页</title></head><body>generated home</body></html>");
             try
@@ -49,6 +57,19 @@ namespace nest.admin.Tests
             using (HttpClient client = Site.Client("Mozilla/5.0 (Linux; Android 10) Mobile Safari"))
             {
                 Assert.EndsWith("/3g/", Site.Location(client, "/Default.aspx"));
+                // murl.txt saved by an editor ends with a newline; many visitors open the home page at once
+                string murl = Path.Combine(Src, "murl.txt");
+                File.WriteAllText(murl, "m.site.example\n");
+                try
+                {
+                    Assert.Equal("http://m.site.example", Site.Location(client, "/Default.aspx"));
+                    var codes = Enumerable.Range(0, 100).AsParallel().WithDegreeOfParallelism(20).Select(i => Site.Client().GetAsync("/Default.aspx").Result.StatusCode).ToList();
+                    Assert.All(codes, c => Assert.Equal(HttpStatusCode.OK, c));
+                }
+                finally
+                {
+                    File.Delete(murl);
+                }
             }
         }
 
