@@ -91,6 +91,10 @@ namespace nest.admin.Tests
             Assert.True(File.Exists(Path.Combine(Src, "seach", "Cache", word + ".html")));
 
             Assert.Contains("不锈钢" + word, Site.Get("/Seach/Seach.aspx?k=" + Uri.EscapeDataString(word)));
+            Assert.Contains("value=\"C++ & " + word + "\"", Site.Get("/Seach/Seach.aspx?k=" + Uri.EscapeDataString("C++ & " + word)).Replace("&amp;", "&"));
+            // a specification without the category pair
+            Site.Scalar("update products set spec = @p0 where productname = @p1", "规格" + word, "不锈钢" + word);
+            Assert.Contains("不锈钢" + word, Site.Get("/Seach/doSearch.aspx?p3=" + Uri.EscapeDataString("规格" + word)));
             Assert.DoesNotContain("不锈钢" + word, Site.Get("/Seach/doSearch.aspx?k=" + Uri.EscapeDataString("没有这个词")));
         }
     }

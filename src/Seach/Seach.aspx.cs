@@ -22,9 +22,9 @@ namespace nest.admin.Seach
 
                 using (StringWriter sw = new StringWriter())
                 {
-                    System.Web.HttpContext.Current.Server.Execute("/seach/doSearch.aspx?k=" + kString + "&date=" + Uri.EscapeDataString(DateTime.Now.ToString()) + "&" +
-                        (Request["p3"] == null ? "" : "p3=" + Request["p3"]) + "&" + (Request["t1"] == null ? "" : "t1=" + Request["t1"]) + "&" +
-                        (Request["t2"] == null ? "" : "t2=" + Request["t2"]), sw);
+                    System.Web.HttpContext.Current.Server.Execute("/seach/doSearch.aspx?k=" + HttpUtility.UrlEncode(kString) + "&date=" + Uri.EscapeDataString(DateTime.Now.ToString()) + "&" +
+                        (Request["p3"] == null ? "" : "p3=" + HttpUtility.UrlEncode(Request["p3"])) + "&" + (Request["t1"] == null ? "" : "t1=" + HttpUtility.UrlEncode(Request["t1"])) + "&" +
+                        (Request["t2"] == null ? "" : "t2=" + HttpUtility.UrlEncode(Request["t2"])), sw);
                     Response.Write(sw.ToString());
                 }
             }

@@ -76,7 +76,7 @@ namespace nest.admin.Seach
                     Awhere += " title=\"" + k.Trim() + "\"";
                 }
                 if (p3 != "") {
-                    ProWhere += " Spec=\"" + p3 + "\" typeid1=\"" + SecurityElement.Escape(Request.QueryString["t1"].Trim()) + "\" typeid2=\"" + SecurityElement.Escape(Request.QueryString["t2"].Trim()) + "\"";
+                    ProWhere += " Spec=\"" + p3 + "\" typeid1=\"" + SecurityElement.Escape((Request.QueryString["t1"] ?? "").Trim()) + "\" typeid2=\"" + SecurityElement.Escape((Request.QueryString["t2"] ?? "").Trim()) + "\"";
                 }
                                
                 //产品类别xml
