@@ -340,6 +340,17 @@ namespace nest.admin.Tests
                 req = new HttpRequestMessage(HttpMethod.Get, "/");
                 req.Headers.Host = "en.site.example";
                 Assert.Equal("<p>en home</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
+                req = new HttpRequestMessage(HttpMethod.Get, "/?from=Mail");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal("<p>en home</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
+                File.WriteAllText(Path.Combine(Src, "en", "ask.aspx"), "<%@ Page Language=\"C#\" %><%= Request.QueryString[\"name\"] %>");
+                req = new HttpRequestMessage(HttpMethod.Get, "/Ask.aspx?name=McLean");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal("McLean", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
+                File.Delete(Path.Combine(Src, "en", "index.html"));
+                req = new HttpRequestMessage(HttpMethod.Get, "/");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal(HttpStatusCode.NotFound, client.SendAsync(req).Result.StatusCode);
                 string folder = "f" + Guid.NewGuid().ToString("N").Substring(0, 6);
                 Directory.CreateDirectory(Path.Combine(Src, folder));
                 File.WriteAllText(Path.Combine(Src, folder, "index.html"), "<p>folder</p>");

@@ -79,8 +79,9 @@ namespace nest.admin.Class
             Match m = r.Match(exturl);
             if (m.Success)
             {
-                virtualPath = "/" + str + url;   //拼装访问链接地址
-                virtualPath = virtualPath.ToLower().Replace("default.aspx", "");
+                int q = url.IndexOf('?') < 0 ? url.Length : url.IndexOf('?');   //查询串原样保留, 只小写路径
+                virtualPath = "/" + str + url.Substring(0, q);   //拼装访问链接地址
+                virtualPath = virtualPath.ToLower().Replace("default.aspx", "") + url.Substring(q);
             }
             else
             {

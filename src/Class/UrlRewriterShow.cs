@@ -62,6 +62,7 @@ namespace nest.admin.Class
             }
             catch (Exception e)
             {
+                throw;
             }
             Context.Response.Write(html);
             Context.Response.End();

@@ -17,7 +17,7 @@ namespace nest.admin.Class
             string t = "";
             try
             {
-                t = Context.Request.RawUrl.ToLower().Replace("default.aspx", "");
+                t = Context.Request.RawUrl.Split('?')[0].ToLower().Replace("default.aspx", "");
                 string host = Context.Request.Url.Authority;
                 string domain = host.Substring(0, host.IndexOf("."));
                 var reg = new Regex(@"(en|ara|de|fra|it|jp|kor|pl|pt|ru|spa|th|vie)\.", RegexOptions.IgnoreCase);
@@ -65,6 +65,8 @@ namespace nest.admin.Class
                 // 没有 .html 生成提供程序的主机上, 静态页原样返回
                 if (File.Exists(Context.Server.MapPath(url)))
                     html = File.ReadAllText(Context.Server.MapPath(url));
+                else
+                    throw;
             }
             Context.Response.Write(html);
             Context.Response.End();
