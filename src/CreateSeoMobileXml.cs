@@ -164,7 +164,7 @@ namespace nest.admin
                 info.AppendLine("<loc>http://" + doMain + "</loc>");
                 info.AppendLine("<data>");
                 info.AppendLine("<display>");
-                info.AppendLine("<pc_url_pattern>http://" + doMain + "/about/(\\d+).html</pc_url_pattern>");
+                info.AppendLine("<pc_url_pattern>http://" + doMain + "/about/about(\\d+).html</pc_url_pattern>");
                 info.AppendLine("<url_pattern>http://" + doMain + "/" + mobileVersion + "/about.aspx?id=${1}</url_pattern>");
                 info.AppendLine("<pc_sample>http://" + doMain + "/about/about1.html</pc_sample>");
                 info.AppendLine("<wap_sample>http://" + doMain + "/" + mobileVersion + "/about.aspx?id=1</wap_sample>");

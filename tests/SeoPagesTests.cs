@@ -290,10 +290,11 @@ namespace nest.admin.Tests
                     string path = "/pages/SEO_Mobile/" + page + ".aspx";
                     string name = page.ToLower() + "_" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt";
                     File.Delete(Path.Combine(Src, "baidu_sitemap.xml"));
+                    File.Delete(Path.Combine(Src, "sougou_sitemap.xml"));
                     Assert.Contains("上传成功", upload(path, name, new byte[] { 65, 66 }));
                     Assert.Equal("AB", File.ReadAllText(Path.Combine(Src, name)));
                     Assert.Contains("/3g/pro_article.aspx", File.ReadAllText(Path.Combine(Src, "baidu_sitemap.xml")));
-                    Assert.True(File.Exists(Path.Combine(Src, "sougou_sitemap.xml")));
+                    Assert.Contains("/about/about(\\d+).html</pc_url_pattern>", File.ReadAllText(Path.Combine(Src, "sougou_sitemap.xml")));
                     Assert.True(File.Exists(Path.Combine(Src, "shenma_sitemap.xml")));
                 }
                 Assert.Contains("对不起,文件必须为.txt、.html类型!", upload("/pages/SEO_Mobile/Upload_VerifyFile.aspx", "verify.exe", new byte[] { 1 }));

@@ -276,7 +276,7 @@ namespace nest.admin.two
             //DISPLAY开始
             sb.AppendLine("<display>");
             //移动站 URL 规则，${}作为占位符，例如$(1)
-            sb.AppendLine("<pc_url_pattern>http://" + doMain + "/about/(\\d+).html</pc_url_pattern>");
+            sb.AppendLine("<pc_url_pattern>http://" + doMain + "/about/about(\\d+).html</pc_url_pattern>");
             sb.AppendLine("<url_pattern>http://" + doMain + "/" + mobileVersion + "/about.aspx?id=${1}</url_pattern>");
             sb.AppendLine("<pc_sample>http://" + doMain + "/about/about1.html</pc_sample>");
             sb.AppendLine("<wap_sample>http://" + doMain + "/" + mobileVersion + "/about.aspx?id=1</wap_sample>");
