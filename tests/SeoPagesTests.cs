@@ -303,10 +303,11 @@ namespace nest.admin.Tests
                     string path = "/pages/SEO_Mobile/" + page + ".aspx";
                     string name = page.ToLower() + "_" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt";
                     File.Delete(Path.Combine(Src, "baidu_sitemap.xml"));
+                    File.Delete(Path.Combine(Src, "sougou_sitemap.xml"));
                     Assert.Contains("上传成功", upload(path, name, new byte[] { 65, 66 }));
                     Assert.Equal("AB", File.ReadAllText(Path.Combine(Src, name)));
                     Assert.Contains("/3g/pro_article.aspx", File.ReadAllText(Path.Combine(Src, "baidu_sitemap.xml")));
-                    Assert.True(File.Exists(Path.Combine(Src, "sougou_sitemap.xml")));
+                    Assert.Contains("/about/about(\\d+).html</pc_url_pattern>", File.ReadAllText(Path.Combine(Src, "sougou_sitemap.xml")));
                     Assert.True(File.Exists(Path.Combine(Src, "shenma_sitemap.xml")));
                 }
                 Assert.Contains("对不起,文件必须为.txt、.html类型!", upload("/pages/SEO_Mobile/Upload_VerifyFile.aspx", "verify.exe", new byte[] { 1 }));
@@ -353,6 +354,17 @@ namespace nest.admin.Tests
                 req = new HttpRequestMessage(HttpMethod.Get, "/");
                 req.Headers.Host = "en.site.example";
                 Assert.Equal("<p>en home</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
+                req = new HttpRequestMessage(HttpMethod.Get, "/?from=Mail");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal("<p>en home</p>", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
+                File.WriteAllText(Path.Combine(Src, "en", "ask.aspx"), "<%@ Page Language=\"C#\" %><%= Request.QueryString[\"name\"] %>");
+                req = new HttpRequestMessage(HttpMethod.Get, "/Ask.aspx?name=McLean");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal("McLean", client.SendAsync(req).Result.Content.ReadAsStringAsync().Result);
+                File.Delete(Path.Combine(Src, "en", "index.html"));
+                req = new HttpRequestMessage(HttpMethod.Get, "/");
+                req.Headers.Host = "en.site.example";
+                Assert.Equal(HttpStatusCode.NotFound, client.SendAsync(req).Result.StatusCode);
                 string folder = "f" + Guid.NewGuid().ToString("N").Substring(0, 6);
                 Directory.CreateDirectory(Path.Combine(Src, folder));
                 File.WriteAllText(Path.Combine(Src, folder, "index.html"), "<p>folder</p>");
