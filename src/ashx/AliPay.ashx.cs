@@ -15,7 +15,7 @@ namespace nest.admin.ashx
             context.Response.ContentType = "text/plain";
 
             string jsoncallback = (HttpContext.Current.Request["jsoncallback"] ?? "").Trim();
-            if (!IsCallbackName(jsoncallback))
+            if (!ValideLogin.IsCallbackName(jsoncallback))
             {
                 jsoncallback = string.Empty;
             }
@@ -69,11 +69,6 @@ namespace nest.admin.ashx
             string html = alipayService.Create_direct_pay_by_user(sParaTemp);
 
             context.Response.Write(jsoncallback + "({\"retValue\":\"" + HttpUtility.UrlEncode(html) + "\"})");
-        }
-
-        private static bool IsCallbackName(string name)
-        {
-            return System.Text.RegularExpressions.Regex.IsMatch(name, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$");
         }
 
         public bool IsReusable

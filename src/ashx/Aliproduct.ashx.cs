@@ -26,7 +26,7 @@ namespace nest.admin.ashx
             string id = context.Request["id"];
 
             string jsoncallback = (HttpContext.Current.Request["jsoncallback"] ?? "").Trim();
-            if (!IsCallbackName(jsoncallback))
+            if (!ValideLogin.IsCallbackName(jsoncallback))
             {
                 jsoncallback = string.Empty;
             }
@@ -253,11 +253,6 @@ namespace nest.admin.ashx
                     context.Response.Write(jsoncallback + "({\"retValue\":\"\"})");
                     break;
             }
-        }
-
-        private static bool IsCallbackName(string name)
-        {
-            return System.Text.RegularExpressions.Regex.IsMatch(name, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$");
         }
 
         public bool IsReusable

@@ -28,7 +28,7 @@ namespace nest.admin.ashx
 
         }
 
-        private static bool IsCallbackName(string name)
+        internal static bool IsCallbackName(string name)
         {
             return System.Text.RegularExpressions.Regex.IsMatch(name, @"^[A-Za-z_$][A-Za-z0-9_$]*(\.[A-Za-z_$][A-Za-z0-9_$]*)*$");
         }
