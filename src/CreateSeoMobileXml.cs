@@ -42,13 +42,13 @@ namespace nest.admin
         /// <returns></returns>
         static bool Check4g()
         {
-            bool flag = false;
+            bool has4g = false;
             string Path = HttpContext.Current.Request.PhysicalApplicationPath;
             if (System.IO.Directory.Exists(Path + "/4g"))
             {
-                flag = true;
+                has4g = true;
             }
-            return flag;
+            return has4g;
         }
 
         /// <summary>

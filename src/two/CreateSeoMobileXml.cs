@@ -59,7 +59,7 @@ namespace nest.admin.two
         {
             // Defaults to false, so when the folder is not found CreateXML falls back to the "3g"
             // target for all three files.
-            bool isFlag = false;
+            bool has4g = false;
             //获取服务器根目录
             string DocumentRoot = HttpContext.Current.Request.PhysicalApplicationPath;
             //如果存在4g目录则有4G版本
@@ -67,10 +67,10 @@ namespace nest.admin.two
             {
                 // Only the folder's existence matters and its contents are never looked at, so
                 // even an empty "4g" folder switches every sitemap to the 4G pages.
-                isFlag = true;
+                has4g = true;
             }
 
-            return isFlag;
+            return has4g;
         }
 
         /// <summary>
