@@ -278,10 +278,10 @@ namespace nest.admin
                             
                             mobileurl = mobileurl.Equals(dir) ? "http://" + murl + dir : mobileurl;
 
-                            var str2 = "<meta http-equiv=\"mobile-agent\" content=\"format=xhtml; url=" + mobileurl +
+                            var mobileMeta = "<meta http-equiv=\"mobile-agent\" content=\"format=xhtml; url=" + mobileurl +
                                 "\"><meta http-equiv=\"mobile-agent\" content=\"format=html5; url=" + mobileurl +
                                 "\"><meta http-equiv=\"Cache-Control\" content=\"no-transform \" />";
-                            html = html.Replace("</title>", "</title>" + str2);
+                            html = html.Replace("</title>", "</title>" + mobileMeta);
                             Application["Index"] = html;
                             Application["FileTime"] = fInfo.LastWriteTime;
                         }
@@ -321,10 +321,10 @@ namespace nest.admin
                 {
                     if (!kw.Contains("ipad"))
                     {
-                        string[] strArray = new string[] { "nokia", "sony", "ericsson", "mot", "samsung", "htc", "sgh", "lg", "sharp", "sie-", "philips", "panasonic", "alcatel", "lenovo", "iphone", "ipod", "blackberry", "meizu", "android", "netfront", "symbian", "ucweb", "windowsce", "palm", "operamini", "operamobi", "opera mobi", "openwave", "nexusone", "cldc", "midp", "wap", "mobile", "huawei" };
-                        foreach (string str2 in strArray)
+                        string[] mobileKeywords = new string[] { "nokia", "sony", "ericsson", "mot", "samsung", "htc", "sgh", "lg", "sharp", "sie-", "philips", "panasonic", "alcatel", "lenovo", "iphone", "ipod", "blackberry", "meizu", "android", "netfront", "symbian", "ucweb", "windowsce", "palm", "operamini", "operamobi", "opera mobi", "openwave", "nexusone", "cldc", "midp", "wap", "mobile", "huawei" };
+                        foreach (string keyword in mobileKeywords)
                         {
-                            if (kw.Contains(str2))
+                            if (kw.Contains(keyword))
                             {
                                 return true;
                             }
