@@ -104,24 +104,24 @@ namespace nest.admin.Comm
                         else //后台上传生成的类型
                         {
                             //取上传文件的格式
-                            string AcceptType2 = Path.GetExtension(filename);
+                            string fileExt = Path.GetExtension(filename);
                             //重新命名追加日期
-                            string newName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + AcceptType2;//根据创建时间(到毫秒)生成文件名
+                            string newName = DateTime.Now.ToString("yyyyMMddHHmmssfff") + fileExt;//根据创建时间(到毫秒)生成文件名
 
                             //这里需要判断路径是否真实存在且合法: 只能在站点的上传目录 uploads 或 bjk/upload 之内
-                            string RelativePath = Path.GetFullPath(HttpContext.Current.Request.MapPath(Request["path"]));
-                            if (!(RelativePath + Path.DirectorySeparatorChar).StartsWith(Path.GetFullPath(Server.MapPath("/") + "uploads/"), StringComparison.Ordinal)
-                                && !(RelativePath + Path.DirectorySeparatorChar).StartsWith(Path.GetFullPath(Server.MapPath("/") + "bjk/upload/"), StringComparison.Ordinal))
+                            string uploadDir = Path.GetFullPath(HttpContext.Current.Request.MapPath(Request["path"]));
+                            if (!(uploadDir + Path.DirectorySeparatorChar).StartsWith(Path.GetFullPath(Server.MapPath("/") + "uploads/"), StringComparison.Ordinal)
+                                && !(uploadDir + Path.DirectorySeparatorChar).StartsWith(Path.GetFullPath(Server.MapPath("/") + "bjk/upload/"), StringComparison.Ordinal))
                             {
                                 throw new Exception("error path");
                             }
 
-                            if (!System.IO.Directory.Exists(RelativePath))
+                            if (!System.IO.Directory.Exists(uploadDir))
                             {
-                                System.IO.Directory.CreateDirectory(RelativePath);
+                                System.IO.Directory.CreateDirectory(uploadDir);
                             }
 
-                            path = System.IO.Path.Combine(RelativePath, newName);//把两个地址合成东西道整的地址
+                            path = System.IO.Path.Combine(uploadDir, newName);//把两个地址合成东西道整的地址
 
                             File1.PostedFile.SaveAs(path);
 
