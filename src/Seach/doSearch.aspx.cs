@@ -92,55 +92,55 @@ namespace nest.admin.Seach
 
                 string searchxml = "<CCommonRule>" + CProductType + CProduct + CNews + CCompany + Aboutxml + "</CCommonRule>";
 
-                DataSet dr = (DataSet)CFactory.CGetData(searchxml);
-                if (dr.Tables[3].Rows.Count > 0)
+                DataSet ds = (DataSet)CFactory.CGetData(searchxml);
+                if (ds.Tables[3].Rows.Count > 0)
                 {
-                    LogoPath = dr.Tables[3].Rows[0]["LogoPath"].ToString();
-                    titlename1=dr.Tables[3].Rows[0]["CompanyName"].ToString();
-                    titlename = "\"" + k + "\" - " + dr.Tables[3].Rows[0]["CompanyName"].ToString();
-                    wdurl = "http://" + dr.Tables[3].Rows[0]["Url"].ToString().Replace("http://", "");
-                    css = dr.Tables[3].Rows[0]["css"].ToString();
-                    url = "http://" + dr.Tables[3].Rows[0]["Url"].ToString().Replace("http://", "");
-                    cid = dr.Tables[3].Rows[0]["CID"].ToString();
-                    comurl = dr.Tables[3].Rows[0]["Url"].ToString().Replace("http://", "");
+                    LogoPath = ds.Tables[3].Rows[0]["LogoPath"].ToString();
+                    titlename1=ds.Tables[3].Rows[0]["CompanyName"].ToString();
+                    titlename = "\"" + k + "\" - " + ds.Tables[3].Rows[0]["CompanyName"].ToString();
+                    wdurl = "http://" + ds.Tables[3].Rows[0]["Url"].ToString().Replace("http://", "");
+                    css = ds.Tables[3].Rows[0]["css"].ToString();
+                    url = "http://" + ds.Tables[3].Rows[0]["Url"].ToString().Replace("http://", "");
+                    cid = ds.Tables[3].Rows[0]["CID"].ToString();
+                    comurl = ds.Tables[3].Rows[0]["Url"].ToString().Replace("http://", "");
                 }
 
-                for (int i = 0; i < dr.Tables[1].Rows.Count; i++)
+                for (int i = 0; i < ds.Tables[1].Rows.Count; i++)
                 {
                     //是否删除
-                    if (dr.Tables[1].Rows[i]["isdel"].ToString() == "1") continue;
+                    if (ds.Tables[1].Rows[i]["isdel"].ToString() == "1") continue;
                     //判断单双产品类别
                     string Urltest = "";
                     if (CEntityBase.DbClientType == CommonLibrary.DbClientType.SqlServer)
                     {
-                        Urltest = "/supply/" + dr.Tables[1].Rows[i]["Contents"].ToString();
+                        Urltest = "/supply/" + ds.Tables[1].Rows[i]["Contents"].ToString();
                     }
                     else
                     {
-                        DataRow[] typeidRows = dr.Tables[0].Select("ID=" + dr.Tables[1].Rows[i]["TypeID1"].ToString() + "or ID=" + dr.Tables[1].Rows[i]["TypeID2"].ToString(), "ParentID asc");//如果是二级类别,再找其父类别路径
+                        DataRow[] typeidRows = ds.Tables[0].Select("ID=" + ds.Tables[1].Rows[i]["TypeID1"].ToString() + "or ID=" + ds.Tables[1].Rows[i]["TypeID2"].ToString(), "ParentID asc");//如果是二级类别,再找其父类别路径
 
                         if (typeidRows.Length < 2)//一级栏目
                         {
-                            Urltest = "/supply/" + typeidRows[0]["contents"].ToString() + "/" + dr.Tables[1].Rows[i]["contents"].ToString() + "/";//一级产品列表url
+                            Urltest = "/supply/" + typeidRows[0]["contents"].ToString() + "/" + ds.Tables[1].Rows[i]["contents"].ToString() + "/";//一级产品列表url
                         }
                         else
                         {
-                            Urltest = "/supply/" + typeidRows[0]["contents"].ToString() + "/" + typeidRows[1]["contents"].ToString() + "/" + dr.Tables[1].Rows[i]["contents"].ToString() + "/";//二级产品列表url
+                            Urltest = "/supply/" + typeidRows[0]["contents"].ToString() + "/" + typeidRows[1]["contents"].ToString() + "/" + ds.Tables[1].Rows[i]["contents"].ToString() + "/";//二级产品列表url
                         }
                     }
 
-                    Products += "<span><a href=\"" + Urltest + "\"><img src=\"" + cmsimgshow + cid + "/" + dr.Tables[1].Rows[i]["Path"].ToString() + "?path=" + comurl + "/uploads/cp/" + dr.Tables[1].Rows[i]["Path"].ToString() + "\" alt=\"" + dr.Tables[1].Rows[i]["ProductName"].ToString() + "\" /></a><br/>[ <a href=\"" + Urltest + "\">" + dr.Tables[1].Rows[i]["ProductName"].ToString() + "</a> ]</span>";
+                    Products += "<span><a href=\"" + Urltest + "\"><img src=\"" + cmsimgshow + cid + "/" + ds.Tables[1].Rows[i]["Path"].ToString() + "?path=" + comurl + "/uploads/cp/" + ds.Tables[1].Rows[i]["Path"].ToString() + "\" alt=\"" + ds.Tables[1].Rows[i]["ProductName"].ToString() + "\" /></a><br/>[ <a href=\"" + Urltest + "\">" + ds.Tables[1].Rows[i]["ProductName"].ToString() + "</a> ]</span>";
                 }
 
                if( p3=="" ){
 
-                   for (int j = 0; j < dr.Tables[2].Rows.Count; j++)
+                   for (int j = 0; j < ds.Tables[2].Rows.Count; j++)
                    {
-                       News += "<span>[ <a href=\"/news/" + dr.Tables[2].Rows[j]["ID"].ToString() + ".html\">" + dr.Tables[2].Rows[j]["title"].ToString() + "</a> ]</span></br>";
+                       News += "<span>[ <a href=\"/news/" + ds.Tables[2].Rows[j]["ID"].ToString() + ".html\">" + ds.Tables[2].Rows[j]["title"].ToString() + "</a> ]</span></br>";
                    }              
 
-                   for (int k1 = 0; k1 < dr.Tables[4].Rows.Count; k1++) {
-                       About += "<span>[ <a href=\"/about/"+ (dr.Tables[4].Rows[k1]["ID"].ToString()=="1"?"":"about"+dr.Tables[4].Rows[k1]["ID"].ToString()+".html")+"\">" + dr.Tables[4].Rows[k1]["title"].ToString() + "</a> ]</span></br>";
+                   for (int k1 = 0; k1 < ds.Tables[4].Rows.Count; k1++) {
+                       About += "<span>[ <a href=\"/about/"+ (ds.Tables[4].Rows[k1]["ID"].ToString()=="1"?"":"about"+ds.Tables[4].Rows[k1]["ID"].ToString()+".html")+"\">" + ds.Tables[4].Rows[k1]["title"].ToString() + "</a> ]</span></br>";
 
                    }
                
