@@ -119,8 +119,7 @@ namespace nest.admin.Class
                     {
                         foreach (System.Text.RegularExpressions.Match mc in chcs)
                         {
-                            string tsss = mc.Value;
-                            string str = tsss.Substring(2);
+                            string str = mc.Value.Substring(2);
                             byte[] bytes = new byte[2];
                             int dcode = Convert.ToInt32(str.Substring(0, 2), 16);
                             int ddcode = Convert.ToInt32(str.Substring(2), 16);
