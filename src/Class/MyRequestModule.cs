@@ -58,14 +58,14 @@ namespace nest.admin.Class
             HttpContext currentContext = app.Context;
 
             //获取登录的URL
-            var loginUrl = currentContext.Request.Url.LocalPath;  
+            var localPath = currentContext.Request.Url.LocalPath;  
             //获取当前访问的URL  卡巴斯基杀毒之类的 可能拦截，产生报错
             string curPath = currentContext.Request.Path;
             //获取当前文件的后缀名
             string extension = VirtualPathUtility.GetExtension(curPath);
             
             //过滤掉已存在短语言网站的情况
-            if (noMatch.IsMatch(loginUrl))
+            if (noMatch.IsMatch(localPath))
                 return;
 
             string virtualPath = string.Empty;
