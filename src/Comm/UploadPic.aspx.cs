@@ -25,8 +25,7 @@ namespace nest.admin.Comm
        
         protected void Page_Load(object sender, EventArgs e)
         {
-            string s = System.Configuration.ConfigurationManager.AppSettings["cmsimgshow"] == null ? "http://cmsimgshow.example/" : System.Configuration.ConfigurationManager.AppSettings["cmsimgshow"];
-            hdPicUrl.Value =s;
+            hdPicUrl.Value = System.Configuration.ConfigurationManager.AppSettings["cmsimgshow"] == null ? "http://cmsimgshow.example/" : System.Configuration.ConfigurationManager.AppSettings["cmsimgshow"];
 
             DataSet dscid = GetCompanyInfo();
             if (dscid != null && dscid.Tables.Count > 0 && dscid.Tables[0].Rows.Count > 0)
