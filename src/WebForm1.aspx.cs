@@ -99,8 +99,8 @@ namespace nest.admin
                 for (int i = 0; i < usetAlis * 2; i++) product[i] = i + 1;
                 for (int i = 0; i < usetAlis * 2; i++)
                 {
-                    var cryptoProvider = new Random(GetRandomSeed());
-                    int j = cryptoProvider.Next(usetAlis * 2);
+                    var random = new Random(GetRandomSeed());
+                    int j = random.Next(usetAlis * 2);
                     int t = product[i];
                     product[i] = product[j];
                     product[j] = t;
