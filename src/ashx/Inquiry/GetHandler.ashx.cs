@@ -59,16 +59,16 @@ namespace nest.admin.ashx.Inquiry
                 iid = SafeSql(id);
             }
             //商品
-            string[] str2 = offerName.Split('|');
-            string qid = str2[0].ToString();//标题
-            string wl = SafeSql(str2[1].ToString());//物流
-            string isexport = str2[2].ToString();//是否同意加工
+            string[] offerFields = offerName.Split('|');
+            string qid = offerFields[0].ToString();//标题
+            string wl = SafeSql(offerFields[1].ToString());//物流
+            string isexport = offerFields[2].ToString();//是否同意加工
             string isxuni = "现货/标准品";//是否同意加工
             if (isexport == "1")
             {
                 isxuni = "加工/定制品";
             }
-            string isOpen = str2[3].ToString();//是否公开
+            string isOpen = offerFields[3].ToString();//是否公开
             string isOpenStr = "公开，所有人可见";//是否公开
             if (isOpen == "1")
             {
@@ -87,46 +87,46 @@ namespace nest.admin.ashx.Inquiry
                     Match MC = MaC[i];
                     //从匹配组中取出属性值
                     string str = MC.Result("$1").ToString();
-                    string[] str1 = str.Split(',');
-                    string xxName = str1[6];
-                    string[] str10 = xxName.Split('|');
-                    string sxName = str1[7].Replace("}", "");
-                    string[] str20 = sxName.Split('|');
-                    str1[0] = str1[0].Replace("{", "");
-                    str1[7] = str1[7].Replace("}", "");
+                    string[] productFields = str.Split(',');
+                    string xxName = productFields[6];
+                    string[] pictureAttach = xxName.Split('|');
+                    string sxName = productFields[7].Replace("}", "");
+                    string[] fileAttach = sxName.Split('|');
+                    productFields[0] = productFields[0].Replace("{", "");
+                    productFields[7] = productFields[7].Replace("}", "");
                     //将其中的表单传到插入语句中
                     string xinxi = string.Empty;
                     string sxxinxi = string.Empty;
-                    for (int z = 0; z < str10.Count(); z++)
+                    for (int z = 0; z < pictureAttach.Count(); z++)
                     {
                         if (z != 0)
                         {
                             xinxi += "','";
                         }
-                        xinxi += SafeSql(str10[z]);
+                        xinxi += SafeSql(pictureAttach[z]);
                     }
-                    if (str10.Count() < 3)
+                    if (pictureAttach.Count() < 3)
                     {
-                        int zhi = 3 - str10.Count();
+                        int zhi = 3 - pictureAttach.Count();
                         for (int p = 0; p < zhi; p++)
                         {
                             xinxi += "','";
                         }
                     }
-                    if (!string.IsNullOrEmpty(str1[7]))
+                    if (!string.IsNullOrEmpty(productFields[7]))
                     {
-                        for (int z = 0; z < str20.Count(); z++)
+                        for (int z = 0; z < fileAttach.Count(); z++)
                         {
                             if (z != 0)
                             {
                                 sxxinxi += "','";
                             }
-                            sxxinxi += SafeSql(str20[z]);
+                            sxxinxi += SafeSql(fileAttach[z]);
                         }
                     }
-                    if (str20.Count() < 3)
+                    if (fileAttach.Count() < 3)
                     {
-                        int zhi = 3 - str20.Count();
+                        int zhi = 3 - fileAttach.Count();
                         for (int p = 0; p < zhi; p++)
                         {
                             sxxinxi += "','";
@@ -134,25 +134,25 @@ namespace nest.admin.ashx.Inquiry
                     }
                     dui += "('" + PrimaryKey.GetHalfUnixID() + "','" + iid + "',";
                     dui += "'0','0',' ',";
-                    dui += "'" + SafeSql(str1[2]) + "','" + SafeSql(str1[3]) + "','" + SafeSql(str1[5]) + "','0.00','0','" + SafeSql(str1[0]) + "','" + xinxi + "','" + sxxinxi + "','" + SafeSql(str1[1]) + "','" + SafeSql(str1[4]) + "')";
+                    dui += "'" + SafeSql(productFields[2]) + "','" + SafeSql(productFields[3]) + "','" + SafeSql(productFields[5]) + "','0.00','0','" + SafeSql(productFields[0]) + "','" + xinxi + "','" + sxxinxi + "','" + SafeSql(productFields[1]) + "','" + SafeSql(productFields[4]) + "')";
                 }
             }
 
-            string[] str3 = demand.Split('?');
-            string jiaoqi = SafeSql(str3[0].ToString());//交货期限
-            string buyTime = SafeSql(str3[1].ToString());//采购时间
-            string area = SafeSql(str3[2].ToString());//地区
-            string isCost = SafeSql(str3[3].ToString());//是否包邮费
-            string file = SafeSql(str3[4].ToString());//附件
-            string fapiao = SafeSql(str3[5].ToString());//发票
-            string remark = str3[6].ToString();//备注
+            string[] demandFields = demand.Split('?');
+            string jiaoqi = SafeSql(demandFields[0].ToString());//交货期限
+            string buyTime = SafeSql(demandFields[1].ToString());//采购时间
+            string area = SafeSql(demandFields[2].ToString());//地区
+            string isCost = SafeSql(demandFields[3].ToString());//是否包邮费
+            string file = SafeSql(demandFields[4].ToString());//附件
+            string fapiao = SafeSql(demandFields[5].ToString());//发票
+            string remark = demandFields[6].ToString();//备注
             file = file.Replace("请选择", "");
             fapiao = fapiao.Replace("undefined", "");
             string ssql = @"<Company pagesize=""1"" needitem=""ID,CID,Xuleihao,CompanyName"" orderby=""ID desc"" />";
-            DataSet ds11 = (DataSet)BusinessRules.CFactory.CGetData(ssql);
-            string nestcid = ds11.Tables[0].Rows[0]["CID"].ToString();
+            DataSet dsCompany = (DataSet)BusinessRules.CFactory.CGetData(ssql);
+            string nestcid = dsCompany.Tables[0].Rows[0]["CID"].ToString();
             WebReference.Service1 WebClient = new WebReference.Service1();
-            DataTable dtje = WebClient.AllSeach_Data("CompanyItem", "*", 1, 1, "where [ID]=" + ds11.Tables[0].Rows[0]["CID"].ToString(), "ID", "0", "YOUR_ACCESS_KEY").Tables[0];
+            DataTable dtje = WebClient.AllSeach_Data("CompanyItem", "*", 1, 1, "where [ID]=" + dsCompany.Tables[0].Rows[0]["CID"].ToString(), "ID", "0", "YOUR_ACCESS_KEY").Tables[0];
             NestService.NestService NestClient = new NestService.NestService();
             NestService.MySoapHeader header = new NestService.MySoapHeader();
             header.UserID = "YOUR_USER_ID";
@@ -207,16 +207,16 @@ namespace nest.admin.ashx.Inquiry
                 {
                     string memID = PrimaryKey.GetHalfUnixID();
                     string sql1 = "insert into [purchasedata].[dbo].[PU_Member](ID,UserName,CompanyName,Pwd,RegisterTime,CID,IsDel,Xlh,AppUrl,MemberType,NickName)values('" + memID + "','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "','E10ADC3949BA59ABBE56E057F20F883E','" + System.DateTime.Now.ToString() + "','" + comid + "','0','','','2','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "')";
-                    string jg54 = NestClient.HandlePUMemberInfo(sql1);
+                    string jg1 = NestClient.HandlePUMemberInfo(sql1);
 
                     //存储在新表中
                     string sql2 = @"insert into [NestB2B].[dbo].[B2B_Inquiry] (ID,UserID,UserName,InqueryTitle,InqueryType,CreateTime,ExpirationDate,RecieverAddress,IsRevenue,IsTicket,Remark,MainBusiness,IsBrand,Cycle,Area,Payment,ProductCategory,ReceiptDate,Calculation,Documentation,Quotations,PublicDemand,IsCaiGou,Temp2)values('" + iid + "','" + memID + "','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "','" + SafeSql(qid) + "','0','" + System.DateTime.Now.ToString() + "','" + jiaoqi + "',' ',' ','" + fapiao + "','" + SafeSql(remark) + "',' ',' ',' ','" + area + "',' ','" + isxuni + "','" + buyTime + "','" + isCost + "','" + file + "',' ','" + isOpenStr + "','1','" + wl + "')";
                     //存储在新子库中
                     string sql3 = @"insert into [NestB2B].[dbo].[B2B_InquiryDetail] (ID,InquiryID,CID,ProductID,Category,ProductNum,Unit,Remark,Price,IsDel,Temp1,PictureAttach1,PictureAttach2,PictureAttach3,FileAttach1,FileAttach2,FileAttach3,Temp2,Temp3)values" + dui;
-                    string jg30 = NestClient.HandleB2BInfo(sql2);
+                    string jg2 = NestClient.HandleB2BInfo(sql2);
                     string jg3 = NestClient.HandleB2BInfo(sql3);
 
-                    if (jg54 == "{\"Success\":\"true\"}" && jg30 == "{\"Success\":\"true\"}" && jg3 == "{\"Success\":\"true\"}")
+                    if (jg1 == "{\"Success\":\"true\"}" && jg2 == "{\"Success\":\"true\"}" && jg3 == "{\"Success\":\"true\"}")
                     {
                         result = "success";
                     }
@@ -235,16 +235,16 @@ namespace nest.admin.ashx.Inquiry
                 dt = NestClient.GetCompanyInfo(nestcid);
                 string rqCid = dt.Rows[0]["ID"].ToString();
                 string sql1 = "insert into [purchasedata].[dbo].[PU_Member](ID,UserName,CompanyName,Pwd,RegisterTime,CID,IsDel,Xlh,AppUrl,MemberType,NickName)values('" + memID + "','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "','E10ADC3949BA59ABBE56E057F20F883E','" + System.DateTime.Now.ToString() + "','" + rqCid + "','0','','','2','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "')";
-                string jg54 = NestClient.HandlePUMemberInfo(sql1);
+                string jg1 = NestClient.HandlePUMemberInfo(sql1);
 
                 //存储在新表中
                 string sql2 = @"insert into [NestB2B].[dbo].[B2B_Inquiry] (ID,UserID,UserName,InqueryTitle,InqueryType,CreateTime,ExpirationDate,RecieverAddress,IsRevenue,IsTicket,Remark,MainBusiness,IsBrand,Cycle,Area,Payment,ProductCategory,ReceiptDate,Calculation,Documentation,Quotations,PublicDemand,IsCaiGou,Temp2)values('" + iid + "','" + memID + "','" + SafeSql(dtje.Rows[0]["CompanyName"].ToString()) + "','" + SafeSql(qid) + "','0','" + System.DateTime.Now.ToString() + "','" + jiaoqi + "',' ',' ','" + fapiao + "','" + SafeSql(remark) + "',' ',' ',' ','" + area + "',' ','" + isxuni + "','" + buyTime + "','" + isCost + "','" + file + "',' ','" + isOpenStr + "','1','" + wl + "')";
                 //存储在新子库中
                 string sql3 = @"insert into [NestB2B].[dbo].[B2B_InquiryDetail] (ID,InquiryID,CID,ProductID,Category,ProductNum,Unit,Remark,Price,IsDel,Temp1,PictureAttach1,PictureAttach2,PictureAttach3,FileAttach1,FileAttach2,FileAttach3,Temp2,Temp3)values" + dui;
-                string jg30 = NestClient.HandleB2BInfo(sql2);
+                string jg2 = NestClient.HandleB2BInfo(sql2);
                 string jg3 = NestClient.HandleB2BInfo(sql3);
 
-                if (jg360 == "{\"Success\":\"true\"}" && jg54 == "{\"Success\":\"true\"}" && jg30 == "{\"Success\":\"true\"}" && jg3 == "{\"Success\":\"true\"}")
+                if (jg360 == "{\"Success\":\"true\"}" && jg1 == "{\"Success\":\"true\"}" && jg2 == "{\"Success\":\"true\"}" && jg3 == "{\"Success\":\"true\"}")
                 {
                     result = "success";
                 }
