@@ -50,11 +50,11 @@ namespace nest.admin.pages.ashx
         public string CheckMGKeyWords(HttpContext context)
         {
             string format = "{{\"status\":\"{0}\",\"info\":\"{1}\"}}";
-            string text2 = context.Request["content"];
-            string text3 = "";
-            if (helper.ExistMGKeyWord(text2, ref text3))
+            string content = context.Request["content"];
+            string word = "";
+            if (helper.ExistMGKeyWord(content, ref word))
             {
-                return string.Format(format, "error", text3);
+                return string.Format(format, "error", word);
             }
             return string.Format(format, "ok", "");
         }
