@@ -31,7 +31,7 @@ namespace nest.admin.pages.ashx
                 DataSet dscid = (DataSet)BusinessRules.CFactory.CGetData(cidSql);
                 string cid = dscid.Tables[0].Rows[0]["CID"].ToString();
 
-                string isShow = dscid.Tables[0].Rows[0]["CompanyName"].ToString();
+                string companyName = dscid.Tables[0].Rows[0]["CompanyName"].ToString();
 
                 if (!string.IsNullOrEmpty(cid))
                 {
@@ -43,7 +43,7 @@ namespace nest.admin.pages.ashx
                     {
 
                         //在cms中记录
-                        jpushRes = ne.SendMsgForCms(cid, isShow, sendInfo);
+                        jpushRes = ne.SendMsgForCms(cid, companyName, sendInfo);
 
                         if (jpushRes.Contains("true"))
                         {
