@@ -17,14 +17,14 @@ namespace nest.admin.pages.ashx
             try
             {
                 nest.admin.NestService.NestService ne = new nest.admin.NestService.NestService();
-                string v = context.Request.Form["idlist"];
+                string idList = context.Request.Form["idlist"];
                 string one = context.Request.Form["id"];
                 string cidSql = @"<Company pagesize=""1"" needitem=""ID,CID,Xuleihao,CompanyName"" orderby=""ID desc"" />";
 
                 DataSet dscid = (DataSet)BusinessRules.CFactory.CGetData(cidSql);
                 string cid = dscid.Tables[0].Rows[0]["CID"].ToString();
 
-                if (!string.IsNullOrEmpty(v))
+                if (!string.IsNullOrEmpty(idList))
                 {
                     //批量删除
 
@@ -33,7 +33,7 @@ namespace nest.admin.pages.ashx
                     header.Password = "YOUR_SERVICE_PASSWORD";
                     ne.MySoapHeaderValue = header;
 
-                    result = ne.DeleMsgForCms("", v);
+                    result = ne.DeleMsgForCms("", idList);
                     if (result.Contains("false"))
                     {
                         context.Response.Write("false");
