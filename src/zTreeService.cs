@@ -15,7 +15,7 @@ namespace nest.admin
     {
         public List<zTreeModel> GetDefaultFiles(string path)
         {
-            string url = HttpContext.Current.Server.MapPath("/");
+            string rootPath = HttpContext.Current.Server.MapPath("/");
             zTreeModel model = null;
             string country = string.Empty;
             System.Data.DataSet ds = new System.Data.DataSet();
@@ -37,14 +37,13 @@ namespace nest.admin
 
                 var dirs = info.GetDirectories();
 
-                if (path == url)
+                if (path == rootPath)
                 {
                     //如果是根目录
                     try
                     {
-                        foreach (var item in dirs)
+                        foreach (var dir in dirs)
                         {
-                            var dir = item;
                             if (country.Contains(dir.Name))
                             {
                                 model = new zTreeModel();
@@ -67,9 +66,8 @@ namespace nest.admin
                 {
                     try
                     {
-                        foreach (var item in dirs)
+                        foreach (var dir in dirs)
                         {
-                            var dir = item;
                             model = new zTreeModel();
                             model.pName = dir.Parent == null ? " " : dir.Parent.Name;
                             model.pFullName = dir.Parent == null ? " " : dir.Parent.FullName;
@@ -87,15 +85,14 @@ namespace nest.admin
                 }
 
                 DirectoryInfo dirinfo = new DirectoryInfo(path);
-                if (path != url)
+                if (path != rootPath)
                 {
                     //获取文件夹下的文件文件
                     try
                     {
                         var files = dirinfo.GetFiles();
-                        foreach (var item in files)
+                        foreach (var file in files)
                         {
-                            var file = item;
                             model = new zTreeModel();
                             model.pName = file.Directory == null ? "" : file.Directory.Name;
                             model.pFullName = file.DirectoryName;
@@ -167,9 +164,8 @@ namespace nest.admin
                     try
                     {
                         var dirs = info.GetDirectories();
-                        foreach (var item in dirs)
+                        foreach (var dir in dirs)
                         {
-                            var dir = item;
                             zTreeModel m = new zTreeModel();
                             m.name = dir.Name;
                             m.fullName = dir.FullName;
@@ -189,9 +185,8 @@ namespace nest.admin
                             model.children.Add(m);
                         }
                         var files = info.GetFiles();
-                        foreach (var item in files)
+                        foreach (var file in files)
                         {
-                            var file = item;
                             zTreeModel m = new zTreeModel();
                             m.name = file.Name;
                             m.fullName = file.FullName;
