@@ -79,8 +79,7 @@ namespace nest.admin.ashx
             MatchCollection mcs = rf.Matches(content);
             if (mcs.Count > 0)
             {
-                string str = mcs[0].Value;
-                content = content.Replace(str, string.Empty);
+                content = content.Replace(mcs[0].Value, string.Empty);
             }
 
             string file = context.Request["file"];
@@ -265,8 +264,7 @@ namespace nest.admin.ashx
             zTreeService zservice = new zTreeService();
             List<zTreeModel> tree = zservice.GetDefaultFiles(path);  //只查询当前目录
 
-            var jsonStr = JavaScriptConvert.SerializeObject(tree);
-            return jsonStr;
+            return JavaScriptConvert.SerializeObject(tree);
         }
 
         public string GetDefaultFiles(HttpContext context)
@@ -289,9 +287,7 @@ namespace nest.admin.ashx
             baseModel.children = tree;
             baseModel.topNode = true;
 
-            var jsonStr = JavaScriptConvert.SerializeObject(baseModel);
-      
-            return jsonStr;
+            return JavaScriptConvert.SerializeObject(baseModel);
         }
 
         public string GetServerPath(HttpContext context)
@@ -313,8 +309,7 @@ namespace nest.admin.ashx
             string path = context.Request["path"];
             if (!IsInLangFolder(path, false))
                 throw new UnauthorizedAccessException("path");
-            string content = ReadFromFile2(path);
-            return content;
+            return ReadFileText(path);
         }
 
         /// <summary>
@@ -408,12 +403,11 @@ namespace nest.admin.ashx
                 }
             }
 
-            var jsonStr = JavaScriptConvert.SerializeObject(list);
-            return jsonStr;
+            return JavaScriptConvert.SerializeObject(list);
         }
 
         #region 读文件
-        private static string ReadFromFile2(string file)
+        private static string ReadFileText(string file)
         {
             if (File.Exists(file))
             {
