@@ -457,9 +457,7 @@ namespace nest.admin.pages.ashx.Product
         /// <returns></returns>
         public string GetImageName()
         {
-            string jsondata = string.Empty;
-            jsondata = HttpHelper.HttpPost("http://demo.example/pages/cms_response.ashx", "");
-            return jsondata;
+            return HttpHelper.HttpPost("http://demo.example/pages/cms_response.ashx", "");
         }
 
 
@@ -498,7 +496,7 @@ namespace nest.admin.pages.ashx.Product
             {
                 using (FileStream fileStream = new FileStream(configfile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    using (StreamReader reader = new StreamReader((Stream)fileStream, Encoding.Default))
+                    using (StreamReader reader = new StreamReader(fileStream, Encoding.Default))
                     {
                         configStr = reader.ReadToEnd();
                     }
@@ -508,32 +506,32 @@ namespace nest.admin.pages.ashx.Product
             if (configStr == "1")
             {
 
-                char[] array = productname.ToCharArray();
+                char[] chars = productname.ToCharArray();
                 StringBuilder builder = new StringBuilder();
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < chars.Length; i++)
                 {
-                    if (array[i] == ' ')
-                        array[i] = '-';
+                    if (chars[i] == ' ')
+                        chars[i] = '-';
                     else
                     {
-                        if (Microsoft.International.Converters.PinYinConverter.ChineseChar.IsValidChar(array[i]))
+                        if (Microsoft.International.Converters.PinYinConverter.ChineseChar.IsValidChar(chars[i]))
                         {
-                            Microsoft.International.Converters.PinYinConverter.ChineseChar ch = new Microsoft.International.Converters.PinYinConverter.ChineseChar(array[i]);
-                            array[i] = ch.Pinyins[0].ToCharArray()[0];
+                            Microsoft.International.Converters.PinYinConverter.ChineseChar ch = new Microsoft.International.Converters.PinYinConverter.ChineseChar(chars[i]);
+                            chars[i] = ch.Pinyins[0].ToCharArray()[0];
                         }
                         else
                         {
-                            if (!char.IsLetterOrDigit(array[i]))
+                            if (!char.IsLetterOrDigit(chars[i]))
                             {
-                                array[i] = ' ';
+                                chars[i] = ' ';
                             }
                         }
                     }
-                    if (array[i].Equals(' '))
+                    if (chars[i].Equals(' '))
                     {
                         continue;
                     }
-                    builder.Append(array[i]);
+                    builder.Append(chars[i]);
                 }
                 returncontents = builder.ToString().ToLower();
                 using (DataSet ds = (DataSet)BusinessRules.CFactory.CGetData("<Products  needitem=\"id,contents\"  contents=\"" + returncontents + "\" orderby=\"id desc\"/>"))
