@@ -36,8 +36,7 @@ namespace nest.admin.pages.ashx
                 case "CheckMGKeyWords":
                     {
                         //检查是否包含敏感词
-                        string result = CheckMGKeyWords(context);
-                        context.Response.Write(result);
+                        context.Response.Write(CheckMGKeyWords(context));
                         return;
                     }
             }

@@ -35,8 +35,7 @@ namespace nest.admin.pages.ashx
                 DataTable returnTable = JsonToDataTable(returnValue);
                 if (returnTable != null && returnTable.Rows.Count > 0)
                 {
-                    string strhtml = GetHtml(returnTable);
-                    context.Response.Write(strhtml);
+                    context.Response.Write(GetHtml(returnTable));
                 }
             }
             else if (returnValue == "")

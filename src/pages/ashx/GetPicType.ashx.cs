@@ -26,8 +26,7 @@ namespace nest.admin.pages.ashx
             if (!returnValue.Contains("Err") && returnValue != "")
             {
                 DataTable returnTable = JsonToDataTable(returnValue);
-                string strhtml = GetHtml(returnTable);
-                context.Response.Write(strhtml);
+                context.Response.Write(GetHtml(returnTable));
             }
             else
             {

@@ -33,8 +33,7 @@ namespace nest.admin.pages.ashx
                     break;
                 case "CheckMGKeyWords":
                     {
-                        string str = CheckMGKeyWords(context);
-                        context.Response.Write(str);
+                        context.Response.Write(CheckMGKeyWords(context));
                     }
                     break;
             }
@@ -47,8 +46,7 @@ namespace nest.admin.pages.ashx
             string content = context.Request["content"];
             content = HttpUtility.UrlDecode(content);
             string outWorld = "";
-            bool blerror = t_helper.ExistMGKeyWord(content, ref outWorld);
-            if (blerror)
+            if (t_helper.ExistMGKeyWord(content, ref outWorld))
             {
                 return string.Format(format, new string[] { "error", outWorld });
             }
