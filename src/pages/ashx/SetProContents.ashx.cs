@@ -18,12 +18,12 @@ namespace nest.admin.pages.ashx
             switch (flag)
             {
                 case "setprocontents":
-                    string newsContents = context.Request["type"];
+                    string proContents = context.Request["type"];
                     //保存路径配置
                     string path = HttpContext.Current.Server.MapPath("~/pages/seo/ProPathEdit.txt");
                     try
                     {
-                        WriteToFile(newsContents, path);
+                        WriteToFile(proContents, path);
                         context.Response.Write("true");
                     }
                     catch (Exception ex)
