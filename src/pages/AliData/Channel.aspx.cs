@@ -113,11 +113,11 @@ namespace nest.admin.pages.AliData
                 Parameters = paras
             };
 
-            Set setInventory = service.QuerySet(oql);
+            Set channelSet = service.QuerySet(oql);
 
             // Set here so every rebind path applies the selected-row color again.
             GridView1.SelectedRowStyle.BackColor = Color.DarkBlue;
-            return setInventory.GetTable<SalesChannel>();
+            return channelSet.GetTable<SalesChannel>();
         }
 
         protected void GridView1_RowCommand(object sender, GridViewCommandEventArgs e)
@@ -564,9 +564,9 @@ namespace nest.admin.pages.AliData
             {
                 using (System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                 {
-                    using (StreamReader sw = new StreamReader(fs, Encoding.Default))
+                    using (StreamReader sr = new StreamReader(fs, Encoding.Default))
                     {
-                        return sw.ReadToEnd();
+                        return sr.ReadToEnd();
                     }
                 }
             }
