@@ -186,8 +186,8 @@ namespace nest.admin.pages.AliData
             {
                 Set set = service.DownLoadInventory(idList, channel);
                 IPersister<NInventory> persiter = PersisterFactory.Create<NInventory>();
-                NInventory file = set.GetTable<NInventory>()[0];
-                Response.Redirect("ModifyOffers.aspx?idChannel=" + idChannel + "&name=" + HttpUtility.UrlEncode(file.Subject) + "&ninventoryid=" + file.OfferId + "&pricerange=" + file.PriceRanges[0].Price.ToString() + "&amount=" + file.Amount.ToString());
+                NInventory inventory = set.GetTable<NInventory>()[0];
+                Response.Redirect("ModifyOffers.aspx?idChannel=" + idChannel + "&name=" + HttpUtility.UrlEncode(inventory.Subject) + "&ninventoryid=" + inventory.OfferId + "&pricerange=" + inventory.PriceRanges[0].Price.ToString() + "&amount=" + inventory.Amount.ToString());
             }
             catch
             {
