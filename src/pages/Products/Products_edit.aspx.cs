@@ -448,11 +448,11 @@ namespace nest.admin.pages.Products
         [AjaxPro.AjaxMethod]
         public string GetImageName()
         {
-            string Meihash = string.Empty;
+            string jsondata = string.Empty;
 
-            Meihash = HttpHelper.HttpPost("http://demo.example/pages/cms_response.ashx", "");
+            jsondata = HttpHelper.HttpPost("http://demo.example/pages/cms_response.ashx", "");
 
-            return Meihash;
+            return jsondata;
 
         }
 
@@ -540,11 +540,11 @@ namespace nest.admin.pages.Products
                         if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                         {
                             string existingContents = ds.Tables[0].Rows[0]["contents"].ToString();
-                            int newbigtwo = 0;
+                            int suffixNumber = 0;
                             try
                             {
-                                newbigtwo = Convert.ToInt32(existingContents.Replace(".html", "").Replace(contents, ""));
-                                contents = contents + (newbigtwo + 1);
+                                suffixNumber = Convert.ToInt32(existingContents.Replace(".html", "").Replace(contents, ""));
+                                contents = contents + (suffixNumber + 1);
                             }
                             catch (Exception ex)
                             {
@@ -563,11 +563,11 @@ namespace nest.admin.pages.Products
                             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                             {
                                 string existingContents = ds.Tables[0].Rows[0]["contents"].ToString();
-                                int newbigtwo = 0;
+                                int suffixNumber = 0;
                                 try
                                 {
-                                    newbigtwo = Convert.ToInt32(existingContents.Replace(".html", "").Replace(contents, ""));
-                                    contents = contents + (newbigtwo + 1);
+                                    suffixNumber = Convert.ToInt32(existingContents.Replace(".html", "").Replace(contents, ""));
+                                    contents = contents + (suffixNumber + 1);
                                 }
                                 catch (Exception ex)
                                 {
