@@ -18,7 +18,7 @@ namespace nest.admin.pages.TKey
         protected HtmlInputButton btnsaved;
         protected HtmlInputButton btncancel;
 
-        public static object obj = new object();
+        public static object fileLock = new object();
         public static DataTable dt = new DataTable();
         //上一个页面传来的ID (存在各自的会话里, 几个管理员同时编辑互不覆盖)
         public static string id
@@ -32,7 +32,7 @@ namespace nest.admin.pages.TKey
             Utility.RegisterTypeForAjax(typeof(tTagedit));
             Utility.RegisterTypeForAjax(typeof(BusinessRules.CFactory));
 
-            lock (obj)
+            lock (fileLock)
             {
                 //定义一个变量（物理路径）
                 string path = "";

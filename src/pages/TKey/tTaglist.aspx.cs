@@ -24,7 +24,7 @@ namespace nest.admin.pages.TKey
         protected Label Label1;
         protected Label lblpage;
 
-        public static object obj = new object();
+        public static object fileLock = new object();
         public static DataTable dt = new DataTable();
 
         protected void Page_Load(object sender, EventArgs e)
@@ -40,7 +40,7 @@ namespace nest.admin.pages.TKey
         # region 读取txt文档对数据源dt进行赋值
         private void ReadTxt()
         {
-            lock (obj)
+            lock (fileLock)
             {
                 //存储文件位置
                 string path = "";
