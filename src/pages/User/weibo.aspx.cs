@@ -20,11 +20,11 @@ namespace nest.admin.pages.User
             string path = HttpContext.Current.Server.MapPath("/qyweibo");
             if (File.Exists(path))
             {
-                DataSet aa = new DataSet();
-                aa.ReadXml(path);
-                if (aa != null && aa.Tables.Count > 0)
+                DataSet ds = new DataSet();
+                ds.ReadXml(path);
+                if (ds != null && ds.Tables.Count > 0)
                 {
-                    UserName = aa.Tables[0].Rows[0]["username"].ToString();
+                    UserName = ds.Tables[0].Rows[0]["username"].ToString();
                 }
             }
             Utility.RegisterTypeForAjax(typeof(weibo));
