@@ -34,11 +34,11 @@ namespace nest.admin.pages.company
             string state = string.IsNullOrEmpty(pstate.Value) || pstate.Value == "-1" ? "" : pstate.Value;
             string param = "cid=" + cid + "&ischeck=" + state + "&method=getlist&type=" + type;
             string sitepicapi = System.Configuration.ConfigurationManager.AppSettings["PicApi"] + "/ashx/GetSiteCertiData.ashx";
-            string pars = postMethod(sitepicapi, param);
+            string result = postMethod(sitepicapi, param);
             DataTable dt = new DataTable();
-            if (!pars.Contains("Err") && pars != "")
+            if (!result.Contains("Err") && result != "")
             {
-                dt = Zucao.PurchaseData.Tools.JsonHelper.JsonToDataTable(pars);
+                dt = Zucao.PurchaseData.Tools.JsonHelper.JsonToDataTable(result);
                 if (dt.Rows.Count > 0)
                 {
                     foreach (DataRow dr in dt.Rows)
