@@ -15,8 +15,8 @@ namespace nest.admin.pages.company
         protected void Page_Load(object sender, EventArgs e)
         {
             string cs="<gg_list typeid=\"3\"/>";
-            DataSet dt= (DataSet)CFactory.CGetData(cs);
-            if (dt != null && dt.Tables[0].Rows.Count == 0)
+            DataSet ds= (DataSet)CFactory.CGetData(cs);
+            if (ds != null && ds.Tables[0].Rows.Count == 0)
             {
                 CFactory.CPostData("<CCommonRule><gg_list typeid=\"3\" OperateType=\"1\"/><gg_list typeid=\"3\" OperateType=\"1\"/><gg_list typeid=\"3\" OperateType=\"1\"/></CCommonRule>");
             }
