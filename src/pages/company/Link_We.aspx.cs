@@ -41,7 +41,7 @@ namespace nest.admin.pages.company
             stb.AppendLine("update Company_other set province='" + safeProvince + "',city='" + safeCity + "' where cid='" + cid + "'");
             stb.AppendLine("else");
             stb.AppendLine("insert into Company_other(cid,province,city) values('" + cid + "','" + safeProvince + "','" + safeCity + "')");
-            int flag= service.QueryCs_sql(stb.ToString(), "SERVICE_PASSWORD_PLACEHOLDER");
+            service.QueryCs_sql(stb.ToString(), "SERVICE_PASSWORD_PLACEHOLDER");
         }
 
         [AjaxPro.AjaxMethod]
