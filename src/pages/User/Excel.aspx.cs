@@ -15,8 +15,8 @@ namespace nest.admin.pages.User
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            string toExcel = Request.QueryString["file"] == null ? HttpUtility.UrlEncode("关键词排名" + DateTime.Now.ToString("yyyyMMdd")) : Request.QueryString["file"];
-            Response.AddHeader("Content-Disposition", "attachment;filename=" + toExcel + ".htm");
+            string fileName = Request.QueryString["file"] == null ? HttpUtility.UrlEncode("关键词排名" + DateTime.Now.ToString("yyyyMMdd")) : Request.QueryString["file"];
+            Response.AddHeader("Content-Disposition", "attachment;filename=" + fileName + ".htm");
             Response.ContentType = "application/ms-html";
             Response.ContentEncoding = System.Text.Encoding.GetEncoding("utf-8");
             Response.Charset = "utf-8";
