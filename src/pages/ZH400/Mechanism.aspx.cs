@@ -27,9 +27,9 @@ namespace nest.admin.pages.ZH400
                     cid = cinfo.Tables[0].Rows[0]["CID"].ToString();
                 }    
 
-               string pubpublickey = "<RSAKeyValue><Modulus>naeFnBzRLKF0tIMwLBgzD6QtAIG0zHm2zUVij24yzRXnsB8LxVtT4ph77Hs7EWcrZlkq2RcmENP6RBD6dCkHDPJHaheGfnyFfPeeJjg7QB1oA/fGC8JCqwp1PNmd3038hABgn5/tBKVEGAhPbEZdL2StLfVWfGsn5xLhvZpYR8s=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
-                username = Common.Common.RSAEncrypt(pubpublickey, username);
-                cid = Common.Common.RSAEncrypt(pubpublickey, cid);
+               string publicKey = "<RSAKeyValue><Modulus>naeFnBzRLKF0tIMwLBgzD6QtAIG0zHm2zUVij24yzRXnsB8LxVtT4ph77Hs7EWcrZlkq2RcmENP6RBD6dCkHDPJHaheGfnyFfPeeJjg7QB1oA/fGC8JCqwp1PNmd3038hABgn5/tBKVEGAhPbEZdL2StLfVWfGsn5xLhvZpYR8s=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
+                username = Common.Common.RSAEncrypt(publicKey, username);
+                cid = Common.Common.RSAEncrypt(publicKey, cid);
             }
 
             Response.Redirect("http://www.callcenter.example/ZH400/ashx/Mechanism.ashx?username=" + HttpUtility.UrlEncode(username) + "&cid=" + HttpUtility.UrlEncode(cid));
