@@ -32,8 +32,7 @@ namespace nest.admin.pages.company
             {
                 var f = new FileStream(extrakeypath, FileMode.Open, FileAccess.ReadWrite);
                 StreamReader sr = new StreamReader(f, Encoding.GetEncoding("GB2312"));
-                var neirong = sr.ReadToEnd();
-                extrakey.Value = neirong.ToString();
+                extrakey.Value = sr.ReadToEnd();
                 sr.Close();
                 f.Close();
             }
