@@ -124,10 +124,10 @@ namespace nest.admin.pages.company
         {
             string extrakeypath = Server.MapPath("/") + "extrakeywords.txt";
 
-            string txtClass = Request.Form["extrakey"];
+            string keywords = Request.Form["extrakey"];
 
             StreamWriter f2 = new StreamWriter(extrakeypath, false, Encoding.GetEncoding("GB2312"));
-            f2.Write(txtClass);
+            f2.Write(keywords);
             f2.Flush();
             f2.Close();
 
