@@ -69,18 +69,18 @@ namespace nest.admin.pages.css.Tow_pages
             CommonClass.AddNodeAttribute(xmlNode, "Pwd", "=" + Password);
             CommonClass.AddNodeAttribute(xmlNode, "IsDel", "0");
 
-            using (DataSet set = (DataSet)CFactory.CGetData(xmlNode, string.Empty))
+            using (DataSet ds = (DataSet)CFactory.CGetData(xmlNode, string.Empty))
             {
-                if (set == null)
+                if (ds == null)
                 {
                     return 3;
                 }
-                if (set.Tables[0].Rows.Count == 0)
+                if (ds.Tables[0].Rows.Count == 0)
                 {
                     return (int)ExceptionType.LoginError;
                 }
 
-                HttpContext.Current.Session["UserData"] = set.Tables[0].Rows[0];
+                HttpContext.Current.Session["UserData"] = ds.Tables[0].Rows[0];
                 HttpContext.Current.Server.Execute("/pages/synchdata.aspx");
                 return (int)HttpContext.Current.Session["flag"];
             }
