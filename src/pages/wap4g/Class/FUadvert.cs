@@ -59,7 +59,7 @@ namespace nest.admin.pages.wap4g.Class
         {
             if (FU.HasFile)
             {
-                bool flag = false;
+                bool isAllowed = false;
                 string fileExtension = System.IO.Path.GetExtension(FU.PostedFile.FileName).ToLower();
                 string newname = "";
                 if (fileExtension == ".apk")
@@ -81,10 +81,10 @@ namespace nest.admin.pages.wap4g.Class
                 {
                     if (fileExtension == allowedExtensions[i])
                     {
-                        flag = true;
+                        isAllowed = true;
                     }
                 }
-                if (flag)//符合上传要求
+                if (isAllowed)//符合上传要求
                 {
                     try
                     {
