@@ -20,8 +20,7 @@ namespace nest.admin.pages.wap4g
         public string  username()
         {
             DataRow dr = (DataRow)Session["UserData"];
-            string userid = dr["username"].ToString();
-            return userid;
+            return dr["username"].ToString();
         }
 
 

@@ -7,8 +7,7 @@ namespace nest.admin.pages.wap4g.Class
         public static string GetUserName()
         {
             DataRow row = (DataRow)HttpContext.Current.Session["UserData"];
-            string UserName = row["username"].ToString();
-            return UserName;
+            return row["username"].ToString();
         }
     }
 }
