@@ -105,18 +105,18 @@ namespace nest.admin.pages.seo
             string cpage = Request["contact1"];
             string dpage = Request["download1"];
             string mpage = Request["sitemap1"];
-            string spage1 = Request["rss1"];
+            string rsspage = Request["rss1"];
             string ppage = Request["previouspage1"];
             string xpage = Request["nextpage1"];
-            string ipage = Request["previnfo1"];
-            string jpage = Request["nextinfo1"];
+            string previnfopage = Request["previnfo1"];
+            string nextinfopage = Request["nextinfo1"];
             string dpages = Request["details"];
-            string dpages1 = Request["description1"];
+            string description = Request["description1"];
             string font = Request["languagetype"];
-            string fonts = "gb2312";
+            string encoding = "gb2312";
             if (Request["languagetype"] == "0")
             {
-                fonts = "UTF-8";
+                encoding = "UTF-8";
             }
             //显示模式保存到txt文件中 0目录显示 -1静态显示 1/0  
             if (Request["propath"] == "0")
@@ -151,8 +151,8 @@ namespace nest.admin.pages.seo
             {
                 if (string.IsNullOrEmpty(fpage) || string.IsNullOrEmpty(spage) || string.IsNullOrEmpty(npage) ||
                     string.IsNullOrEmpty(cpage) || string.IsNullOrEmpty(dpage) || string.IsNullOrEmpty(mpage) ||
-                    string.IsNullOrEmpty(ppage) || string.IsNullOrEmpty(xpage) || string.IsNullOrEmpty(ipage) ||
-                    string.IsNullOrEmpty(jpage) || string.IsNullOrEmpty(dpages1) || string.IsNullOrEmpty(spage1) ||
+                    string.IsNullOrEmpty(ppage) || string.IsNullOrEmpty(xpage) || string.IsNullOrEmpty(previnfopage) ||
+                    string.IsNullOrEmpty(nextinfopage) || string.IsNullOrEmpty(description) || string.IsNullOrEmpty(rsspage) ||
                     string.IsNullOrEmpty(dpages))
                 {
                     AlertMsg("请输入完整！");
@@ -161,9 +161,9 @@ namespace nest.admin.pages.seo
                 {
                     ///加载编码保存
                     doc.Load(HttpContext.Current.Server.MapPath("~/Web.config"));
-                    ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("fileEncoding", fonts);
-                    ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("requestEncoding", fonts);
-                    ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("responseEncoding", fonts);
+                    ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("fileEncoding", encoding);
+                    ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("requestEncoding", encoding);
+                    ((XmlElement)doc.SelectSingleNode("//globalization")).SetAttribute("responseEncoding", encoding);
 
                     XmlNode node = doc.SelectSingleNode("//appSettings");
                     ((XmlElement)node.SelectSingleNode("//add[@key='index']")).SetAttribute("value", fpage);
@@ -172,13 +172,13 @@ namespace nest.admin.pages.seo
                     ((XmlElement)node.SelectSingleNode("//add[@key='contact']")).SetAttribute("value", cpage);
                     ((XmlElement)node.SelectSingleNode("//add[@key='download']")).SetAttribute("value", dpage);
                     ((XmlElement)node.SelectSingleNode("//add[@key='sitemap']")).SetAttribute("value", mpage);
-                    ((XmlElement)node.SelectSingleNode("//add[@key='rss']")).SetAttribute("value", spage1);
+                    ((XmlElement)node.SelectSingleNode("//add[@key='rss']")).SetAttribute("value", rsspage);
                     ((XmlElement)node.SelectSingleNode("//add[@key='previouspage']")).SetAttribute("value", ppage);
                     ((XmlElement)node.SelectSingleNode("//add[@key='nextpage']")).SetAttribute("value", xpage);
-                    ((XmlElement)node.SelectSingleNode("//add[@key='previnfo']")).SetAttribute("value", ipage);
-                    ((XmlElement)node.SelectSingleNode("//add[@key='nextinfo']")).SetAttribute("value", jpage);
+                    ((XmlElement)node.SelectSingleNode("//add[@key='previnfo']")).SetAttribute("value", previnfopage);
+                    ((XmlElement)node.SelectSingleNode("//add[@key='nextinfo']")).SetAttribute("value", nextinfopage);
                     ((XmlElement)node.SelectSingleNode("//add[@key='newsnavigation']")).SetAttribute("value", dpages);
-                    ((XmlElement)node.SelectSingleNode("//add[@key='description']")).SetAttribute("value", dpages1);
+                    ((XmlElement)node.SelectSingleNode("//add[@key='description']")).SetAttribute("value", description);
                     doc.Save(HttpContext.Current.Server.MapPath("~/Web.config"));
                     AlertMsg("保存成功！", "window.location.href=window.location.href;");
                 }
