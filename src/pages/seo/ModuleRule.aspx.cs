@@ -60,11 +60,11 @@ namespace nest.admin.pages.seo
 
                         //TDK规则
                         //默认规则
-                        XmlNode node3 = doc.SelectSingleNode("SeoInfo/ModuleRules/TopRule");
-                        TopRule.Value = node3.Attributes["value"].Value;
+                        XmlNode rule = doc.SelectSingleNode("SeoInfo/ModuleRules/TopRule");
+                        TopRule.Value = rule.Attributes["value"].Value;
 
-                        node3 = doc.SelectSingleNode("SeoInfo/ModuleRules/BottomRule");
-                        BottomRule.Value = node3.Attributes["value"].Value;                        
+                        rule = doc.SelectSingleNode("SeoInfo/ModuleRules/BottomRule");
+                        BottomRule.Value = rule.Attributes["value"].Value;                        
                     }
                     catch (Exception)
                     {
@@ -114,15 +114,15 @@ namespace nest.admin.pages.seo
                     }
 
                     //TDK规则
-                    XmlElement root2 = doc.CreateElement("ModuleRules");
-                    XmlElement t_2 = doc.CreateElement("TopRule");
-                    t_2.SetAttribute("value", "", toprule);
-                    root2.AppendChild(t_2);
+                    XmlElement moduleRules = doc.CreateElement("ModuleRules");
+                    XmlElement topRuleNode = doc.CreateElement("TopRule");
+                    topRuleNode.SetAttribute("value", "", toprule);
+                    moduleRules.AppendChild(topRuleNode);
 
-                    XmlElement t_3 = doc.CreateElement("BottomRule");
-                    t_3.SetAttribute("value", "", bottomrule);
-                    root2.AppendChild(t_3);
-                    root.AppendChild(root2);
+                    XmlElement bottomRuleNode = doc.CreateElement("BottomRule");
+                    bottomRuleNode.SetAttribute("value", "", bottomrule);
+                    moduleRules.AppendChild(bottomRuleNode);
+                    root.AppendChild(moduleRules);
 
                     doc.AppendChild(root);
                     doc.Save(Server.MapPath("SeoInfo.xml"));
