@@ -18,7 +18,7 @@ namespace nest.admin.pages
 
         public static void checkField()
         {
-            bool flag = false;
+            bool hasColumn = false;
             try
             {
                 OleDbConnection myConn = new OleDbConnection(conn);
@@ -26,23 +26,23 @@ namespace nest.admin.pages
                 object[] restr = new object[4];
                 restr[2] = "Products";
                 restr[3] = "AliOfferId";
-                DataTable db = myConn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, restr);
+                DataTable schemaTable = myConn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, restr);
 
-                if (db.Rows.Count == 0)
+                if (schemaTable.Rows.Count == 0)
                 {
-                    flag = false;
+                    hasColumn = false;
                 }
                 else
                 {
-                    flag = true;
+                    hasColumn = true;
                 }
 
-                if (!flag)
+                if (!hasColumn)
                 {
-                    string deleteCmd = "alter table Products add column AliOfferId text;";
+                    string alterCmd = "alter table Products add column AliOfferId text;";
 
-                    OleDbCommand cmddel = new OleDbCommand(deleteCmd, myConn);
-                    cmddel.ExecuteNonQuery();
+                    OleDbCommand cmdalter = new OleDbCommand(alterCmd, myConn);
+                    cmdalter.ExecuteNonQuery();
                     myConn.Close();
                 }
                 else
@@ -90,9 +90,9 @@ namespace nest.admin.pages
             {
                 OleDbConnection myConn = new OleDbConnection(conn);
                 myConn.Open();
-                string insertCmd = "CREATE TABLE AliCategory(ID int identity(1,1) not null,supportMixWholesale bit default False,applySpu bit default False,supportSKUPrice bit default False,supportOnlineTrade bit default False,batchPost bit default False,spuPriceExt bit default False,leaf bit default False,applyRealPrice bit default False,tradeType int default 0,catsId int default 0,catsName varchar(50) default '',parentCats varchar(50) default '',catsDescription varchar(50) default '',primary key(ID))";
+                string createCmd = "CREATE TABLE AliCategory(ID int identity(1,1) not null,supportMixWholesale bit default False,applySpu bit default False,supportSKUPrice bit default False,supportOnlineTrade bit default False,batchPost bit default False,spuPriceExt bit default False,leaf bit default False,applyRealPrice bit default False,tradeType int default 0,catsId int default 0,catsName varchar(50) default '',parentCats varchar(50) default '',catsDescription varchar(50) default '',primary key(ID))";
 
-                OleDbCommand cmd = new OleDbCommand(insertCmd, myConn);
+                OleDbCommand cmd = new OleDbCommand(createCmd, myConn);
                 cmd.ExecuteNonQuery();
                 myConn.Close();
             }
