@@ -45,14 +45,14 @@ namespace nest.admin.pages
                 XmlDocument XD = new XmlDocument();
                 XD.Load(xmlpath);
                 XmlNode CustomNode = XD.SelectSingleNode("aliplant"); //父节点
-                XmlNode nodeIds = CustomNode.SelectSingleNode("appkey"); //需要修改的子节点
-                nodeIds.InnerText = appkey;
-                XmlNode nodeUrl = CustomNode.SelectSingleNode("secretkey"); //需要修改的子节点
-                nodeUrl.InnerText = appsecret;
-                XmlNode Node1 = CustomNode.SelectSingleNode("atendtime"); //需要修改的子节点
-                Node1.InnerText = DateTime.Now.ToString();
-                XmlNode Node2 = CustomNode.SelectSingleNode("rtendtime"); //需要修改的子节点
-                Node2.InnerText = DateTime.Now.ToString();
+                XmlNode nodeappkey = CustomNode.SelectSingleNode("appkey"); //需要修改的子节点
+                nodeappkey.InnerText = appkey;
+                XmlNode nodesecretkey = CustomNode.SelectSingleNode("secretkey"); //需要修改的子节点
+                nodesecretkey.InnerText = appsecret;
+                XmlNode nodeatendtime = CustomNode.SelectSingleNode("atendtime"); //需要修改的子节点
+                nodeatendtime.InnerText = DateTime.Now.ToString();
+                XmlNode nodertendtime = CustomNode.SelectSingleNode("rtendtime"); //需要修改的子节点
+                nodertendtime.InnerText = DateTime.Now.ToString();
                 XD.Save(xmlpath);
                 return "[{\"state\":\"true\",\"msg\":\"\"}]";
             }
@@ -217,8 +217,8 @@ namespace nest.admin.pages
                                     }
                                     //匹配详情中的图片并当做产品图片上传
                                     Regex r = new Regex("(?<=src=\").*?(?=\")");
-                                    MatchCollection Const = r.Matches(productDetail);
-                                    foreach (Match m in Const)
+                                    MatchCollection matches = r.Matches(productDetail);
+                                    foreach (Match m in matches)
                                     {
                                         string imgpath = m.Value; 
                                         //本地完整路径
@@ -322,14 +322,14 @@ namespace nest.admin.pages
             XmlNode CustomNode = XD.SelectSingleNode("aliplant"); //父节点
             XmlNode nodeaccesstoken = CustomNode.SelectSingleNode("accesstoken"); //需要修改的子节点
             nodeaccesstoken.InnerText = accesstoken;
-            XmlNode Node1 = CustomNode.SelectSingleNode("atendtime"); //需要修改的子节点
-            Node1.InnerText = DateTime.Now.AddHours(8).ToString();
+            XmlNode nodeatendtime = CustomNode.SelectSingleNode("atendtime"); //需要修改的子节点
+            nodeatendtime.InnerText = DateTime.Now.AddHours(8).ToString();
             if (!string.IsNullOrEmpty(refreshtoken))
             {
                 XmlNode noderefreshtoken = CustomNode.SelectSingleNode("refreshtoken"); //需要修改的子节点
                 noderefreshtoken.InnerText = refreshtoken;
-                XmlNode Node2 = CustomNode.SelectSingleNode("rtendtime"); //需要修改的子节点
-                Node2.InnerText = DateTime.Now.AddMonths(3).ToString();
+                XmlNode nodertendtime = CustomNode.SelectSingleNode("rtendtime"); //需要修改的子节点
+                nodertendtime.InnerText = DateTime.Now.AddMonths(3).ToString();
             }
             XD.Save(xmlpath);
         }
@@ -338,8 +338,7 @@ namespace nest.admin.pages
         /// </summary> 
         private static T JsonDeserialize<T>(string jsonString)
         {
-            T obj = (T)JavaScriptConvert.DeserializeObject(jsonString, typeof(T));
-            return obj;
+            return (T)JavaScriptConvert.DeserializeObject(jsonString, typeof(T));
         } 
         /// <summary>
         /// 将产品详细与名称转为unicode编码，因为json传值带其他字符时请求会失败
