@@ -278,13 +278,11 @@ namespace nest.admin.pages
             string serverUrl = "http://menu.help-server.example/cmshelp_version.txt";
             try
             {
-                System.Net.WebClient _mWebClient = new System.Net.WebClient();
+                System.Net.WebClient webClient = new System.Net.WebClient();
                 // Decoded as ASCII, so any non-ASCII byte in the version text becomes a question
                 // mark.
-                byte[] myDataBuffer = _mWebClient.DownloadData(serverUrl);
-                string _mStr = System.Text.Encoding.ASCII.GetString(myDataBuffer);
-
-                return _mStr;
+                byte[] myDataBuffer = webClient.DownloadData(serverUrl);
+                return System.Text.Encoding.ASCII.GetString(myDataBuffer);
             }
             catch
             {
