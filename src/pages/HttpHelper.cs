@@ -54,8 +54,7 @@ namespace nest.admin.pages
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
-                return err;
+                return ex.Message;
             }
             instream = response.GetResponseStream();
             sr = new StreamReader(instream, encoding);
