@@ -31,8 +31,7 @@ namespace nest.admin.pages
             myHMACSHA1.ComputeHash(Encoding.UTF8.GetBytes(signSource));
             byte[] sign = myHMACSHA1.Hash;
             string hexSign = BitConverter.ToString(sign).Replace("-", string.Empty).ToUpper();
-            string authorizeUrl = Gateway + "/auth/authorize.htm?client_id=" + appkey + "&site=china&redirect_uri=" + redirecturi + "&state=" + state + "&_aop_signature=" + hexSign;
-            return authorizeUrl;
+            return Gateway + "/auth/authorize.htm?client_id=" + appkey + "&site=china&redirect_uri=" + redirecturi + "&state=" + state + "&_aop_signature=" + hexSign;
         }
 
         public static string GetTokenByCode(string code, string appkey, string secretkey, string redirecturi)
@@ -45,9 +44,7 @@ namespace nest.admin.pages
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                string result = wc1.UploadString(tokenUrl, postData);
-
-                return result;
+                return wc1.UploadString(tokenUrl, postData);
             }
             catch (Exception)
             {
@@ -66,9 +63,7 @@ namespace nest.admin.pages
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                string result = wc1.UploadString(refreshUrl, postData);
-
-                return result;
+                return wc1.UploadString(refreshUrl, postData);
             }
             catch (Exception)
             {
@@ -100,9 +95,7 @@ namespace nest.admin.pages
                 string url = Gateway + "/openapi/param2/1/cn.alibaba.open/offer.canModify.get/" + appkey + "?offerIds=" + offerId + "&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient c = new WebClient();
-                string result = Encoding.UTF8.GetString(c.DownloadData(url));
-
-                return result;
+                return Encoding.UTF8.GetString(c.DownloadData(url));
             }
             catch (Exception ex)
             {
@@ -133,9 +126,7 @@ namespace nest.admin.pages
                 string url = Gateway + "/openapi/param2/1/cn.alibaba.open/offer.get/" + appkey + "?offerId=" + offerId + "&returnFields=offerId,imageList&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient c = new WebClient();
-                string result = Encoding.UTF8.GetString(c.DownloadData(url));
-
-                return result;
+                return Encoding.UTF8.GetString(c.DownloadData(url));
             }
             catch (Exception ex)
             {
@@ -182,9 +173,7 @@ namespace nest.admin.pages
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");
-                string result = wc1.UploadString(Uploadurl, postData);
-
-                return result;
+                return wc1.UploadString(Uploadurl, postData);
             }
             catch (Exception ex)
             {
@@ -214,9 +203,7 @@ namespace nest.admin.pages
                 string url = Gateway + "/openapi/param2/1/cn.alibaba.open/ibank.album.list/" + appkey + "?albumType=CUSTOM&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient wc1 = new WebClient();
-                string result = Encoding.UTF8.GetString(wc1.DownloadData(url));
-                
-                return result;
+                return Encoding.UTF8.GetString(wc1.DownloadData(url));
             }
             catch (Exception ex)
             {
@@ -247,9 +234,7 @@ namespace nest.admin.pages
                 string albumurl = Gateway + "/openapi/param2/1/cn.alibaba.open/ibank.album.create/" + appkey + "?name=" + albumName + "&authority=1&access_token=" + accesstoken + "&_aop_signature=" + hexSign;
 
                 WebClient wc1 = new WebClient();
-                string albumresult = Encoding.UTF8.GetString(wc1.DownloadData(albumurl));
-
-                return albumresult;
+                return Encoding.UTF8.GetString(wc1.DownloadData(albumurl));
             }
             catch (Exception ex)
             {
@@ -267,9 +252,7 @@ namespace nest.admin.pages
             try
             {
                 WebClient wc = new WebClient();
-                byte[] imgbytes = wc.DownloadData(imgUrl);
-
-                return imgbytes;
+                return wc.DownloadData(imgUrl);
             }
             catch (Exception)
             {
@@ -306,9 +289,7 @@ namespace nest.admin.pages
 
                 WebClient wc1 = new WebClient();
                 wc1.Headers.Add("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");
-                string result = wc1.UploadString(url, postData);
-
-                return result;
+                return wc1.UploadString(url, postData);
             }
             catch (Exception ex)
             {
