@@ -59,8 +59,7 @@ namespace nest.admin.pages
             instream = response.GetResponseStream();
             sr = new StreamReader(instream, encoding);
             //返回结果网页（html）代码
-            string content = sr.ReadToEnd();
-            return content;
+            return sr.ReadToEnd();
         }
 
         public static string GetPage(string geturl, CookieContainer cookieContainer)
@@ -78,8 +77,7 @@ namespace nest.admin.pages
             response = request.GetResponse() as HttpWebResponse;
             instream = response.GetResponseStream();
             sr = new StreamReader(instream, encoding);
-            string content = sr.ReadToEnd();
-            return content;
+            return sr.ReadToEnd();
 
         }
 
