@@ -551,11 +551,11 @@ namespace nest.admin.pages
                 {
                     hotcity = hotcity.Replace("\r", "");
                     string[] hotcitys = hotcity.Split('\n');
-                    foreach (string hostit in hotcitys)
+                    foreach (string cityline in hotcitys)
                     {
-                        if (hostit.Contains("|"))//没有分隔符的行跳过
+                        if (cityline.Contains("|"))//没有分隔符的行跳过
                         {                            
-                            string[] Onecity = hostit.Split('|');
+                            string[] Onecity = cityline.Split('|');
                             HotStr += "<a href=\"/" + Onecity[1].ToLower() + ".html\">" + Onecity[0] + "</a>";                            
                         }
                     }
