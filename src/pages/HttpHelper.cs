@@ -54,14 +54,12 @@ namespace nest.admin.pages
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
-                return err;
+                return ex.Message;
             }
             instream = response.GetResponseStream();
             sr = new StreamReader(instream, encoding);
             //返回结果网页（html）代码
-            string content = sr.ReadToEnd();
-            return content;
+            return sr.ReadToEnd();
         }
 
         public static string GetPage(string geturl, CookieContainer cookieContainer)
@@ -79,8 +77,7 @@ namespace nest.admin.pages
             response = request.GetResponse() as HttpWebResponse;
             instream = response.GetResponseStream();
             sr = new StreamReader(instream, encoding);
-            string content = sr.ReadToEnd();
-            return content;
+            return sr.ReadToEnd();
 
         }
 
