@@ -448,12 +448,7 @@ namespace nest.admin.pages.Products
         [AjaxPro.AjaxMethod]
         public string GetImageName()
         {
-            string jsondata = string.Empty;
-
-            jsondata = HttpHelper.HttpPost("http://demo.example/pages/cms_response.ashx", "");
-
-            return jsondata;
-
+            return HttpHelper.HttpPost("http://demo.example/pages/cms_response.ashx", "");
         }
 
 
